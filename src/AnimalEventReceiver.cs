@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class AnimalEventReceiver : MonoBehaviour {
+
+	public delegate void AnimalEventHandler(string eventName);
+
+	public event AnimalEventHandler OnAnimalAnimationEvent;
+
+	void OnAnimationEvent(string eventName)
+	{
+		if (OnAnimalAnimationEvent != null)
+			OnAnimalAnimationEvent(eventName);
+	}
+}

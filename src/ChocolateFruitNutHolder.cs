@@ -1,0 +1,90 @@
+using DG.Tweening;
+using UnityEngine;
+
+public class ChocolateFruitNutHolder : MonoBehaviour
+{
+	[SerializeField]
+	private bool isEmptySlot;
+
+	private Transform originalFruitNut;
+
+	private Transform fruitNutToTake;
+
+	private void Awake()
+	{
+		SphereCollider componentInChildren = GetComponentInChildren<SphereCollider>();
+		if ((bool)componentInChildren)
+		{
+			originalFruitNut = componentInChildren.transform;
+			originalFruitNut.gameObject.SetActive(value: false);
+		}
+	}
+
+	public void Respawn()
+	{
+		if (isEmptySlot)
+		{
+			if ((bool)fruitNutToTake)
+			{
+				Object.Destroy(fruitNutToTake.gameObject);
+			}
+		}
+		else
+		{
+			GameObject gameObject = Object.Instantiate(originalFruitNut.gameObject, originalFruitNut.position, originalFruitNut.rotation);
+			gameObject.transform.parent = originalFruitNut.parent;
+			gameObject.SetActive(value: true);
+			fruitNutToTake = gameObject.transform;
+		}
+	}
+
+	public void Add(Transform newFruitNut)
+	{
+		fruitNutToTake = newFruitNut;
+		newFruitNut.DOScale(1f, 0.2f);
+		newFruitNut.parent = base.transform;
+		fruitNutToTake.DOLocalMove(Vector3.zero, 0.2f);
+	}
+
+	public Transform GetFruitNut()
+	{
+		return fruitNutToTake;
+	}
+
+	public void RemoveFruitNut()
+	{
+		fruitNutToTake.DOScale(1.3f, 0.2f);
+		fruitNutToTake = null;
+	}
+
+	public bool IsEmpty()
+	{
+		return fruitNutToTake == null;
+	}
+
+	public bool IsEmptySlot()
+	{
+		return isEmptySlot;
+	}
+
+	public void MoveFruitNut(float hintHeight, float hintDuration)
+	{
+		if ((bool)fruitNutToTake)
+		{
+			Collider hintFruitNut = fruitNutToTake.GetComponent<Collider>();
+			hintFruitNut.enabled = false;
+			Vector3 localPosition = fruitNutToTake.localPosition;
+			Sequence sequence = DOTween.Sequence();
+			for (int i = 0; i < 2; i++)
+			{
+				sequence.Append(fruitNutToTake.DOLocalMove(fruitNutToTake.InverseTransformPoint(Vector3.up * hintHeight + fruitNutToTake.TransformPoint(localPosition)), hintDuration));
+				sequence.Append(fruitNutToTake.DOLocalMove(localPosition, hintDuration));
+			}
+			sequence.OnComplete(delegate
+			{
+				hintFruitNut.enabled = true;
+			});
+			sequence.Play();
+		}
+	}
+}

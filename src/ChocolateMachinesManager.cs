@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using ZenvoRix;
+using UnityEngine;
+
+public class ChocolateMachinesManager : MonoBehaviour
+{
+	[SerializeField]
+	private DPRaycastReceiver button;
+
+	[SerializeField]
+	private ChocolateWorkingArea workingArea;
+
+	[SerializeField]
+	private List<ChocolateMachineHead> heads = new List<ChocolateMachineHead>();
+
+	private ChocolateMachineHead currentHead;
+
+	private ChocolateMachineHead lastHead;
+
+	private void Awake()
+	{
+		button.OnTouch += OnTouch;
+	}
+
+	private void OnDestroy()
+	{
+		button.OnTouch -= OnTouch;
+	}
+
+	private void OnTouch(DPRaycastHit rayHit)
+	{
+		if (workingArea.IsEnabled())
+		{
+			if ((bool)currentHead)
+			{
+				if (!currentHead.IsBusy())
+				{
+					ChangeHead();
+				}
+			}
+			else
+			{
+				ChangeHead();
+			}
+		}
+	}
+
+	public void ChangeHead(ChocolateMachineHead newHead = null)
+	{
+		if ((bool)currentHead)
+		{
+			currentHead.Disable();
+		}
+		if ((bool)newHead)
+		{
+			currentHead = newHead;
+		}
+		else
+		{
+			currentHead = GetMachineHead();
+		}
+		currentHead.Enable();
+		ChocolateSounds.Play("ArmSwitchButton");
+	}
+
+	private ChocolateMachineHead GetMachineHead()
+	{
+		List<ChocolateMachineHead> list = new List<ChocolateMachineHead>(heads);
+		if ((bool)currentHead)
+		{
+			list.Remove(currentHead);
+		}
+		if ((bool)lastHead)
+		{
+			list.Remove(lastHead);
+		}
+		lastHead = currentHead;
+		return list[Random.Range(0, list.Count)];
+	}
+}

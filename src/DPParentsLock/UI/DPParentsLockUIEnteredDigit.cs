@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace DPParentsLock.UI {
+    public class DPParentsLockUIEnteredDigit : MonoBehaviour {
+        public int digitPlace;
+    }
+	
+}

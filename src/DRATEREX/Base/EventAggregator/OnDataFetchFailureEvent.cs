@@ -1,0 +1,10 @@
+namespace DRATEREX.Base.EventAggregator
+{
+    /// <summary>
+    /// Triggered when data fetch failed.
+    /// </summary>
+    public class OnDataFetchFailureEvent : DPBaseEventBase
+    {
+
+    }
+}

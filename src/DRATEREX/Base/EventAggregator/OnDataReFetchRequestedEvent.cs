@@ -1,0 +1,8 @@
+using UnityEngine.Events;
+
+namespace DRATEREX.Base.EventAggregator
+{
+    public class OnDataReFetchRequestedEvent : DPBaseEventBase
+    {
+    }
+}

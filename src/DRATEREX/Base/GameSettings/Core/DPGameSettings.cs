@@ -1,0 +1,153 @@
+/*
+ * Keeps one lazily created settings object that loads the stored player settings when it is first
+ * built and writes them back on request. Callers read and change the on/off states for music,
+ * sound effects, cross-promotion and the custom option through a type switch. Changes made with
+ * the permanent flag are saved straight away; others stay in memory until the next save. A static
+ * list of panel names, shared by every instance, records which settings panels should be shown,
+ * and no name is added twice.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace DRATEREX.Base.GameSettings.Core
+{
+    public class DPGameSettings
+    {
+        /// <summary>
+        /// Created on first use of Instance, and never created by IsPresent.
+        /// </summary>
+        private static DPGameSettings instance;
+        /// <summary>
+        /// The constructor replaces this initial value with the stored data, so the field always
+        /// ends up holding what LoadLocalSavedSettings returned.
+        /// </summary>
+        private DRATEREX.Base.GameSettings.Core.DPGameSettingsData savedSettings = new DRATEREX.Base.GameSettings.Core.DPGameSettingsData();
+        public string customToggleTitle = "Custom title not set";
+
+
+        /// <summary>
+        /// Lets callers check for the object without triggering its construction and the
+        /// PlayerPrefs load that comes with it.
+        /// </summary>
+        public static bool IsPresent
+        {
+            get { return instance != null; }
+        }
+
+        public static DPGameSettings Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    instance = new DPGameSettings();
+                }
+                return instance;
+            }
+        }
+
+        public DRATEREX.Base.GameSettings.Core.DPGameSettingsData SavedSettings
+        {
+            get { return savedSettings; }
+        }
+
+        /// <summary>
+        /// Static, so one panel list is shared by every DPGameSettings object and outlives them;
+        /// the setter swaps in a whole new list.
+        /// </summary>
+        static List<string> uiModulePanelList = new List<string>();
+        public static List<string> UIModulePanelList
+        {
+            get {
+                return uiModulePanelList;
+            } set {
+                uiModulePanelList = value;
+            }
+        }
+
+        public DPGameSettings()
+        {
+            savedSettings = DPGameSettingsDataManager.LoadLocalSavedSettings();
+        }
+
+        public void AddCPSettingsUIPanel(string uiPanelName)
+        {
+            // uiPanelName is dereferenced before the check, so it must not be null; a name already
+            // in the list leaves the list unchanged.
+            if (!UIModulePanelList.Contains(uiPanelName.ToString()))
+            {
+                UIModulePanelList.Add(uiPanelName);
+            }
+        }
+
+        public void RemoveCPSettingsUIPanel(string uiPanelName)
+        {
+            if (UIModulePanelList.Contains(uiPanelName))
+            {
+                UIModulePanelList.Remove(uiPanelName);
+            }
+        }
+
+        public void ResetGameProgress()
+        {
+            SaveSettings();
+        }
+
+        public void ResetToDefault()
+        {
+            DRATEREX.Base.GameSettings.Core.DPGameSettingsData data = DRATEREX.Base.GameSettings.Core.DPGameSettingsDataManager.LoadLocalSavedSettings();
+        }
+
+        public bool GetModuleState(DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType type)
+        {
+            DRATEREX.Base.GameSettings.Core.DPGameSettingsData data = DRATEREX.Base.GameSettings.Core.DPGameSettingsDataManager.LoadLocalSavedSettings();
+            switch (type)
+            {
+                case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.ADS: return savedSettings.adsEnabled;
+                case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.MUSIC: return savedSettings.musicEnabled;
+                case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.SFX: return savedSettings.sfxEnabled;
+				case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.CUSTOM: return savedSettings.customEnabled;
+                default: DPLogger.LogError(typeof(DPGameSettings).Name, this + " - Type is not used as boolean: " + type.ToString()); return false;
+            }
+        }
+
+        /// <summary>
+        /// A type with no case here changes nothing, but permament still saves the current state.
+        /// Without permament the change stays in memory and is stored only if a later save writes
+        /// it.
+        /// </summary>
+        public void ChangeModuleState(DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType type, bool state, bool permament)
+        {
+
+            switch (type)
+            {
+                case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.MUSIC: savedSettings.musicEnabled = state; break;
+                case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.SFX: savedSettings.sfxEnabled = state; break;
+                case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.ADS: savedSettings.adsEnabled = state; break;
+				case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.CUSTOM: savedSettings.customEnabled = state; break;
+            }
+            if (permament)
+            {
+                SaveSettings();
+            }
+        }
+
+        public void MuteAllSounds(bool permament)
+        {
+            // Only the sound settings change; ads and custom keep their values.
+            SavedSettings.sfxEnabled = false;
+            SavedSettings.musicEnabled = false;
+            if (permament)
+            {
+                SaveSettings();
+            }
+        }
+
+        private void SaveSettings()
+        {
+            DRATEREX.Base.GameSettings.Core.DPGameSettingsDataManager.SaveGameSettings(savedSettings);
+        }
+    }
+}

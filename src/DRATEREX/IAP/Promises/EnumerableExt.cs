@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+
+namespace DRATEREX.IAP.Promises
+{
+	public static class EnumerableExt
+	{
+		public static IEnumerable<T>    Empty<T>()
+		{
+			return new T[0];
+		}
+
+		public static IEnumerable<T>    LazyEach<T>(this IEnumerable<T> source, Action<T> fn)
+		{
+			foreach (var item in source)
+			{
+				fn(item);
+				yield return item;
+			}
+		}
+
+		public static void              Each<T>(this IEnumerable<T> source, Action<T> fn)
+		{
+			foreach (var item in source)
+				fn(item);
+		}
+
+		public static void              Each<T>(this IEnumerable<T> source, Action<T, int> fn)
+		{
+			var index = 0;
+			foreach (var item in source)
+			{
+				fn(item, index);
+				++index;
+			}
+		}
+	}
+}

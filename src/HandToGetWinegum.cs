@@ -1,0 +1,13 @@
+using DG.Tweening;
+using UnityEngine;
+
+public class HandToGetWinegum : MonoBehaviour
+{
+    [SerializeField]
+    private Transform handModel;
+
+    public void GetWinegum()
+    {
+
+    }
+}

@@ -1,0 +1,114 @@
+/*
+ * Keeps every target in a static list so that shooters can find the nearest one. On a bullet hit,
+ * it passes the contact point and the bullet's colour texture to DrawImageAt. In edit mode it
+ * repaints its child renderers with a base texture whenever gizmos draw.
+ */
+using System.Collections.Generic;
+using UnityEngine;
+
+
+public class SplashTarget : MonoBehaviour
+{
+    private static List<SplashTarget> splashTargets;
+    [SerializeField]
+    private Texture2D baseTexture;
+    [SerializeField]
+    private float reactionToSplashForce = 5;
+    [SerializeField]
+    private float maxVelocity = 5;
+    [SerializeField]
+    private new Renderer renderer;
+    private Material material;
+    private Transform _transform;
+
+
+    public Transform MyTransform
+    {
+        get
+        {
+            if (_transform == null)
+            {
+                _transform = GetComponent<Transform>();
+            }
+            return _transform;
+        }
+    }
+
+    /// <summary>
+    /// Compares squared distances, which rank targets the same as true distances without square
+    /// roots; on a tie the earlier target wins. Null comes back only when no target has ever run
+    /// Awake.
+    /// </summary>
+    public static SplashTarget GetClosest(Vector3 position)
+    {
+        if(splashTargets != null)
+        {
+            float bestSqrMagintude = float.MaxValue;
+            float sqrMagnitude;
+            SplashTarget closestTarget = splashTargets[0];
+            foreach (SplashTarget target in splashTargets)
+            {
+                sqrMagnitude = (target.MyTransform.position - position).sqrMagnitude;
+                if (sqrMagnitude < bestSqrMagintude)
+                {
+                    bestSqrMagintude = sqrMagnitude;
+                    closestTarget = target;
+                }
+            }
+            return closestTarget;
+        }
+        return null;
+    }
+
+    private void Awake()
+    {
+        if(splashTargets == null)
+        {
+            splashTargets = new List<SplashTarget>();
+        }
+        splashTargets.Add(this);
+        // renderer.material gives this target its own material instance, cached once.
+        material = renderer.material;
+    }
+
+    private void OnEnable()
+    {
+      
+    }
+
+    private void SetUpMaterials(Texture2D withTexture)
+    {
+        // The true argument includes inactive children.
+        Renderer[] renderers = GetComponentsInChildren<Renderer>(true);
+        foreach (Renderer renderer in renderers)
+        {
+            renderer.material.mainTexture = withTexture;
+        }
+    }
+
+    private void OnCollisionEnter(Collision collision)
+    {
+        Bullet bullet = collision.gameObject.GetComponent<Bullet>();
+
+        if (bullet != null)
+        {
+            // Only the first contact point is used.
+            DrawImageAt(collision.contacts[0].point, bullet.GetSplashTexture());
+        }
+    }
+
+    private void OnDrawGizmos()
+    {
+        // Returns in play mode, so the base texture is applied only while editing.
+        if(Application.isPlaying)
+        {
+            return;
+        }
+
+        SetUpMaterials(baseTexture);
+    }
+
+    void DrawImageAt(Vector3 position, Texture2D drawingTexture)
+    {
+    }
+}

@@ -1,0 +1,96 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System;
+
+namespace ZenvoRix {
+
+public class DPColliderSurfaceController : MonoBehaviour {
+
+	public Action OnPointedObjectChanged;
+
+	public List<GameObject> collidersToConsider;
+	public float maxColliderDistance = 100.0f;
+	public bool useMask = false;
+	public LayerMask colliderLayerMask;
+
+	protected GameObject pointedObject;
+	GameObject lastPointedObject;
+	bool colliding = false;
+
+	Vector3 lastPointFound;
+	DPDragOnColliders dragScript;
+
+	public void Init(DPDragOnColliders dragScript)
+	{
+		this.dragScript = dragScript;
+
+		foreach(GameObject c in collidersToConsider)
+		{
+			DPCollisionNotifier cn = c.GetComponent<DPCollisionNotifier>();
+			if(cn == null)
+			{
+				cn = c.AddComponent<DPCollisionNotifier>();
+			}
+			cn.OnCollisionEnter += OnCollisionEnterHandler;
+			cn.OnCollisionExit += OnCollisionExitHandler;
+		}
+	}
+
+	void OnCollisionEnterHandler(GameObject collidedObject)
+	{
+		colliding = true;
+	}
+	void OnCollisionExitHandler(GameObject collidedObject)
+	{
+		colliding = false;
+	}
+	public bool InSurface()
+	{
+		return colliding;
+	}
+
+	public Vector3 RaycastTouchPointOnColliders(Vector3 pointX, Camera cam, GameObject go)
+	{
+		CheckPointedObjectChanged();
+
+		Ray rayX = cam.ScreenPointToRay(pointX);
+		
+		int mask = useMask == false ? cam.cullingMask : colliderLayerMask;
+
+		return ExecuteRaycast(rayX, mask);
+	}
+
+	Vector3 ExecuteRaycast(Ray ray, LayerMask mask)
+	{
+		RaycastHit hit;
+		
+		if(Physics.Raycast(ray, out hit, maxColliderDistance, ~(1 << gameObject.layer) & mask))
+		{
+			lastPointFound = hit.point;
+			
+			pointedObject = hit.collider.gameObject;
+
+			if(dragScript.alignObjectWithColliderNormal)
+			{
+				dragScript.transform.forward = hit.collider.transform.forward;
+			}
+			return hit.point;
+		}
+		
+		return lastPointFound;
+	}
+
+	bool CheckPointedObjectChanged()
+	{
+		if(pointedObject != null)
+		{
+			if(OnPointedObjectChanged != null && pointedObject != lastPointedObject && lastPointedObject != null)
+			{
+				OnPointedObjectChanged();
+			}
+			lastPointedObject = pointedObject;
+		}
+		return false;
+	}
+}
+}
