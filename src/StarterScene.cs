@@ -1,8 +1,11 @@
 using UnityEngine;
-using P31;
-using Prime31.ZestKit;
+using DRATEREX.Starter2;
 
 public class StarterScene : GameScene {
 
-
+    protected override void Start()
+    {
+        base.Start();
+        if (DPStarter.IsPresent) DPStarter.Instance.Release();
+    }
 }

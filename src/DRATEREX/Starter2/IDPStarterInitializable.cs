@@ -1,0 +1,7 @@
+namespace DRATEREX.Starter2
+{
+    public interface IDPStarterInitializable
+    {
+        void Initialize();
+    }
+}

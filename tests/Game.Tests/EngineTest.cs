@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts from a reset engine and reads the log.</summary>
+public abstract class EngineTest : IDisposable
+{
+    protected readonly List<string> Log = new List<string>();
+
+    protected EngineTest()
+    {
+        EngineHost.Reset();
+        Application.logMessageReceived += (message, stack, type) => Log.Add(message);
+    }
+
+    protected bool Logged(string text) => Log.Exists(line => line.Contains(text));
+
+    public void Dispose() => EngineHost.Reset();
+}
