@@ -1,0 +1,27 @@
+namespace DRATEREX.Base.Tween
+{
+    internal class CsCubic : CsEase
+    {
+        /* Parameters:
+         * 	t		Specifies the current time, between 0 and duration inclusive.
+         * 	b		Specifies the initial value of the animation property.
+         * 	c		Specifies the total value change of the animation property.
+         * 	d	    Specifies the total time of the animation.
+         */
+        new public static double EaseIn(double t, double b, double c, double d)
+        {
+            return c * (t /= d) * t * t + b;
+        }
+
+        new public static double EaseOut(double t, double b, double c, double d)
+        {
+            return c * ((t = t / d - 1) * t * t + 1) + b;
+        }
+
+        new public static double EaseInOut(double t, double b, double c, double d)
+        {
+            if ((t /= d/2) < 1) return c/2*t*t*t + b;
+            return c/2*((t-=2)*t*t + 2) + b;
+        }
+    }
+}
