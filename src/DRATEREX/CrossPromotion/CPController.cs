@@ -8,7 +8,7 @@ namespace DRATEREX.CrossPromotion {
             if (CPManager.instance != null) {
                 CPLoader.SetIsModuleOnScreen = false;
                 CurrentTask = new DPBaseTask(CPManager
-                    .CPAnimationManager().CheckIfAnimationCanBePlayed(CPAnimations.AnimateIn), repeatOnError: true);
+                    .CPAnimationManager().CheckIfAnimationCanBePlayed(CPAnimations.AnimateIn), autoStart: true);
             }
 
         }
@@ -17,7 +17,7 @@ namespace DRATEREX.CrossPromotion {
             if (CPManager.instance != null) {
                 CPLoader.SetIsModuleOnScreen = true;
                 CurrentTask = new DPBaseTask(CPManager
-                    .CPAnimationManager().CheckIfAnimationCanBePlayed(CPAnimations.AnimateOut), repeatOnError: true);
+                    .CPAnimationManager().CheckIfAnimationCanBePlayed(CPAnimations.AnimateOut), autoStart: true);
             }
 
         }
@@ -26,7 +26,7 @@ namespace DRATEREX.CrossPromotion {
             if (CPManager.instance != null) {
                 CPLoader.SetIsModuleOnScreen = false;
                 CurrentTask = new DPBaseTask(CPManager
-                    .CPAnimationManager().CheckIfAnimationCanBePlayed(CPAnimations.Show), repeatOnError: true);
+                    .CPAnimationManager().CheckIfAnimationCanBePlayed(CPAnimations.Show), autoStart: true);
             }
         }
 
@@ -36,7 +36,7 @@ namespace DRATEREX.CrossPromotion {
             if (CPManager.instance != null) {
                 CPLoader.SetIsModuleOnScreen = true;
                 CurrentTask = new DPBaseTask(CPManager
-                    .CPAnimationManager().CheckIfAnimationCanBePlayed(CPAnimations.Hide), repeatOnError: true);
+                    .CPAnimationManager().CheckIfAnimationCanBePlayed(CPAnimations.Hide), autoStart: true);
             }
         }
 

@@ -209,7 +209,7 @@ namespace DRATEREX.CrossPromotion.Data {
 
             if (!DPBaseCacher.Instance.IsCached("CrossPromotion", fileName)) {
 
-                DPBaseWWWRequest request = new DPBaseWWWRequest(url, repeatOnError : true);
+                DPBaseWWWRequest request = new DPBaseWWWRequest(url, autoStart : true);
 
                 while (!request.IsCompleted()) {
                     yield return null;

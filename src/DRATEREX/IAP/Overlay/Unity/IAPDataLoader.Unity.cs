@@ -167,7 +167,7 @@ namespace DRATEREX.IAP.Overlay.Unity
                     _timeOutTask.Stop();
                 }
 
-                _timeOutTask = new DPBaseTask(TimeOutCoroutine(), shouldStart: true);
+                _timeOutTask = new DPBaseTask(TimeOutCoroutine(), autoStart: true);
                 // A call made while a fetch is pending only restarts the timeout; the pending
                 // response will resolve the new promise.
                 if (!_requestingDataFetch)
