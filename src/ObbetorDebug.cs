@@ -1,4 +1,5 @@
 using UnityEngine;
+using ObbetorDebugConsole = DRATEREX.Base.TestMode.DPMobileDebugConsole;
 
 
 public static class ObbetorDebug{
@@ -11,7 +12,7 @@ public static class ObbetorDebug{
         if (ObbetorDebugConsole.instance == null)
         {
             GameObject go = new GameObject("ObbetorDebugConsole");
-            go.AddComponent<ObbetorDebugConsole>();
+            go.AddComponent<ObbetorDebugConsole>().Initialize();
         }
     }
 

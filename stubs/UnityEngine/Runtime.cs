@@ -285,6 +285,8 @@ namespace UnityEngine
         }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); EngineHost.AtNextFrame(op.Complete); return op; }
         public static void UnloadAsset(Object asset) { }
+        /// <summary>The engine's built-in assets (fonts...) are blank placeholders named by their path.</summary>
+        public static T GetBuiltinResource<T>(string path) where T : Object { var o = (T)Activator.CreateInstance(typeof(T), true); o.name = path; return o; }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -97,7 +97,10 @@ namespace DRATEREX.Base.GameSettings.Core
 
         public void ResetToDefault()
         {
-            DRATEREX.Base.GameSettings.Core.DPGameSettingsData data = DRATEREX.Base.GameSettings.Core.DPGameSettingsDataManager.LoadLocalSavedSettings();
+            DRATEREX.Base.GameSettings.Core.DPGameSettingsData data = new DRATEREX.Base.GameSettings.Core.DPGameSettingsData();
+            data.customEnabled = DPGameSettingsController.CustomToggleDefaultState;
+            savedSettings = data;
+            SaveSettings();
         }
 
         public bool GetModuleState(DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType type)
