@@ -8,6 +8,7 @@ public static class Program
 {
     public static int Main()
     {
+        using var backend = Backend.BackendServer.Start();
         Scenes.RegisterAll();
         EngineHost.LoadFirstScene();
 

@@ -92,6 +92,7 @@ public class StartTests : EngineTest
     {
         EngineHost.AddScene(nameof(DPStarter), Scenes.BuildStarter);
         EngineHost.AddScene(nameof(SceneType.Startup_Default), Scenes.BuildStartup);
+        EngineHost.AddPrefab(nameof(DRATEREX.Base.TestMode.Services.DPBaseTestModeControls), Scenes.BuildTestModeControls);
         Start();
         var events = new List<(string, float)>();
         DPStarter.Instance.OnReleaseStart += () => events.Add(("start", Time.time));

@@ -31,7 +31,7 @@ namespace DRATEREX.Base
                 TryStartLocalyticsSession();
 
                 DPBaseTestMode.Instance.OnTestModeToggled += DPBaseTestMode_Instance_OnTestModeToggled;
-                DPBaseTestMode_Instance_OnTestModeToggled(DPBaseTestMode.Instance.isActiveAndEnabled);
+                DPBaseTestMode_Instance_OnTestModeToggled(DPBaseTestMode.Instance.IsEnabled);
                 isInitialized = true;
             }
         }
