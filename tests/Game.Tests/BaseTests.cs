@@ -4,23 +4,36 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Threading;
+using Backend;
 using DRATEREX.Base;
 using DRATEREX.Base.Caching;
 using DRATEREX.Base.Caching.Services;
 using DRATEREX.Base.EventAggregator;
 using DRATEREX.Base.FullSerializer;
+using DRATEREX.Base.TestMode.Services;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The base platform keeps state in statics that outlive a scene and the engine's reset; each test starts them afresh.</summary>
+/// <summary>
+/// The base platform keeps state in statics that outlive a scene and the engine's reset; each test starts them
+/// afresh, with the test-mode controls among the resources and the backend's host mapped to the backend stand-in.
+/// </summary>
 public abstract class BaseTest : EngineTest
 {
+    protected static readonly BackendServer Server = BackendServer.Start();
+
     protected BaseTest()
     {
         SetStatic(typeof(DPBaseEventAggregator), "_events", new Dictionary<Type, object>());
         SetStatic(typeof(DPBaseCacherRegistry), "instance", null);
-        DPLogger.Enabled(true);
+        SetStatic(typeof(DPAnalytics), "isInitialized", false);
+        EngineHost.AddPrefab(nameof(DPBaseTestModeControls), Scenes.BuildTestModeControls);
+        PointBackendAt(Server.Address);
     }
+
+    /// <summary>Maps the backend's host to an address; none leaves the device offline.</summary>
+    protected static void PointBackendAt(string address) =>
+        Environment.SetEnvironmentVariable("STANDIN_HOSTS", address == null ? "" : BackendServer.HostName + "=" + address);
 
     protected static void SetStatic(Type type, string field, object value) =>
         type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);

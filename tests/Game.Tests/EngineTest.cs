@@ -14,6 +14,7 @@ public abstract class EngineTest : IDisposable
     {
         EngineHost.Reset();
         Application.logMessageReceived += (message, stack, type) => Log.Add(message);
+        DPLogger.Enabled(true); // as at a new start of the application
     }
 
     protected bool Logged(string text) => Log.Exists(line => line.Contains(text));
