@@ -102,12 +102,13 @@ namespace DG.Tweening
             return PathTo(target, true, path, duration, pathType, pathMode, resolution);
         }
 
-        /// <summary>Shakes the local rotation around where it started, vibrato times a second, fading out, and ends where it started.</summary>
+        /// <summary>Shakes the local rotation around where it started, vibrato times a second, fading out, and ends where it started.
+        /// randomness (degrees) turns each swing off the strength's axis.</summary>
         public static Tweener DOShakeRotation(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90f)
         {
             Quaternion from = Quaternion.identity;
             Vector3[] keys = null;
-            return Tweener.Make(target, duration, () =>
+            Tweener tween = Tweener.Make(target, duration, () =>
             {
                 from = target.localRotation;
                 int n = Math.Max(2, (int)(vibrato * duration));
@@ -127,6 +128,8 @@ namespace DG.Tweening
                 int i = Math.Min((int)at, keys.Length - 2);
                 target.localRotation = from * Quaternion.Euler(Lerp(keys[i], keys[i + 1], at - i));
             });
+            tween.ease = Ease.Linear; // the keys are the shake's own curve
+            return tween;
         }
         #endregion
 

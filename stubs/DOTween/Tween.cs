@@ -14,7 +14,6 @@ namespace DG.Tweening
         internal bool started, completed, killed;
         internal float elapsed;   // local time, delay included
         internal float position;  // time into the tween itself, 0..duration
-        internal Sequence owner;
 
         internal abstract void Startup();
         internal abstract void Apply(float pos);
@@ -61,12 +60,12 @@ namespace DG.Tweening
             return Matches(target, obj);
         }
 
-        /// <summary>A renderer also stands for the material it hands out (its material tweens are created through renderer.material).</summary>
+        /// <summary>A renderer also stands for its material (the game tweens renderer.material and kills through the renderer).</summary>
         internal static bool Matches(object tweenTarget, object obj)
         {
             if (tweenTarget == null || obj == null) return false;
             if (ReferenceEquals(tweenTarget, obj)) return true;
-            return tweenTarget is Material m && obj is Renderer r && r != null && ReferenceEquals(r.material, m);
+            return tweenTarget is Material m && obj is Renderer r && r != null && ReferenceEquals(r.sharedMaterial, m);
         }
     }
 
@@ -102,7 +101,6 @@ namespace DG.Tweening
         internal void Add(Tween t)
         {
             DOTween.live.Remove(t);
-            t.owner = this;
             starts.Add(duration);
             items.Add(t);
             duration += t.delay + t.duration;
