@@ -8,7 +8,7 @@ public class ChocolateDragRotate : MonoBehaviour
 
     [Tooltip("Rotates around the up-vector of this transform")]
     [SerializeField]
-    private Transform dragCenter;
+    protected Transform dragCenter;
     [SerializeField] private Camera camera;
 
     [SerializeField]

@@ -56,6 +56,9 @@ namespace UnityEngine
         public static bool QuitRequested => quitRequested;
         /// <summary>A video asset of the given length (the engine imports these; scripts cannot create them).</summary>
         public static Video.VideoClip CreateVideoClip(string name, double seconds) => new Video.VideoClip { name = name, lengthField = seconds };
+        /// <summary>An animator controller (an editor asset): its default state and the transitions a trigger starts.</summary>
+        public static RuntimeAnimatorController CreateAnimatorController(string defaultState, params (string from, string trigger, string to)[] transitions) =>
+            new RuntimeAnimatorController { name = defaultState, defaultState = defaultState, transitions = transitions };
         public static void LoadFirstScene() => SceneManager.LoadScene(0);
 
         public static void Step(int frames = 1)

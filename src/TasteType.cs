@@ -1,0 +1,7 @@
+public enum TasteType
+{
+    Sweet,
+    Sour,
+    Cool,
+    Spicy
+}
