@@ -23,6 +23,7 @@ public class CandyManager
     public static void RemoveCandy(Candy candy)
     {
         candies.Remove(candy);
+        if (!candy.gameObject.activeSelf) return;
         numberOfActiveCandies--;
     }
 

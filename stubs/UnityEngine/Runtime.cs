@@ -28,7 +28,9 @@ namespace UnityEngine
             unscaledDeltaField = dt; deltaField = dt * timeScale;
             unscaledField += dt; timeField += deltaField;
         }
-        internal static void Reset() { timeField = unscaledField = deltaField = unscaledDeltaField = 0f; frames = 0; timeScale = 1f; fixedDeltaTime = 0.02f; }
+        // The frame count goes on across Reset: the game's statics outlive it, and those stamped with a frame
+        // (DPInput's touches) must not take a new frame for one already seen.
+        internal static void Reset() { timeField = unscaledField = deltaField = unscaledDeltaField = 0f; timeScale = 1f; fixedDeltaTime = 0.02f; }
     }
 
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
