@@ -239,7 +239,8 @@ namespace UnityEngine.EventSystems
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
         public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
         /// <summary>Whether the pointer (a touch's finger id, or -1 for the mouse) is over an active UI graphic that
-        /// takes raycasts under an enabled screen-space canvas, by its RectTransform's rect on the screen.</summary>
+        /// takes raycasts under an enabled screen-space canvas with an enabled GraphicRaycaster, by its
+        /// RectTransform's rect on the screen.</summary>
         public bool IsPointerOverGameObject(int pointerId)
         {
             Vector2 p;
@@ -250,6 +251,8 @@ namespace UnityEngine.EventSystems
             {
                 var canvas = g.canvas;
                 if (!g.raycastTarget || g.rectTransform == null || canvas == null || !canvas.enabled || canvas.renderMode == RenderMode.WorldSpace) continue;
+                var raycaster = canvas.GetComponent<UnityEngine.UI.GraphicRaycaster>();
+                if (raycaster == null || !raycaster.enabled) continue;
                 var corners = new Vector3[4];
                 g.rectTransform.GetWorldCorners(corners);
                 var cam = canvas.renderMode == RenderMode.ScreenSpaceCamera ? canvas.worldCamera : null;

@@ -110,7 +110,7 @@ public class TouchDragTests : TouchTest
         {
             Receiver("Cube", Vector3.zero);
             new GameObject("EventSystem", typeof(EventSystem));
-            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster));
             button = new GameObject("Button", typeof(RectTransform), typeof(Image));
             button.transform.SetParent(canvas.transform);
             button.SetActive(false);
