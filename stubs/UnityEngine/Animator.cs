@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): the Animator keeps its parameters and the state last played;
 // nothing is animated. Its controller is an editor asset, so the host builds it with
-// EngineHost.CreateAnimatorController: the default state and the transitions that a trigger starts. In the
-// frame after a trigger is set, the Animator takes a transition from its current state on that trigger and
-// consumes the trigger, as the engine does; a trigger no transition uses stays set.
+// EngineHost.CreateAnimatorController: the default state and the transitions that a trigger starts. At its
+// update after the scripts' Update, the Animator takes a transition from its current state on a set trigger
+// and consumes the trigger, as the engine does; a trigger no transition uses stays set. Clips and their
+// events are not played: the host sends an animation event's message itself.
 using System;
 using System.Collections.Generic;
 using System.Linq;
