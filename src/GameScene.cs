@@ -33,5 +33,6 @@ public abstract class GameScene : MonoBehaviour
 
     public virtual void LoadingScreenAnimatedOut()
     {
+        CandyFactoryUI.ShowWholeButton();
     }
 }

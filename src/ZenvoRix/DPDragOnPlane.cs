@@ -20,7 +20,7 @@ namespace ZenvoRix
         /// <summary>
         /// The drag-plane.
         /// </summary>
-        [DPInputSystem.EasyEditor.Inspector(group = "Basic Settings")]
+        [EasyEditor.Inspector(group = "Basic Settings")]
         public DPPlaneController planeController;
 
         /// <summary>

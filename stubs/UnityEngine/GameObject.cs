@@ -180,6 +180,7 @@ namespace UnityEngine
         public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => EngineHost.LiveObjects().FirstOrDefault(g => g.tagField == tag && g.activeInHierarchy);
         public static GameObject[] FindGameObjectsWithTag(string tag) => EngineHost.LiveObjects().Where(g => g.tagField == tag && g.activeInHierarchy).ToArray();
+        public static GameObject CreatePrimitive(PrimitiveType type) => Primitives.Create(type);
     }
 
 }

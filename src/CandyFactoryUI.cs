@@ -1,0 +1,64 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// The overlay with the home button, kept across scene loads. The button is hidden while a scene loads and
+/// shown by the scenes. A click hides it, tells the listeners and, outside the factory screen, loads the
+/// factory screen.
+/// </summary>
+public class CandyFactoryUI : MonoBehaviour
+{
+    public static event Action OnHomeButtonClicked;
+
+    private static CandyFactoryUI instance;
+
+    [SerializeField]
+    private Button homeButton;
+
+    private static CandyFactoryUI Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                GameObject overlay = new GameObject("CandyFactoryUI");
+                overlay.AddComponent<Canvas>().renderMode = RenderMode.ScreenSpaceOverlay;
+                GameObject button = new GameObject("HomeButton", typeof(RectTransform));
+                button.transform.SetParent(overlay.transform);
+                button.AddComponent<Image>();
+                instance = overlay.AddComponent<CandyFactoryUI>();
+                instance.homeButton = button.AddComponent<Button>();
+                instance.homeButton.onClick.AddListener(instance.HomeButtonClicked);
+                DontDestroyOnLoad(overlay);
+            }
+            return instance;
+        }
+    }
+
+    public static void HideButton()
+    {
+        Instance.homeButton.gameObject.SetActive(false);
+    }
+
+    public static void ShowWholeButton()
+    {
+        Instance.homeButton.gameObject.SetActive(true);
+    }
+
+    private void HomeButtonClicked()
+    {
+        HideButton();
+
+        if (OnHomeButtonClicked != null)
+        {
+            OnHomeButtonClicked();
+        }
+
+        if (!SceneManager.GetActiveScene().name.StartsWith(SceneType.factoryselect.ToString()))
+        {
+            SceneLoader.LoadScene(SceneType.factoryselect);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine (UnityEngine): immediate-mode GUI and editor gizmos. Nothing is drawn and no
+// GUI input reaches them, so GUI controls report no press.
+namespace UnityEngine
+{
+    public class GUI
+    {
+        public static bool Button(Rect position, string text) => false;
+        public static bool RepeatButton(Rect position, string text) => false;
+    }
+
+    public class Gizmos
+    {
+        public static Color color { get; set; } = Color.white;
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+    }
+}
