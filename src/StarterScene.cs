@@ -7,5 +7,6 @@ public class StarterScene : GameScene {
     {
         base.Start();
         if (DPStarter.IsPresent) DPStarter.Instance.Release();
+        SceneLoader.LoadScene(SceneType.factoryselect);
     }
 }

@@ -1,8 +1,10 @@
 // The start: plays the host's part (what Unity's player does) from the first scene of the build until the
-// startup scene is up and the starter released, printing the log.
+// startup scene is up and the starter released, and on through the loader to the factory screen, printing
+// the log.
 using System;
 using DRATEREX.Starter2;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public static class Program
 {
@@ -14,10 +16,15 @@ public static class Program
         var released = false;
         DPStarter.Instance.OnReleaseComplete += () => released = true;
 
-        var reached = EngineHost.RunUntil(() => released && GameScene.CurrentScene is StarterScene, 60f);
+        var reached = EngineHost.RunUntil(() => GameScene.CurrentScene is StarterScene, 60f);
         Console.WriteLine(reached
-            ? $"Started: {GameScene.CurrentScene.gameObject.scene.name} is up and the starter released after {Time.time:F1} s."
+            ? $"Started: {GameScene.CurrentScene.gameObject.scene.name} is up after {Time.time:F1} s."
             : "The start did not reach the startup scene.");
+        reached = reached && EngineHost.RunUntil(() => released && SceneManager.GetActiveScene().name.StartsWith(nameof(SceneType.factoryselect))
+            && !SceneLoader.IsLoading() && UnityEngine.Object.FindObjectOfType<SceneLoader>() == null, 30f);
+        Console.WriteLine(reached
+            ? $"The starter is released, and the factory screen {SceneManager.GetActiveScene().name} is up and the loader gone after {Time.time:F1} s."
+            : "The start did not reach the factory screen.");
         return reached ? 0 : 1;
     }
 }

@@ -73,7 +73,11 @@ namespace UnityEngine
                 foreach (var c in go.components)
                     if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) found.Add(c);
             }
-            return found.ToArray();
+            // As the engine does, the array is of the type asked for, so `as T[]` works on it.
+            if (!typeof(Object).IsAssignableFrom(type)) return found.ToArray();
+            var typed = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
     }
 

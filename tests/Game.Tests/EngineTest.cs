@@ -13,6 +13,8 @@ public abstract class EngineTest : IDisposable
     protected EngineTest()
     {
         EngineHost.Reset();
+        // As at a new start of the application: no scene load is under way.
+        typeof(SceneLoader).GetField("loading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         Application.logMessageReceived += (message, stack, type) => Log.Add(message);
     }
 
