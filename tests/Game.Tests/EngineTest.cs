@@ -13,8 +13,9 @@ public abstract class EngineTest : IDisposable
     protected EngineTest()
     {
         EngineHost.Reset();
-        // As at a new start of the application: no scene load is under way.
+        // As at a new start of the application: no scene load is under way, the Halloween flag not yet read.
         typeof(SceneLoader).GetField("loading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+        DPRemoteSettings.IsHalloweenEventEnabled = false;
         Application.logMessageReceived += (message, stack, type) => Log.Add(message);
     }
 

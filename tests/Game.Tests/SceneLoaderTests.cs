@@ -22,7 +22,6 @@ public class SceneLoaderTests : EngineTest
 
     public SceneLoaderTests()
     {
-        DPRemoteSettings.IsHalloweenEventEnabled = false;
         Scenes.RegisterAll();
         foreach (var scene in new[] { "chocolate", "resultscreen", "resultscreenHalloween" })
             EngineHost.AddScene(scene, () => root = new GameObject(scene).AddComponent<Root>());
