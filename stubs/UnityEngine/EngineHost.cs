@@ -42,6 +42,7 @@ namespace UnityEngine
         private static bool buildingAsset;
         private static bool inFrame;
         internal static bool quitRequested;
+        internal static bool Building => buildDepth > 0 || buildingAsset;
 
         /// <summary>Raised after each frame; stand-ins of other engine parts hook in here.</summary>
         internal static event Action<float> FrameTick;
@@ -506,6 +507,17 @@ namespace UnityEngine
                 var nl = (IList)Activator.CreateInstance(t);
                 foreach (var e in (IList)v) { CloneValueOrSkip(e, t.GetGenericArguments()[0], map, depth + 1, stub, out var ne); nl.Add(ne); }
                 result = nl; return true;
+            }
+            if (v is Events.UnityEventBase ev)
+            {
+                var copy = (Events.UnityEventBase)Activator.CreateInstance(t, true);
+                foreach (var d in ev.persistent)
+                {
+                    var target = d.Target is Object o2 && map.TryGetValue(o2, out var m2) ? m2 : d.Target;
+                    var nd = Delegate.CreateDelegate(d.GetType(), target, d.Method);
+                    copy.listeners.Add(nd); copy.persistent.Add(nd);
+                }
+                result = copy; return true;
             }
             if (stub || t.IsSerializable || t.GetCustomAttribute<SerializableAttribute>() != null)
             {

@@ -13,7 +13,11 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [NonSerialized] internal readonly List<Delegate> listeners = new List<Delegate>();
-        public void RemoveAllListeners() => listeners.Clear();
+        /// <summary>Listeners wired while a scene or prefab is built, as the editor wires them: they are
+        /// serialized, so Instantiate copies them onto the clone's objects.</summary>
+        [NonSerialized] internal readonly List<Delegate> persistent = new List<Delegate>();
+        internal void Add(Delegate call) { listeners.Add(call); if (EngineHost.Building) persistent.Add(call); }
+        public void RemoveAllListeners() => listeners.RemoveAll(l => !persistent.Contains(l));
         public int GetPersistentEventCount() => 0;
         protected void Invoke(params object[] args)
         {
@@ -24,7 +28,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call) => listeners.Add(call);
+        public void AddListener(UnityAction call) => Add(call);
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void Invoke() { foreach (var l in listeners.ToArray()) ((UnityAction)l)(); }
     }
@@ -32,7 +36,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
+        public void AddListener(UnityAction<T0> call) => Add(call);
         public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
         public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) ((UnityAction<T0>)l)(arg0); }
     }
@@ -40,7 +44,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0, T1> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0, T1> call) => listeners.Add(call);
+        public void AddListener(UnityAction<T0, T1> call) => Add(call);
         public void RemoveListener(UnityAction<T0, T1> call) => listeners.Remove(call);
         public void Invoke(T0 arg0, T1 arg1) { foreach (var l in listeners.ToArray()) ((UnityAction<T0, T1>)l)(arg0, arg1); }
     }
