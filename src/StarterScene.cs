@@ -8,5 +8,6 @@ public class StarterScene : GameScene {
         DRATEREX.Base.DPBase.Instance.LaunchUtilitiesAndModules();
         base.Start();
         if (DPStarter.IsPresent) DPStarter.Instance.Release();
+        SceneLoader.LoadScene(SceneType.factoryselect);
     }
 }

@@ -42,6 +42,7 @@ namespace UnityEngine
         private static bool buildingAsset;
         private static bool inFrame;
         internal static bool quitRequested;
+        internal static bool Building => buildDepth > 0 || buildingAsset;
 
         /// <summary>Raised after each frame; stand-ins of other engine parts hook in here.</summary>
         internal static event Action<float> FrameTick;
@@ -56,6 +57,9 @@ namespace UnityEngine
         public static bool QuitRequested => quitRequested;
         /// <summary>A video asset of the given length (the engine imports these; scripts cannot create them).</summary>
         public static Video.VideoClip CreateVideoClip(string name, double seconds) => new Video.VideoClip { name = name, lengthField = seconds };
+        /// <summary>An animator controller (an editor asset): its default state and the transitions a trigger starts.</summary>
+        public static RuntimeAnimatorController CreateAnimatorController(string defaultState, params (string from, string trigger, string to)[] transitions) =>
+            new RuntimeAnimatorController { name = defaultState, defaultState = defaultState, transitions = transitions };
         public static void LoadFirstScene() => SceneManager.LoadScene(0);
 
         public static void Step(int frames = 1)
@@ -503,6 +507,17 @@ namespace UnityEngine
                 var nl = (IList)Activator.CreateInstance(t);
                 foreach (var e in (IList)v) { CloneValueOrSkip(e, t.GetGenericArguments()[0], map, depth + 1, stub, out var ne); nl.Add(ne); }
                 result = nl; return true;
+            }
+            if (v is Events.UnityEventBase ev)
+            {
+                var copy = (Events.UnityEventBase)Activator.CreateInstance(t, true);
+                foreach (var d in ev.persistent)
+                {
+                    var target = d.Target is Object o2 && map.TryGetValue(o2, out var m2) ? m2 : d.Target;
+                    var nd = Delegate.CreateDelegate(d.GetType(), target, d.Method);
+                    copy.listeners.Add(nd); copy.persistent.Add(nd);
+                }
+                result = copy; return true;
             }
             if (stub || t.IsSerializable || t.GetCustomAttribute<SerializableAttribute>() != null)
             {

@@ -28,7 +28,9 @@ namespace UnityEngine
             unscaledDeltaField = dt; deltaField = dt * timeScale;
             unscaledField += dt; timeField += deltaField;
         }
-        internal static void Reset() { timeField = unscaledField = deltaField = unscaledDeltaField = 0f; frames = 0; timeScale = 1f; fixedDeltaTime = 0.02f; }
+        // The frame count goes on across Reset: the game's statics outlive it, and those stamped with a frame
+        // (DPInput's touches) must not take a new frame for one already seen.
+        internal static void Reset() { timeField = unscaledField = deltaField = unscaledDeltaField = 0f; timeScale = 1f; fixedDeltaTime = 0.02f; }
     }
 
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
@@ -308,6 +310,7 @@ namespace UnityEngine
         public RequireComponent(Type t, Type t1, Type t2) { m_Type0 = t; m_Type1 = t1; m_Type2 = t2; }
     }
     [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class SelectionBaseAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
