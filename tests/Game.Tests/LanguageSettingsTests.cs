@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using DRATEREX.Base.GameSettings;
 using DRATEREX.Base.GameSettings.Core;
 using DRATEREX.Base.Language;
@@ -13,7 +12,7 @@ public class CrossPromotionLabel : DPBaseLanguageTextSnippet
     protected override string GetModuleKey() => "DPCrosspromotion";
 }
 
-public class LanguageSettingsTests : EngineTest
+public class LanguageSettingsTests : BaseTest
 {
     private const string Module = "DPCrosspromotion";
 
@@ -21,13 +20,13 @@ public class LanguageSettingsTests : EngineTest
     private static void StartGame(SystemLanguage systemLanguage = SystemLanguage.English)
     {
         Application.systemLanguage = systemLanguage;
-        typeof(DPBaseLanguageManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(DPGameSettings).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        SetStatic(typeof(DPBaseLanguageManager), "instance", null);
+        SetStatic(typeof(DPGameSettings), "instance", null);
         DPGameSettings.UIModulePanelList = new List<string>();
         DPGameSettingsController.OnSettingsDataChanged = null;
         DPGameSettingsController.OnSettingsDataChangedWithType = null;
         DPGameSettingsController.OnSettingsGameResetProgress = null;
-        typeof(DPGameSettingsController).GetField("customToggleDefaultState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        SetStatic(typeof(DPGameSettingsController), "customToggleDefaultState", false);
     }
 
     private static Text Label(string text, bool autoLocalize = true)
