@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using DRATEREX.Base;
+using DRATEREX.Base.EventAggregator;
 using DRATEREX.Base.TestMode;
 using DRATEREX.Base.TestMode.Services;
 using UnityEngine;
@@ -6,39 +8,49 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-public class TestModeTests : EngineTest
+public class TestModeTests : BaseTest
 {
     private readonly List<bool> toggled = new List<bool>();
+    private readonly List<bool> published = new List<bool>();
 
+    /// <summary>The base starts test mode, as at the game's start.</summary>
     private DPBaseTestModeControls StartTestMode()
     {
         Scenes.RegisterAll();
         DPBaseTestMode.Instance.OnTestModeToggled += toggled.Add;
-        DPBaseTestMode.Instance.Initialize();
+        DPBaseEventAggregator.GetEvent<OnTestModeToggledEvent>().Subscribe(published.Add);
+        Assert.NotNull(DPBase.Instance);
         return DPBaseTestMode.Instance.GetComponentInChildren<DPBaseTestModeControls>(true);
     }
 
     private static Text ConsoleText => DPMobileDebugConsole.instance.GetComponentInChildren<Text>();
 
     [Fact]
-    public void TestMode_WithTheSavedFlagOn_ItsButtonTogglesTestMode_AndSavesIt()
+    public void TestMode_WithTheSavedFlagOn_ItsButtonTogglesTestMode_SavesIt_AndSwitchesTheConsoleAndTheLogger()
     {
         DPBaseTestModePrefs.SetIsEnabled(true);
         var controls = StartTestMode();
         var label = controls.GetComponentInChildren<Text>();
         Assert.True(controls.gameObject.activeInHierarchy);
         Assert.Equal("Test Mode Enabled", label.text);
-        Assert.True(DPBaseTestMode.Instance.IsEnabled);
+        Assert.True(DPLogger.IsEnabled);
+        Assert.Contains("Test mode is enabled.", ConsoleText.text);
 
         controls.RaiseOnClickTestModeButton();
+        EngineHost.Step();
         Assert.Equal("Test Mode Disabled", label.text);
         Assert.Equal(Color.red, controls.GetComponentInChildren<Image>().color);
         Assert.False(DPBaseTestModePrefs.GetIsEnabled());
         Assert.False(DPBaseTestMode.Instance.IsEnabled);
+        Assert.False(DPMobileDebugConsoleController.IsDebugEnabled);
+        Assert.False(DPLogger.IsEnabled);
 
         controls.RaiseOnClickTestModeButton();
         Assert.True(DPBaseTestModePrefs.GetIsEnabled());
+        Assert.True(DPMobileDebugConsoleController.IsDebugEnabled);
+        Assert.True(DPLogger.IsEnabled);
         Assert.Equal(new[] { true, false, true }, toggled);
+        Assert.Equal(toggled, published);
     }
 
     [Fact]
@@ -49,8 +61,8 @@ public class TestModeTests : EngineTest
 
         Assert.False(controls.gameObject.activeSelf);
         Assert.False(DPBaseTestMode.Instance.IsEnabled);
-        Assert.Equal(new[] { false }, toggled);
-        Assert.True(Logged("Permission request"));
+        Assert.False(DPMobileDebugConsoleController.IsDebugEnabled);
+        Assert.Equal(new[] { false }, published);
     }
 
     [Fact]
