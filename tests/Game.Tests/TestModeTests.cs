@@ -36,7 +36,8 @@ public class TestModeTests : BaseTest
         Assert.True(DPLogger.IsEnabled);
         Assert.Contains("Test mode is enabled.", ConsoleText.text);
 
-        controls.RaiseOnClickTestModeButton();
+        var button = controls.GetComponentInChildren<DPBaseTestModeButton>();
+        button.OnPointerClick(new PointerEventData(EventSystem.current));
         EngineHost.Step();
         Assert.Equal("Test Mode Disabled", label.text);
         Assert.Equal(Color.red, controls.GetComponentInChildren<Image>().color);
@@ -45,7 +46,7 @@ public class TestModeTests : BaseTest
         Assert.False(DPMobileDebugConsoleController.IsDebugEnabled);
         Assert.False(DPLogger.IsEnabled);
 
-        controls.RaiseOnClickTestModeButton();
+        button.OnPointerClick(new PointerEventData(EventSystem.current));
         Assert.True(DPBaseTestModePrefs.GetIsEnabled());
         Assert.True(DPMobileDebugConsoleController.IsDebugEnabled);
         Assert.True(DPLogger.IsEnabled);
