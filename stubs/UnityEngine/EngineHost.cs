@@ -207,7 +207,7 @@ namespace UnityEngine
             if (mb.onEnableCalled) { mb.onEnableCalled = false; CallMessage(mb, "OnDisable", null, false); }
         }
 
-        internal static void QueueDestroy(Object obj) { if (!destroyQueue.Contains(obj)) { obj.destroyPending = true; destroyQueue.Add(obj); } }
+        internal static void QueueDestroy(Object obj) { if (!destroyQueue.Contains(obj)) destroyQueue.Add(obj); }
 
         internal static void DestroyNow(Object obj)
         {

@@ -16,12 +16,10 @@ namespace UnityEngine
         private readonly int instanceId = nextId++;
         private string objectName = "";
         internal bool destroyed;
-        internal bool destroyPending;
 
         public string name { get => objectName; set => objectName = value ?? ""; }
         public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => instanceId;
-        internal bool Alive => !destroyed;
 
         public static bool operator ==(Object a, Object b)
         {
