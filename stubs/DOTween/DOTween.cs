@@ -14,7 +14,7 @@ namespace DG.Tweening
     public enum PathMode { Ignore, Full3D }
     public enum RotateMode { Fast, FastBeyond360 }
 
-    public static class DOTween
+    public static partial class DOTween
     {
         /// <summary>Top-level tweens and sequences that are alive (tweens nested in a sequence are driven by it).</summary>
         internal static readonly List<Tween> live = new List<Tween>();

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public static class ShortcutExtensions
+    public static partial class ShortcutExtensions
     {
         #region Component
         /// <summary>Kills the live tweens on this target (completing them first if asked); returns how many.</summary>

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public abstract class Tween
+    public abstract partial class Tween
     {
         internal object target;
         internal float delay, duration;
@@ -69,7 +69,7 @@ namespace DG.Tweening
         }
     }
 
-    public class Tweener : Tween
+    public partial class Tweener : Tween
     {
         internal Action startup;
         internal Action<float> setter;   // receives the eased factor
@@ -91,7 +91,7 @@ namespace DG.Tweening
         }
     }
 
-    public sealed class Sequence : Tween
+    public sealed partial class Sequence : Tween
     {
         internal readonly List<Tween> items = new List<Tween>();
         internal readonly List<float> starts = new List<float>();
@@ -125,7 +125,7 @@ namespace DG.Tweening
         }
     }
 
-    internal static class Easing
+    internal static partial class Easing
     {
         internal static float Evaluate(Ease ease, float t)
         {
@@ -147,7 +147,7 @@ namespace DG.Tweening
     }
 
     /// <summary>A path through points, walked at constant speed (by arc length).</summary>
-    internal sealed class TweenPath
+    internal sealed partial class TweenPath
     {
         private readonly Vector3[] points;
         private readonly bool curved;

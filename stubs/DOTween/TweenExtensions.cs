@@ -1,7 +1,7 @@
 // Stand-in replacement for DOTween (DG.Tweening): settings, callbacks and controls on tweens and sequences.
 namespace DG.Tweening
 {
-    public static class TweenSettingsExtensions
+    public static partial class TweenSettingsExtensions
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
@@ -56,7 +56,7 @@ namespace DG.Tweening
         }
     }
 
-    public static class TweenExtensions
+    public static partial class TweenExtensions
     {
         /// <summary>Tweens play from creation on.</summary>
         public static T Play<T>(this T t) where T : Tween

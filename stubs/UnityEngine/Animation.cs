@@ -12,7 +12,7 @@ namespace UnityEngine
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
     public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
-    public sealed class AnimationEvent
+    public sealed partial class AnimationEvent
     {
         public float time { get; set; }
         public string functionName { get; set; } = "";
@@ -22,7 +22,7 @@ namespace UnityEngine
         public Object objectReferenceParameter { get; set; }
     }
 
-    public sealed class AnimationClip : Object
+    public sealed partial class AnimationClip : Object
     {
         private readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
         public float length { get; set; }
@@ -33,7 +33,7 @@ namespace UnityEngine
         public void AddEvent(AnimationEvent e) => eventList.Add(e);
     }
 
-    public sealed class AnimationState
+    public sealed partial class AnimationState
     {
         internal Animation owner;
         internal float lastEventTime = -1f;
@@ -49,7 +49,7 @@ namespace UnityEngine
         public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
     }
 
-    public sealed class Animation : Behaviour, IEnumerable
+    public sealed partial class Animation : Behaviour, IEnumerable
     {
         [NonSerialized] private List<AnimationState> states;
         private AnimationClip clipField;
@@ -163,13 +163,13 @@ namespace UnityEngine
 
     /// <summary>An editor asset; the host builds it with EngineHost.CreateAnimatorController: the default state
     /// and the transitions that a trigger starts.</summary>
-    public class RuntimeAnimatorController : Object
+    public partial class RuntimeAnimatorController : Object
     {
         internal string defaultState;
         internal (string from, string trigger, string to)[] transitions = new (string, string, string)[0];
     }
 
-    public struct AnimatorStateInfo
+    public partial struct AnimatorStateInfo
     {
         internal string stateName;
         internal float time;
@@ -183,7 +183,7 @@ namespace UnityEngine
     /// <summary>The Animator keeps its parameters and the state last played. At its update after the scripts'
     /// Update it takes a transition of its controller from the current state on a set trigger and consumes the
     /// trigger; clips and their events are not played (the host sends an animation event's message itself).</summary>
-    public class Animator : Behaviour
+    public partial class Animator : Behaviour
     {
         [NonSerialized] private Dictionary<string, object> parameters = new Dictionary<string, object>();
         [NonSerialized] private string stateName;

@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-    public class AudioClip : Object
+    public partial class AudioClip : Object
     {
         private float lengthField;
         public float length => lengthField;
@@ -18,7 +18,7 @@ namespace UnityEngine
 
     public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
 
-    public class AudioSource : Behaviour
+    public partial class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
@@ -81,11 +81,11 @@ namespace UnityEngine
         internal override void OnOwnerDeactivated() => Stop();
     }
 
-    public class AudioListener : Behaviour
+    public partial class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
         public static bool pause { get; set; }
     }
 
-    public class AudioReverbZone : Behaviour { }
+    public partial class AudioReverbZone : Behaviour { }
 }

@@ -11,11 +11,11 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public static class EngineHost
+    public static partial class EngineHost
     {
         public const float FrameTime = 1f / 30f;
 
-        internal sealed class SceneData
+        internal sealed partial class SceneData
         {
             public string name;
             public int buildIndex;

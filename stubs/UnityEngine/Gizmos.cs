@@ -2,7 +2,7 @@
 // keep their colour and matrix and draw nothing; the frame loop never calls OnDrawGizmos.
 namespace UnityEngine
 {
-    public static class Gizmos
+    public static partial class Gizmos
     {
         public static Color color { get; set; } = Color.white;
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;

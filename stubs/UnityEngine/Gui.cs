@@ -2,7 +2,7 @@
 // GUI input reaches them, so GUI controls report no press.
 namespace UnityEngine
 {
-    public class GUI
+    public partial class GUI
     {
         public static bool Button(Rect position, string text) => false;
         public static bool RepeatButton(Rect position, string text) => false;

@@ -8,7 +8,7 @@ namespace UnityEngine
     public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
     public enum TouchType { Direct = 0, Indirect = 1, Stylus = 2 }
 
-    public struct Touch
+    public partial struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
@@ -32,7 +32,7 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1 = 324, Mouse2 = 325, Menu = 319
     }
 
-    public static class Input
+    public static partial class Input
     {
         internal static List<Touch> pendingTouches = new List<Touch>();
         internal static Vector3 pendingMousePosition;

@@ -4,7 +4,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public static class JsonUtility
+    public static partial class JsonUtility
     {
         private static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
 

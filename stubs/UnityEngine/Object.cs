@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52, HideAndDontSave = 61 }
 
-    public class Object
+    public partial class Object
     {
         private static int nextId = 1;
         private readonly int instanceId = nextId++;
@@ -79,7 +79,7 @@ namespace UnityEngine
         }
     }
 
-    public class Component : Object
+    public partial class Component : Object
     {
         internal GameObject owner;
         public GameObject gameObject => owner;
@@ -116,7 +116,7 @@ namespace UnityEngine
 
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
-    public class Behaviour : Component
+    public partial class Behaviour : Component
     {
         private bool isEnabled = true;
         public bool enabled
@@ -133,7 +133,7 @@ namespace UnityEngine
         internal virtual void OnEnabledChanged(bool value) { }
     }
 
-    public class ScriptableObject : Object
+    public partial class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
         public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type);

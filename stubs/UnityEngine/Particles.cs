@@ -2,7 +2,7 @@
 // ParticleSystem keeps its values, whether it plays and how many particles were emitted.
 namespace UnityEngine
 {
-    public class ParticleSystem : Component
+    public partial class ParticleSystem : Component
     {
         private bool playing;
         public bool playOnAwake { get; set; } = true;

@@ -12,7 +12,7 @@ namespace UnityEngine
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
     public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
 
-    public struct LayerMask
+    public partial struct LayerMask
     {
         private int m_Mask;
         public int value { get => m_Mask; set => m_Mask = value; }
@@ -20,7 +20,7 @@ namespace UnityEngine
         public static implicit operator LayerMask(int mask) => new LayerMask { m_Mask = mask };
     }
 
-    public struct RaycastHit
+    public partial struct RaycastHit
     {
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
@@ -31,7 +31,7 @@ namespace UnityEngine
         public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
-    public class Rigidbody : Component
+    public partial class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
@@ -44,7 +44,7 @@ namespace UnityEngine
         }
     }
 
-    public class Collider : Component
+    public partial class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
@@ -84,7 +84,7 @@ namespace UnityEngine
         }
     }
 
-    public class BoxCollider : Collider
+    public partial class BoxCollider : Collider
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
@@ -108,7 +108,7 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
+    public partial class SphereCollider : Collider
     {
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
@@ -134,7 +134,7 @@ namespace UnityEngine
         }
     }
 
-    public class CapsuleCollider : Collider
+    public partial class CapsuleCollider : Collider
     {
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
@@ -146,7 +146,7 @@ namespace UnityEngine
         }
     }
 
-    public class MeshCollider : Collider
+    public partial class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
         public bool convex { get; set; }
@@ -185,7 +185,7 @@ namespace UnityEngine
         }
     }
 
-    public static class Physics
+    public static partial class Physics
     {
         public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;

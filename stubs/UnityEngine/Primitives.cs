@@ -4,7 +4,7 @@ namespace UnityEngine
 {
     public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
 
-    internal static class Primitives
+    internal static partial class Primitives
     {
         internal static GameObject Create(PrimitiveType type)
         {

@@ -9,7 +9,7 @@ namespace UnityEngine
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
     public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
 
-    public class Camera : Behaviour
+    public partial class Camera : Behaviour
     {
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
@@ -69,7 +69,7 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 p) => ViewportPointToRay(ScreenToViewportPoint(p));
     }
 
-    public class Shader : Object
+    public partial class Shader : Object
     {
         private static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
         public static Shader Find(string name) => new Shader { name = name };
@@ -78,7 +78,7 @@ namespace UnityEngine
         public int renderQueue { get; set; } = 2000;
     }
 
-    public class Material : Object
+    public partial class Material : Object
     {
         private Dictionary<string, object> props = new Dictionary<string, object>();
         private HashSet<string> keywords = new HashSet<string>();
@@ -126,7 +126,7 @@ namespace UnityEngine
     public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2 }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, DXT1 = 10, DXT5 = 12 }
 
-    public class Texture : Object
+    public partial class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
@@ -135,7 +135,7 @@ namespace UnityEngine
         public int anisoLevel { get; set; } = 1;
     }
 
-    public class Texture2D : Texture
+    public partial class Texture2D : Texture
     {
         private Color[] pixels;
         public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
@@ -175,7 +175,7 @@ namespace UnityEngine
         public byte[] EncodeToPNG() => encoded;
     }
 
-    public class RenderTexture : Texture
+    public partial class RenderTexture : Texture
     {
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
         public static RenderTexture active { get; set; }
@@ -184,7 +184,7 @@ namespace UnityEngine
 
     public enum SpriteMeshType { FullRect = 0, Tight = 1 }
 
-    public class Sprite : Object
+    public partial class Sprite : Object
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
@@ -197,7 +197,7 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot, pixelsPerUnit);
     }
 
-    public class Mesh : Object
+    public partial class Mesh : Object
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
@@ -229,7 +229,7 @@ namespace UnityEngine
         public int[] GetTriangles(int submesh) => triangles;
     }
 
-    public class MeshFilter : Component
+    public partial class MeshFilter : Component
     {
         public Mesh mesh { get => meshField ??= sharedMesh != null ? Object.Instantiate(sharedMesh) : new Mesh(); set => meshField = value; }
         private Mesh meshField;
@@ -242,7 +242,7 @@ namespace UnityEngine
         public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
     }
 
-    public class Renderer : Component
+    public partial class Renderer : Component
     {
         private bool enabledField = true;
         private Material[] sharedMaterialsField = new Material[0];
@@ -268,7 +268,7 @@ namespace UnityEngine
         }
     }
 
-    public class MeshRenderer : Renderer
+    public partial class MeshRenderer : Renderer
     {
         public override Bounds bounds
         {
@@ -283,9 +283,9 @@ namespace UnityEngine
             }
         }
     }
-    public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
+    public partial class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
 
-    public class SpriteRenderer : Renderer
+    public partial class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
@@ -294,7 +294,7 @@ namespace UnityEngine
         public Vector2 size { get; set; } = Vector2.one;
     }
 
-    public class LineRenderer : Renderer
+    public partial class LineRenderer : Renderer
     {
         private Vector3[] points = new Vector3[0];
         public int positionCount { get => points.Length; set => Array.Resize(ref points, value); }
@@ -310,7 +310,7 @@ namespace UnityEngine
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
     }
 
-    public class TrailRenderer : Renderer
+    public partial class TrailRenderer : Renderer
     {
         public float time { get; set; } = 5f;
         public float startWidth { get; set; } = 1f;
@@ -319,7 +319,7 @@ namespace UnityEngine
         public void Clear() { }
     }
 
-    public class Light : Behaviour
+    public partial class Light : Behaviour
     {
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
@@ -328,7 +328,7 @@ namespace UnityEngine
 
     /// <summary>The device's Java side is not rebuilt: a class keeps static fields that the host may set
     /// (SetStatic); the device reports a current Android version unless set otherwise.</summary>
-    public class AndroidJavaObject : IDisposable
+    public partial class AndroidJavaObject : IDisposable
     {
         private readonly string className;
         internal static readonly Dictionary<string, Dictionary<string, object>> statics = new Dictionary<string, Dictionary<string, object>>();
@@ -344,7 +344,7 @@ namespace UnityEngine
         public void Dispose() { }
     }
 
-    public class AndroidJavaClass : AndroidJavaObject
+    public partial class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) : base(className) { }
     }

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public static class Time
+    public static partial class Time
     {
         private static float timeField, unscaledField, deltaField, unscaledDeltaField;
         private static int frames;
@@ -35,9 +35,9 @@ namespace UnityEngine
 
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
 
-    public struct Resolution { public int width, height, refreshRate; }
+    public partial struct Resolution { public int width, height, refreshRate; }
 
-    public static class Screen
+    public static partial class Screen
     {
         public static int width { get; set; } = 1024;
         public static int height { get; set; } = 768;
@@ -54,14 +54,14 @@ namespace UnityEngine
         internal static void Reset() { width = 1024; height = 768; orientation = ScreenOrientation.LandscapeLeft; }
     }
 
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+    public static partial class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, WSAPlayerX86 = 18, tvOS = 31 }
     public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
-    public static class Application
+    public static partial class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
@@ -123,7 +123,7 @@ namespace UnityEngine
         }
     }
 
-    public static class PlayerPrefs
+    public static partial class PlayerPrefs
     {
         private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public static void SetInt(string key, int value) => values[key] = value;
@@ -160,7 +160,7 @@ namespace UnityEngine
         void LogException(Exception exception, Object context);
     }
 
-    internal sealed class ConsoleLogHandler : ILogHandler
+    internal sealed partial class ConsoleLogHandler : ILogHandler
     {
         public void LogFormat(LogType logType, Object context, string format, params object[] args)
         {
@@ -175,7 +175,7 @@ namespace UnityEngine
         }
     }
 
-    public class Logger : ILogger
+    public partial class Logger : ILogger
     {
         public Logger(ILogHandler logHandler) { this.logHandler = logHandler; }
         public ILogHandler logHandler { get; set; }
@@ -200,7 +200,7 @@ namespace UnityEngine
         public void LogException(Exception exception, Object context) { if (logEnabled) logHandler.LogException(exception, context); }
     }
 
-    public static class Debug
+    public static partial class Debug
     {
         private static readonly Logger defaultLogger = new Logger(new ConsoleLogHandler());
         public static ILogger unityLogger => defaultLogger;
@@ -229,7 +229,7 @@ namespace UnityEngine
         public static void Break() { }
     }
 
-    public static class RemoteSettings
+    public static partial class RemoteSettings
     {
         public delegate void UpdatedEventHandler();
         public static event UpdatedEventHandler Updated;
@@ -247,7 +247,7 @@ namespace UnityEngine
         internal static void Reset() { values.Clear(); Updated = null; }
     }
 
-    public class TextAsset : Object
+    public partial class TextAsset : Object
     {
         private readonly string textField;
         private readonly byte[] bytesField;
@@ -259,7 +259,7 @@ namespace UnityEngine
         public override string ToString() => textField;
     }
 
-    public static class Resources
+    public static partial class Resources
     {
         private static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
@@ -295,14 +295,14 @@ namespace UnityEngine
     public interface ISerializationCallbackReceiver { void OnBeforeSerialize(); void OnAfterDeserialize(); }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class PropertyAttribute : Attribute { }
-    public sealed class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-    public sealed class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
-    public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-    public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
+    public sealed partial class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+    public sealed partial class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+    public sealed partial class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    public sealed partial class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+    public sealed partial class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
+    public sealed partial class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
+    public sealed partial class RequireComponent : Attribute
     {
         public Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type t) { m_Type0 = t; }

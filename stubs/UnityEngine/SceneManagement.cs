@@ -8,7 +8,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single = 0, Additive = 1 }
 
-    public struct Scene
+    public partial struct Scene
     {
         internal readonly EngineHost.SceneData data;
         internal Scene(EngineHost.SceneData data) { this.data = data; }
@@ -27,7 +27,7 @@ namespace UnityEngine.SceneManagement
         public override int GetHashCode() => data?.GetHashCode() ?? 0;
     }
 
-    public static class SceneManager
+    public static partial class SceneManager
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;

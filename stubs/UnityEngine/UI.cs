@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 
-    public class Canvas : Behaviour
+    public partial class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
@@ -23,7 +23,7 @@ namespace UnityEngine
         public static void ForceUpdateCanvases() { }
     }
 
-    public class CanvasGroup : Component
+    public partial class CanvasGroup : Component
     {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
@@ -31,7 +31,7 @@ namespace UnityEngine
         public bool ignoreParentGroups { get; set; }
     }
 
-    public class CanvasRenderer : Component
+    public partial class CanvasRenderer : Component
     {
         private float alpha = 1f;
         private Color color = Color.white;
@@ -45,7 +45,7 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    public abstract class Graphic : UIBehaviour
+    public abstract partial class Graphic : UIBehaviour
     {
         private Color colorField = Color.white;
         public virtual Color color { get => colorField; set => colorField = value; }
@@ -81,12 +81,12 @@ namespace UnityEngine.UI
         public virtual void SetNativeSize() { }
     }
 
-    public abstract class MaskableGraphic : Graphic
+    public abstract partial class MaskableGraphic : Graphic
     {
         public bool maskable { get; set; } = true;
     }
 
-    public class Image : MaskableGraphic
+    public partial class Image : MaskableGraphic
     {
         public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
         public enum FillMethod { Horizontal = 0, Vertical = 1, Radial90 = 2, Radial180 = 3, Radial360 = 4 }
@@ -102,13 +102,13 @@ namespace UnityEngine.UI
         public Texture mainTexture => sprite?.texture;
     }
 
-    public class RawImage : MaskableGraphic
+    public partial class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
         public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
     }
 
-    public class Text : MaskableGraphic
+    public partial class Text : MaskableGraphic
     {
         public string text { get; set; } = "";
         public Font font { get; set; }
@@ -122,7 +122,7 @@ namespace UnityEngine.UI
         public float preferredHeight => fontSize * 1.2f;
     }
 
-    public class Selectable : UIBehaviour
+    public partial class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
         public Graphic targetGraphic { get; set; }
@@ -130,7 +130,7 @@ namespace UnityEngine.UI
         public virtual void Select() { }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public partial class Button : Selectable, IPointerClickHandler
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         private ButtonClickedEvent onClickField = new ButtonClickedEvent();
@@ -138,7 +138,7 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && interactable) onClickField.Invoke(); }
     }
 
-    public class Toggle : Selectable
+    public partial class Toggle : Selectable
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         private bool isOnField;
@@ -146,7 +146,7 @@ namespace UnityEngine.UI
         public bool isOn { get => isOnField; set { if (isOnField == value) return; isOnField = value; onValueChanged.Invoke(value); } }
     }
 
-    public class Slider : Selectable
+    public partial class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         private float valueField;
@@ -157,7 +157,7 @@ namespace UnityEngine.UI
         public float normalizedValue { get => Mathf.InverseLerp(minValue, maxValue, valueField); set => this.value = Mathf.Lerp(minValue, maxValue, value); }
     }
 
-    public class CanvasScaler : UIBehaviour
+    public partial class CanvasScaler : UIBehaviour
     {
         public enum ScaleMode { ConstantPixelSize = 0, ScaleWithScreenSize = 1, ConstantPhysicalSize = 2 }
         public ScaleMode uiScaleMode { get; set; }
@@ -166,21 +166,21 @@ namespace UnityEngine.UI
         public float scaleFactor { get; set; } = 1f;
     }
 
-    public class GraphicRaycaster : UIBehaviour { }
-    public class Mask : UIBehaviour { public bool showMaskGraphic { get; set; } = true; }
-    public class RectMask2D : UIBehaviour { }
+    public partial class GraphicRaycaster : UIBehaviour { }
+    public partial class Mask : UIBehaviour { public bool showMaskGraphic { get; set; } = true; }
+    public partial class RectMask2D : UIBehaviour { }
 }
 
 namespace UnityEngine
 {
     public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
     public enum TextAnchor { UpperLeft = 0, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public class Font : Object { }
+    public partial class Font : Object { }
 }
 
 namespace UnityEngine.EventSystems
 {
-    public class UIBehaviour : MonoBehaviour
+    public partial class UIBehaviour : MonoBehaviour
     {
         public virtual bool IsActive() => isActiveAndEnabled;
     }
@@ -195,7 +195,7 @@ namespace UnityEngine.EventSystems
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
-    public class BaseEventData
+    public partial class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { currentInputModule = eventSystem?.currentInputModule; }
         public BaseInputModule currentInputModule { get; }
@@ -204,7 +204,7 @@ namespace UnityEngine.EventSystems
         public void Use() => used = true;
     }
 
-    public class PointerEventData : BaseEventData
+    public partial class PointerEventData : BaseEventData
     {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
@@ -223,10 +223,10 @@ namespace UnityEngine.EventSystems
         public Camera enterEventCamera { get; set; }
     }
 
-    public abstract class BaseInputModule : UIBehaviour { }
-    public class StandaloneInputModule : BaseInputModule { }
+    public abstract partial class BaseInputModule : UIBehaviour { }
+    public partial class StandaloneInputModule : BaseInputModule { }
 
-    public class EventSystem : UIBehaviour
+    public partial class EventSystem : UIBehaviour
     {
         private static readonly List<EventSystem> systems = new List<EventSystem>();
         public static EventSystem current { get; set; }

@@ -9,13 +9,13 @@ namespace UnityEngine.Video
     public enum VideoRenderMode { CameraFarPlane = 0, CameraNearPlane = 1, RenderTexture = 2, MaterialOverride = 3, APIOnly = 4 }
     public enum VideoAudioOutputMode { None = 0, AudioSource = 1, Direct = 2 }
 
-    public class VideoClip : Object
+    public partial class VideoClip : Object
     {
         internal double lengthField;
         public double length => lengthField;
     }
 
-    public class VideoPlayer : Behaviour
+    public partial class VideoPlayer : Behaviour
     {
         public delegate void EventHandler(VideoPlayer source);
         public delegate void ErrorEventHandler(VideoPlayer source, string message);

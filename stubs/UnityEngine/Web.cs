@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public partial class WWW : CustomYieldInstruction, IDisposable
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         private static readonly List<WWW> inFlight = new List<WWW>();
