@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.UI and the canvas types): UI components keep their values; a
-// cross-fade really runs over time; Button.onClick is invoked by the host as the event system would on a tap.
+// cross-fade really runs over time; a Button invokes onClick on the click the event system sends it (EventSystem.Pointer.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -238,30 +238,15 @@ namespace UnityEngine.EventSystems
         public bool alreadySelecting => false;
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
         public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
-        /// <summary>Whether the pointer (a touch's finger id, or -1 for the mouse) is over an active UI graphic that
-        /// takes raycasts under an enabled screen-space canvas with an enabled GraphicRaycaster, by its
-        /// RectTransform's rect on the screen.</summary>
+        /// <summary>Whether the pointer (a touch's finger id, or -1 for the mouse) is over a UI graphic that takes
+        /// raycasts (RaycastGraphics).</summary>
         public bool IsPointerOverGameObject(int pointerId)
         {
             Vector2 p;
             if (pointerId < 0) p = Input.mousePosition;
             else if (Input.touches.Any(t => t.fingerId == pointerId)) p = Input.touches.First(t => t.fingerId == pointerId).position;
             else return false;
-            foreach (var g in FindObjectsOfType<UnityEngine.UI.Graphic>())
-            {
-                var canvas = g.canvas;
-                if (!g.raycastTarget || g.rectTransform == null || canvas == null || !canvas.enabled || canvas.renderMode == RenderMode.WorldSpace) continue;
-                var raycaster = canvas.GetComponent<UnityEngine.UI.GraphicRaycaster>();
-                if (raycaster == null || !raycaster.enabled) continue;
-                var corners = new Vector3[4];
-                g.rectTransform.GetWorldCorners(corners);
-                var cam = canvas.renderMode == RenderMode.ScreenSpaceCamera ? canvas.worldCamera : null;
-                var root = g.GetComponentsInParent<Canvas>().Last().transform.position;
-                Vector2 ToScreen(Vector3 c) => cam != null ? (Vector2)cam.WorldToScreenPoint(c) : new Vector2(c.x - root.x + Screen.width / 2f, c.y - root.y + Screen.height / 2f);
-                Vector2 a = ToScreen(corners[0]), b = ToScreen(corners[2]);
-                if (p.x >= Mathf.Min(a.x, b.x) && p.x <= Mathf.Max(a.x, b.x) && p.y >= Mathf.Min(a.y, b.y) && p.y <= Mathf.Max(a.y, b.y)) return true;
-            }
-            return false;
+            return RaycastGraphics(p).Count > 0;
         }
 
         protected virtual void OnEnable() { systems.Add(this); if (current == null) current = this; }
