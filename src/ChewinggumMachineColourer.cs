@@ -33,7 +33,7 @@ public class ChewinggumMachineColourer : ChewinggumMachine
     {
         base.OnTouchButton(rayHit);
 
-        if (state == State.idle)
+        if (state == State.sleeping)
         {
             counter++;
             if (counter >= colours.Length)

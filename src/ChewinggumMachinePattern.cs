@@ -111,7 +111,7 @@ public class ChewinggumMachinePattern : ChewinggumMachine
     {
         base.OnTouchButton(rayHit);
 
-        if (state == State.idle)
+        if (state == State.sleeping)
         {
             SwapPatterns();
             SpawnParticles();

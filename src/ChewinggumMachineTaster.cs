@@ -53,7 +53,7 @@ public class ChewinggumMachineTaster : ChewinggumMachine
 	public override void OnTouchButton(DPRaycastHit touch)
 	{
 		base.OnTouchButton(touch);
-		if(state == State.Waiting)
+		if(state == State.sleeping)
 		{
 			UpdateTastes();
 		}
