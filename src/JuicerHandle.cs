@@ -1,4 +1,5 @@
 using UnityEngine;
+using ZenvoRix;
 
 public class JuicerHandle : MonoBehaviour {
     public delegate void DragRotateHandler();
@@ -6,22 +7,22 @@ public class JuicerHandle : MonoBehaviour {
     public event DragRotateHandler OnDragRotate; //드래그 할 때.
     public event DragRotateHandler OnDragRotateStop; //드래그 멈출 때.
 
-    DragRotate dragRotate;
+    DPDragRotate dragRotate;
 
     void Start() {
-        dragRotate = GetComponent<DragRotate>();
+        dragRotate = GetComponent<DPDragRotate>();
         if(dragRotate != null) {
-            dragRotate.OnDragMove += HandleOnDragMove;
-            dragRotate.OnDragStopMove += HandleOnDragStopMove;
+            dragRotate.OnDrag += HandleOnDragMove;
+            dragRotate.OnDragStop += HandleOnDragStopMove;
         }
     }
 
-    void HandleOnDragStopMove(DragRotate dragRotate) {
+    void HandleOnDragStopMove(DPDragRotate dragRotate) {
         if(OnDragRotateStop != null)
         OnDragRotateStop();
     }
 
-    void HandleOnDragMove(DragRotate dragRotate) {
+    void HandleOnDragMove(DPDragRotate dragRotate) {
         if(OnDragRotate != null)
         OnDragRotate();
     }

@@ -35,7 +35,7 @@ public class RotateBoard : MonoBehaviour
     {
         for (int i = 0; i < slots.Length; i++)
         {
-            if (slots[i].GetState() == SlotOnBoard.SlotState.EMPTY)
+            if (slots[i].GetState() == SlotOnBoard.State.empty)
             {
                 winegum.MyTransform.parent = slots[i].transform;
                 winegum.ChangeColliderTrigger(true);
@@ -67,7 +67,7 @@ public class RotateBoard : MonoBehaviour
     {
         for (int i = 0; i < slots.Length; i++)
         {
-            if (slots[i].GetState() == SlotOnBoard.SlotState.EMPTY)
+            if (slots[i].GetState() == SlotOnBoard.State.empty)
             {
                 return slots[i];
             }
