@@ -5,6 +5,7 @@
  * Awake also starts the animation after a random delay and sets the propeller speed.
  */
 using UnityEngine;
+using ZenvoRix;
 
 /// <summary>
 /// Clicking any child in the scene view selects this object.
@@ -85,23 +86,23 @@ public class ShootingMachine : MonoBehaviour
 
     void AddDragEvents()
     {
-        // Needs a Drag component on the same object; the handlers are removed again in OnDestroy.
-        GetComponent<Drag>().OnDragStart += OnDragStart;
-        GetComponent<Drag>().OnDragEnd += OnDragEnd;
+        // Needs a DPDrag component on the same object; the handlers are removed again in OnDestroy.
+        GetComponent<DPDrag>().OnDragStart += OnDragStart;
+        GetComponent<DPDrag>().OnDragStop += OnDragEnd;
     }
 
     void RemoveDragEvents()
     {
-        GetComponent<Drag>().OnDragStart -= OnDragStart;
-        GetComponent<Drag>().OnDragEnd -= OnDragEnd;
+        GetComponent<DPDrag>().OnDragStart -= OnDragStart;
+        GetComponent<DPDrag>().OnDragStop -= OnDragEnd;
     }
 
-    private void OnDragStart(Drag drag)
+    private void OnDragStart(DPDrag drag)
     {
         isDragged = true;
     }
 
-    private void OnDragEnd(Drag drag)
+    private void OnDragEnd(DPDrag drag)
     {
         isDragged = false;
     }

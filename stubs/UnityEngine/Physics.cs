@@ -37,10 +37,11 @@ namespace UnityEngine
         public Vector3 angularVelocity { get; set; }
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
-        /// <summary>Only a velocity change acts at once: there is no simulation step to integrate other forces.</summary>
+        /// <summary>Only a velocity change acts at once: there is no simulation step to integrate other forces; forces are summed (GetAccumulatedForce).</summary>
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (mode == ForceMode.VelocityChange) velocity += force;
+            else if (mode == ForceMode.Force) accumulatedForce += force;
         }
     }
 

@@ -1,0 +1,6 @@
+public enum BulletColour
+{
+    Red,
+    Green,
+    Blue
+}

@@ -1,0 +1,7 @@
+public enum JellyColour
+{
+    none,
+    red,
+    green,
+    blue
+}
