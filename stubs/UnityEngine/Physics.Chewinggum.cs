@@ -9,7 +9,9 @@ namespace UnityEngine
     {
         public Collider collider { get; set; }
         public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
+        [System.NonSerialized] private GameObject other;
+        public GameObject gameObject { get => other != null ? other : collider != null ? collider.gameObject : null; set => other = value; }
+        public Transform transform => gameObject != null ? gameObject.transform : null;
         public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 

@@ -1,14 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): the collision details handed with OnCollisionEnter/Exit (the
-// host builds and sends them), and the texture's raw pixel data (RGBA32).
+// Stand-in for the Unity engine (UnityEngine): the texture's raw pixel data (RGBA32).
 namespace UnityEngine
 {
-    public partial class Collision
-    {
-        public Collider collider { get; set; }
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
-    }
-
     public partial class Texture2D
     {
         public byte[] GetRawTextureData()

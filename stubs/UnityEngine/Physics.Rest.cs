@@ -1,4 +1,4 @@
-// Stands in for the engine's collision data, springs and the rigidbody members the soft body, floaters,
+// Stands in for the engine's contact points, springs and the rigidbody members the soft body, floaters,
 // jellies, bullets and the drain use. No simulation: forces added are summed and kept (no step consumes
 // them), springs keep their values, ignored pairs are not recorded; the host builds a Collision and sends it.
 namespace UnityEngine
@@ -8,12 +8,6 @@ namespace UnityEngine
     public partial struct ContactPoint
     {
         public Vector3 point { get; set; }
-    }
-
-    public partial class Collision
-    {
-        public GameObject gameObject { get; set; }
-        public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
     }
 
     public partial class Rigidbody

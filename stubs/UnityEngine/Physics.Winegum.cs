@@ -11,8 +11,6 @@ namespace UnityEngine
 
     public static partial class Physics
     {
-        public static Vector3 gravity => new Vector3(0f, -9.81f, 0f);
-
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
             RaycastAll(new Ray(origin, direction), maxDistance, layerMask, queryTriggerInteraction);
     }
