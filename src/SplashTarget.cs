@@ -19,6 +19,7 @@ public class SplashTarget : MonoBehaviour
     [SerializeField]
     private new Renderer renderer;
     private Material material;
+    private Texture2D paintedTexture;
     private Transform _transform;
 
 
@@ -108,7 +109,29 @@ public class SplashTarget : MonoBehaviour
         SetUpMaterials(baseTexture);
     }
 
+    /// <summary>
+    /// Paints the splash, centred where it hit, into this target's own copy of its base texture; the hit
+    /// point in the renderer's local x and y, from -0.5 to 0.5, maps to the texture's width and height.
+    /// </summary>
     void DrawImageAt(Vector3 position, Texture2D drawingTexture)
     {
+        if (paintedTexture == null)
+        {
+            paintedTexture = new Texture2D(baseTexture.width, baseTexture.height);
+            paintedTexture.SetPixels(baseTexture.GetPixels());
+            material.mainTexture = paintedTexture;
+        }
+        Vector3 local = renderer.transform.InverseTransformPoint(position);
+        int left = (int)((local.x + 0.5f) * paintedTexture.width) - drawingTexture.width / 2;
+        int bottom = (int)((local.y + 0.5f) * paintedTexture.height) - drawingTexture.height / 2;
+        for (int x = 0; x < drawingTexture.width; x++)
+        {
+            for (int y = 0; y < drawingTexture.height; y++)
+            {
+                Color splash = drawingTexture.GetPixel(x, y);
+                paintedTexture.SetPixel(left + x, bottom + y, Color.Lerp(paintedTexture.GetPixel(left + x, bottom + y), splash, splash.a));
+            }
+        }
+        paintedTexture.Apply();
     }
 }

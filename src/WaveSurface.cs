@@ -4,7 +4,7 @@ using UnityEngine;
 
 //water damping
 
-public class WaveInstance : MonoBehaviour
+public class WaveInstance
 {
 
     private int direction = 1;
@@ -19,7 +19,7 @@ public class WaveInstance : MonoBehaviour
         amplitude = ampl;
         initLife = 1f / speed / 2;
     }
-    void FixedUpdate()
+    public void FixedUpdate()
     {
         lifeTime += Time.deltaTime * direction;
         if (lifeTime > initLife) direction = -1;
@@ -86,6 +86,13 @@ public class WaveSurface : MonoBehaviour
             StartCoroutine(WaveRoutine(meshPoint + 10));
             StartCoroutine(WaveRoutine(meshPoint + 11));
             StartCoroutine(WaveRoutine(meshPoint + 12));
+            // The point goes on waving: each fixed step moves it and hands it to the mesh.
+            while (true)
+            {
+                wavePoint.FixedUpdate();
+                newVerticesPosition[meshPoint] = wavePoint.meshVerticy;
+                yield return new WaitForFixedUpdate();
+            }
         }
     }
 
