@@ -149,12 +149,12 @@ public class RestTests : TouchTest
     }
 
     [Fact]
-    public void BulletSpawner_AClickFiresARedBulletTowardWhatTheMouseRayHits()
+    public void BulletSpawner_AClickFiresARedBulletTowardWhatTheMouseRayHits_EachColourHasItsTexture_AndAFullPoolGivesNone()
     {
         BulletSpawner spawner = null;
         Scene(() =>
         {
-            bullets.Add(Make<Bullet>("Bullet", Vector3.zero).Set("redTexture", red).Set("blueTexture", blue));
+            for (int i = 0; i < 3; i++) bullets.Add(Make<Bullet>("Bullet", Vector3.zero).Set("redTexture", red).Set("greenTexture", green).Set("blueTexture", blue));
             Make<BoxCollider>("Wall", new Vector3(0, 0, 5)).size = new Vector3(20, 20, 1);
             spawner = Make<BulletSpawner>("Spawner", new Vector3(0, 0, -3)).Set("force", 100f);
         });
@@ -163,6 +163,9 @@ public class RestTests : TouchTest
         Assert.True(bullets[0].gameObject.activeSelf);
         Assert.Same(red, bullets[0].GetSplashTexture());
         Near(100f * new Vector3(4.35f, 5.8f, 7.5f).normalized, Force(bullets[0]));
+        Assert.Same(green, Bullet.Spawn(Vector3.zero, Quaternion.identity, BulletColour.Green).GetSplashTexture());
+        Assert.Same(blue, Bullet.Spawn(Vector3.zero, Quaternion.identity, BulletColour.Blue).GetSplashTexture());
+        Assert.Null(Bullet.Spawn(Vector3.zero, Quaternion.identity, BulletColour.Red));
     }
 
     [Fact]
