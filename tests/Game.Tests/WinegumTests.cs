@@ -1,0 +1,195 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using ZenvoRix;
+using Object = UnityEngine.Object;
+
+/// <summary>The wine-gum scene as the example builds it, played with a finger on its hands, tools and buttons.</summary>
+public class WinegumTests : TouchTest
+{
+    private WinegumScene scene;
+    private SoundPlayer Sounds => scene.winegumSoundPlayer;
+
+    /// <summary>Loads the scene and waits until both hands have dropped their gums on the board.</summary>
+    private void Open(bool throughLoader = false)
+    {
+        Scenes.RegisterAll();
+        if (throughLoader) SceneLoader.LoadScene(SceneType.winegum); else SceneManager.LoadScene(nameof(SceneType.winegum));
+        Assert.True(EngineHost.RunUntil(() => WinegumScene.Instance != null && !SceneLoader.IsLoading(), 10f));
+        scene = WinegumScene.Instance;
+        cam = Camera.main;
+        Assert.True(EngineHost.RunUntil(() => Object.FindObjectsOfType<HandSelector>().All(h => h.GetComponent<Collider>().enabled), 10f));
+    }
+
+    private static T Find<T>(string name = null) where T : Component => Object.FindObjectsOfType<T>().First(c => name == null || c.name == name);
+    private static HandSelector Hand(HandSelector.HandType type) => Object.FindObjectsOfType<HandSelector>().First(h => h.handType == type);
+    private static TransferButton Transfer(TransferButton.ButtonType type) => Object.FindObjectsOfType<TransferButton>().First(b => b.buttonType == type);
+    private static Winegum[] BoardGums => Object.FindObjectsOfType<SlotOnBoard>().Select(s => s.GetComponentInChildren<Winegum>()).Where(g => g != null).ToArray();
+    private static Winegum FrontGum => BoardGums.OrderBy(g => g.transform.position.z).First();
+    private static bool Held(Winegum gum) => gum.transform.parent != null && gum.transform.parent.name == "Hand";
+    private static bool In(Component machine) => machine.transform.position == Find<Transform>(machine.GetType().Name + "In").position;
+    private static bool Until(System.Func<bool> condition, float seconds = 10f) => EngineHost.RunUntil(condition, seconds);
+
+    private void Tap(Component target)
+    {
+        Touch(TouchPhase.Began, target.transform.position);
+        Touch(TouchPhase.Ended, target.transform.position);
+    }
+
+    private void Drag(Component target, Vector3 to, int frames = 20)
+    {
+        Touch(TouchPhase.Began, target.transform.position);
+        Touch(TouchPhase.Moved, to, frames: frames);
+        Touch(TouchPhase.Ended, to);
+    }
+
+    /// <summary>Three quarter turns clockwise around a wheel's centre.</summary>
+    private void Turn(Component wheel)
+    {
+        var centre = wheel.transform.position;
+        Touch(TouchPhase.Began, centre + Vector3.up * 0.4f);
+        foreach (var to in new[] { Vector3.right, Vector3.down, Vector3.left }) Touch(TouchPhase.Moved, centre + to * 0.4f);
+        Touch(TouchPhase.Ended, centre + Vector3.left * 0.4f);
+    }
+
+    /// <summary>Drags the hand over the gum and holds it there until the hand takes it.</summary>
+    private void Grab(HandSelector hand, Winegum gum)
+    {
+        Touch(TouchPhase.Began, hand.transform.position);
+        for (int i = 0; i < 30 && hand.GetWinegumInHand() != gum; i++) Touch(TouchPhase.Moved, gum.transform.position);
+        Touch(TouchPhase.Ended, gum.transform.position);
+    }
+
+    /// <summary>The hand takes the gum up and lets it go into the machine that slid in.</summary>
+    private static void HandOver(Winegum gum)
+    {
+        Assert.True(Until(() => Held(gum)));
+        Assert.True(Until(() => !Held(gum)));
+    }
+
+    /// <summary>A front gum grabbed by that side's hand and dropped into its first machine.</summary>
+    private Winegum IntoFirstMachine(HandSelector.HandType side, bool coloured = false, bool sprinkled = false, bool tasted = false, bool shaped = false)
+    {
+        Open();
+        var gum = FrontGum;
+        gum.IsColored = coloured; gum.IsSprinkled = sprinkled; gum.IsTasted = tasted; gum.IsShaped = shaped;
+        Grab(Hand(side), gum);
+        HandOver(gum);
+        return gum;
+    }
+
+    /// <summary>The transfer button hands the gum on to the next machine of its side.</summary>
+    private void PassOn(TransferButton.ButtonType type, Winegum gum)
+    {
+        Tap(Transfer(type));
+        HandOver(gum);
+    }
+
+    /// <summary>Turns the wheel, corks the tube, and pours the bottle over the filled pool for the given time.</summary>
+    private ColorBottle PourColour(float seconds)
+    {
+        Turn(Find<WaterPipeWheel>());
+        Drag(Find<BathTubCork>(), Find<Transform>("Tube").position);
+        var bottle = Find<ColorBottle>();
+        Assert.True(Until(() => bottle.GetComponent<Collider>().enabled));
+        Touch(TouchPhase.Began, bottle.transform.position);
+        Touch(TouchPhase.Moved, Find<Transform>("PoolDetector").position, frames: Mathf.RoundToInt(seconds * 30f));
+        return bottle;
+    }
+
+    private static float Off(Color a, Color b) => Mathf.Abs(a.r - b.r) + Mathf.Abs(a.g - b.g) + Mathf.Abs(a.b - b.b) + Mathf.Abs(a.a - b.a);
+    private static Color Look(Winegum gum) => gum.GetCurrentRender().material.GetColor("_Color");
+
+    [Fact]
+    public void Start_LoadedThroughTheLoader_PlaysItsAmbience_AndEachHandDropsItsGumOnTheBoard()
+    {
+        Open(throughLoader: true);
+        Assert.True(Sounds.IsSoundPlaying("AMB_WinegumSelection"));
+        foreach (var gum in new[] { Find<Winegum>("LeftGum"), Find<Winegum>("RightGum") })
+        {
+            Assert.NotNull(gum.transform.parent.GetComponent<SlotOnBoard>());
+            Near(Vector3.zero, gum.transform.localPosition);
+        }
+        Assert.Equal(8, BoardGums.Length);
+        Assert.DoesNotContain(Object.FindObjectsOfType<SlotOnBoard>(), s => s.GetState() == SlotOnBoard.State.empty);
+    }
+
+    [Fact]
+    public void Browse_TheBoardTurnsItsSlots_FasterWhileTheSpeedButtonIsHeld()
+    {
+        Open();
+        var board = Find<RotateBoard>().transform;
+        float Turned(System.Action during) { var from = board.eulerAngles.y; during(); return Mathf.DeltaAngle(from, board.eulerAngles.y); }
+        var button = Find<SpeedUpButton>();
+        var slow = Turned(() => EngineHost.Run(1f));
+        Touch(TouchPhase.Began, button.transform.position);
+        var fast = Turned(() => Touch(TouchPhase.Stationary, button.transform.position, frames: 30));
+        Assert.True(Sounds.IsSoundPlaying("ConveyorFast"));
+        Touch(TouchPhase.Ended, button.transform.position);
+        var again = Turned(() => EngineHost.Run(1f));
+
+        Assert.True(slow > 0f);
+        Assert.Equal(60f / 18f, fast / slow, 2);
+        Assert.Equal(slow, again, 2);
+        Assert.False(Sounds.IsSoundPlaying("ConveyorFast"));
+    }
+
+    [Fact]
+    public void Grab_AHandHeldOverAGumPicksItUp_AndThatSidesFirstMachineSlidesIn()
+    {
+        Open();
+        var gum = FrontGum;
+        var colour = Find<ColorMachine>();
+        Grab(Hand(HandSelector.HandType.Right), gum);
+        Assert.True(gum.GetIsLocked());
+        Assert.True(Until(() => Held(gum)));
+        Assert.True(Until(() => Sounds.IsSoundPlaying("MachineSlidesIn")));
+        Assert.True(Until(() => In(colour)));
+        Assert.True(Held(gum));
+        Assert.False(In(Find<SprinkleMachine>()) || In(Find<TasterMachine>()));
+    }
+
+    [Fact]
+    public void Drop_TheHandLetsTheGumGoOverTheMachine_WhichTakesItIn()
+    {
+        var gum = IntoFirstMachine(HandSelector.HandType.Right);
+        var colour = Find<ColorMachine>();
+        Near(colour.GetWinegumPutDownPoint().position, gum.transform.position, 0.6f);
+        Assert.False(gum.MyRigidbody.isKinematic);
+        Assert.True(Sounds.IsSoundPlaying("GumDropInEmptySink"));
+        Assert.True(Find<BathTubCork>().MyCollider.enabled && Find<WaterPipeWheel>().MyCollider.enabled);
+        Assert.True(Until(() => Hand(HandSelector.HandType.Right).transform.position.x > 8f));
+    }
+
+    [Fact]
+    public void Colour_PouringABottleIntoTheFilledPool_TurnsTheGumGraduallyToTheBottlesColour()
+    {
+        var gum = IntoFirstMachine(HandSelector.HandType.Right);
+        var before = Look(gum);
+        var bottle = PourColour(2f);
+        var target = bottle.color;
+        var halfway = Look(gum);
+        Touch(TouchPhase.Moved, Find<Transform>("PoolDetector").position, frames: 150);
+
+        Assert.True(gum.IsColored);
+        Assert.InRange(Off(halfway, target), 0.1f, Off(before, target) - 0.1f);
+        Assert.InRange(Off(Look(gum), target), 0f, 0.01f);
+        Assert.True(Find<WaterInPool>().transform.position.y > Find<Transform>("WaterReach").position.y);
+    }
+
+    [Fact]
+    public void Colour_ReachesTheCandyOnlyWhenTheMachineMovesOut()
+    {
+        var gum = IntoFirstMachine(HandSelector.HandType.Right);
+        var before = gum.GetColor();
+        PourColour(6f);
+        Touch(TouchPhase.Ended, Find<Transform>("PoolDetector").position);
+        Assert.Equal(before, gum.GetColor());
+
+        PassOn(TransferButton.ButtonType._Color, gum);
+        Assert.Equal(Look(gum), gum.GetColor());
+        Assert.Equal(Look(gum), gum.GetCurrentColor());
+        Assert.InRange(Off(gum.GetColor(), Find<ColorBottle>().color), 0f, 0.01f);
+    }
+}
