@@ -107,7 +107,7 @@ public class CandyManager
 
     public static int GetNumberOfActiveCandies()
     {
-        return numberOfActiveCandies;
+        return GetAllActiveCandies().Count;
     }
 
     public static void AddCustomisedCandy(Candy candy)

@@ -339,6 +339,9 @@ public class HandSelector : MonoBehaviour
 
     void PlaySplashes()
     {
+        splash.MyTransform.position = winegumInControl.MyTransform.position;
+        splash.SetColor(winegumInControl.GetCurrentColor());
+        splash.Simulate();
     }
 
     void PutDownWinegumUseGravity(Winegum winegum)

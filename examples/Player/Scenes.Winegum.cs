@@ -40,7 +40,7 @@ public static partial class Scenes
             var at = board.transform.position + new Vector3(1.6f * Mathf.Cos(i * Mathf.PI / 4f), 0.3f, 1.6f * Mathf.Sin(i * Mathf.PI / 4f));
             var slot = WinegumPart("Slot" + i, board.transform, at).AddComponent<SlotOnBoard>();
             if (i % 4 == 0) slot.state = SlotOnBoard.State.empty;
-            else WinegumGum("Gum" + i, slot.transform, at, Color.HSVToRGB(i / 8f, 0.3f, 1f), toolPlane, sprinkles, shapes);
+            else WinegumGum("Winegum" + i, slot.transform, at, Color.HSVToRGB(i / 8f, 0.3f, 1f), toolPlane, sprinkles, shapes);
         }
         var speed = WinegumTouchable("SpeedButton", area.transform, new Vector3(-5f, -4.5f, -0.5f), 0.8f, true);
         speed.AddComponent<SpeedUpButton>().Set("speedTexture", speed.AddComponent<MeshRenderer>());
@@ -116,8 +116,19 @@ public static partial class Scenes
         return plane;
     }
 
-    private static ParticleSystem WinegumParticles(string name, Transform parent) =>
-        WinegumPart(name, parent, parent.position, typeof(MeshRenderer)).AddComponent<ParticleSystem>();
+    private static ParticleSystem WinegumParticles(string name, Transform parent)
+    {
+        var particles = WinegumPart(name, parent, parent.position, typeof(MeshRenderer)).AddComponent<ParticleSystem>();
+        particles.playOnAwake = false;
+        return particles;
+    }
+
+    private static SplashesControllInWinegum WinegumSplashes(string name, Transform parent, Vector3 position)
+    {
+        var splashes = WinegumPart(name, parent, position);
+        WinegumParticles("Drops", splashes.transform);
+        return splashes.AddComponent<SplashesControllInWinegum>();
+    }
 
     private static ObjectPoolScript WinegumPool(string name, Transform root, GameObject template)
     {
@@ -157,11 +168,12 @@ public static partial class Scenes
         var hand = WinegumDraggable(type + "Hand", root, at, 1f, plane, false);
         hand.GetComponent<BoxCollider>().size = new Vector3(1f, 1f, 0.2f);
         var model = WinegumPart("Hand", hand.transform, at + Vector3.up * 0.5f, typeof(MeshRenderer));
-        WinegumGum(type + "Gum", model.transform, at + Vector3.down * 0.2f, Color.white, toolPlane, sprinkles, shapes);
+        WinegumGum(type + "Winegum", model.transform, at + Vector3.down * 0.2f, Color.white, toolPlane, sprinkles, shapes);
         hand.AddComponent<HandSelector>().Set("handType", type).Set("Hand", model.transform).Set("handRender", model.GetComponent<Renderer>())
             .Set("hidePoint", WinegumPart(type + "HandHidden", root, at + Vector3.right * (side * 6f)).transform)
             .Set("initializePosition", WinegumPart(type + "HandStart", root, at).transform).Set("selectionArea", area)
-            .Set("detectPoint", WinegumPart("DetectPoint", hand.transform, at + Vector3.down * 0.5f).transform);
+            .Set("detectPoint", WinegumPart("DetectPoint", hand.transform, at + Vector3.down * 0.5f).transform)
+            .Set("splash", WinegumSplashes(type + "HandSplashes", root, at));
     }
 
     /// <summary>
@@ -176,7 +188,7 @@ public static partial class Scenes
             .Set(outField, WinegumPart(typeof(T).Name + "Out", root, at + Vector3.down * 12f).transform)
             .Set(standByField, WinegumPart(typeof(T).Name + "StandBy", root, at + Vector3.up * 12f).transform);
         machine.Set("winegumPutDownPoint", WinegumPart("PutDown", machine.transform, at + new Vector3(0f, -1f, 0.3f)).transform)
-            .Set("splash", WinegumPart("Splashes", machine.transform, at).AddComponent<SplashesControllInWinegum>());
+            .Set("splash", WinegumSplashes("Splashes", machine.transform, at));
         var button = WinegumTouchable("TransferButton", machine.transform, at + new Vector3(-side * 1.8f, -2.2f, -0.5f), 0.6f, false).AddComponent<TransferButton>();
         button.buttonType = type;
         button.Set("buttonModel", WinegumPart("Model", button.transform, button.transform.position, typeof(MeshRenderer)).transform);

@@ -106,7 +106,7 @@ public class WinegumTests : TouchTest
     {
         Open(throughLoader: true);
         Assert.True(Sounds.IsSoundPlaying("AMB_WinegumSelection"));
-        foreach (var gum in new[] { Find<Winegum>("LeftGum"), Find<Winegum>("RightGum") })
+        foreach (var gum in new[] { Find<Winegum>("LeftWinegum"), Find<Winegum>("RightWinegum") })
         {
             Assert.NotNull(gum.transform.parent.GetComponent<SlotOnBoard>());
             Near(Vector3.zero, gum.transform.localPosition);
@@ -144,6 +144,9 @@ public class WinegumTests : TouchTest
         Grab(Hand(HandSelector.HandType.Right), gum);
         Assert.True(gum.GetIsLocked());
         Assert.True(Until(() => Held(gum)));
+        var drops = Find<SplashesControllInWinegum>("RightHandSplashes").GetComponentInChildren<ParticleSystem>();
+        Assert.True(Until(() => drops.isPlaying));
+        Assert.Equal(gum.GetCurrentColor(), drops.startColor);
         Assert.True(Until(() => Sounds.IsSoundPlaying("MachineSlidesIn")));
         Assert.True(Until(() => In(colour)));
         Assert.True(Held(gum));
@@ -191,5 +194,142 @@ public class WinegumTests : TouchTest
         Assert.Equal(Look(gum), gum.GetColor());
         Assert.Equal(Look(gum), gum.GetCurrentColor());
         Assert.InRange(Off(gum.GetColor(), Find<ColorBottle>().color), 0f, 0.01f);
+    }
+
+    [Fact]
+    public void Sprinkle_PluggingTheMachineIn_AndPouringTheTubeOverTheGum_SprinklesIt()
+    {
+        var gum = IntoFirstMachine(HandSelector.HandType.Right, coloured: true);
+        PassOn(TransferButton.ButtonType._Color, gum);
+        var plug = Find<PlugHeadInSprinkle>();
+        Assert.True(Until(() => plug.MyCollider.enabled));
+        Drag(plug, Find<Transform>("Socket").position);
+        var tube = Find<TubeForShaper>();
+        Assert.True(Until(() => tube.GetComponent<Collider>().enabled));
+        Touch(TouchPhase.Began, tube.transform.position);
+        Touch(TouchPhase.Moved, Find<Transform>("CandyArea").position, frames: 90);
+
+        Assert.True(gum.IsSprinkled);
+        Assert.NotEmpty(gum.GetSprinkles());
+        Assert.All(gum.GetSprinkles(), s => Assert.Same(gum, s.GetComponentInParent<Winegum>()));
+        Assert.True(Sounds.IsSoundPlaying("ElectricEffectLoop"));
+    }
+
+    [Fact]
+    public void Flavour_AnIngredientDroppedIntoTheJuicer_AndTheSwitch_GiveTheGumItsTaste()
+    {
+        var gum = IntoFirstMachine(HandSelector.HandType.Left);
+        var chili = Find<TasteIngredient>();
+        var juicer = Find<Juicer>().transform;
+        Drag(chili, juicer.position + Vector3.up * 1.2f);
+        Tap(Find<JuicerSwitch>());
+        Assert.True(Sounds.IsSoundPlaying("BlenderOn"));
+        var press = Find<Transform>("Press");
+        for (int i = 0; i < 150 && !gum.IsTasted; i++)
+        {
+            chili.transform.position = press.position + Vector3.up * 0.2f; // it lies on the press, which juices it down
+            EngineHost.Step();
+        }
+
+        Assert.Equal(TasteType.Spicy, gum.GetTaste());
+        Assert.True(gum.IsTasted);
+        Assert.True(gum.GetComponentsInChildren<ParticleSystem>()[3].isPlaying);
+    }
+
+    [Fact]
+    public void Shape_AMouldChosen_TheFlameTurnedUp_AndTheMeltedCandyPoured_ReshapeTheGum()
+    {
+        var gum = IntoFirstMachine(HandSelector.HandType.Left, tasted: true);
+        PassOn(TransferButton.ButtonType.Taster, gum);
+        var look = gum.GetComponentInChildren<ShapeObject>();
+        Turn(Find<SwitchInShaper>());
+        Assert.True(Sounds.IsSoundPlaying("FireOn"));
+        Tap(Find<ChangeShapeButton>());
+        var pot = Find<MeltedCandyInPot>();
+        Assert.True(Until(() => pot.GetComponent<Collider>().enabled));
+        var mould = Find<ShapersInShapeMachine>().GetCurrentShaper();
+        Drag(pot, Find<Transform>("MouldArea").position);
+        Assert.True(Until(() => gum.IsShaped));
+
+        var shaped = gum.GetComponentInChildren<ShapeObject>();
+        Assert.NotSame(look, shaped);
+        Assert.Equal(mould.name, shaped.shape.ToString());
+        Assert.Equal(mould.transform.position, gum.transform.position);
+    }
+
+    [Fact]
+    public void Return_TheTransferButtonTakesTheLastMachineOut_AndPutsTheGumBackOnTheBoard()
+    {
+        var gum = IntoFirstMachine(HandSelector.HandType.Right, coloured: true, sprinkled: true);
+        PassOn(TransferButton.ButtonType._Color, gum);
+        var sprinkle = Find<SprinkleMachine>();
+        Assert.True(In(sprinkle));
+        Tap(Transfer(TransferButton.ButtonType.Sprinkler));
+        Assert.True(Until(() => gum.transform.parent != null && gum.transform.parent.GetComponent<SlotOnBoard>() != null));
+        Assert.True(Until(() => !gum.GetIsLocked()));
+
+        Near(Vector3.zero, gum.transform.localPosition);
+        Assert.False(In(sprinkle) || In(Find<ColorMachine>()));
+        Assert.True(Hand(HandSelector.HandType.Right).GetComponent<Collider>().enabled);
+        Assert.Null(Hand(HandSelector.HandType.Right).GetWinegumInHand());
+    }
+
+    [Fact]
+    public void MachineCycle_TheLeftHandGoesTasterThenShaperThenBackToTheBoard()
+    {
+        var gum = IntoFirstMachine(HandSelector.HandType.Left, tasted: true, shaped: true);
+        TasterMachine taster = Find<TasterMachine>();
+        ShaperMachine shaper = Find<ShaperMachine>();
+        Assert.True(In(taster) && !In(shaper));
+        PassOn(TransferButton.ButtonType.Taster, gum);
+        Assert.True(In(shaper));
+        Assert.True(Until(() => !In(taster)));
+        Tap(Transfer(TransferButton.ButtonType.Shaper));
+        Assert.True(Until(() => gum.transform.parent != null && gum.transform.parent.GetComponent<SlotOnBoard>() != null));
+        Assert.False(In(taster) || In(shaper));
+    }
+
+    /// <summary>The gum passes the suck point, and the finish button is pressed.</summary>
+    private void Finish(Winegum gum)
+    {
+        Find<WinegumDetector>().SendMessage("OnTriggerEnter", gum.GetCollider());
+        Tap(Find<WinegumFinishButton>());
+        EngineHost.Run(1f);
+    }
+
+    [Fact]
+    public void Finish_CustomisedGumsGoIntoTheBasket_AndSixAreKeptForTheResultScreen_WhichLoads()
+    {
+        Open();
+        var gums = BoardGums.Take(6).ToArray();
+        gums[0].IsColored = true;
+        foreach (var gum in gums) Finish(gum);
+
+        Assert.All(gums, g => Assert.NotNull(g.transform.parent.GetComponent<BasketSlot>()));
+        Assert.True(Until(() => SceneLoader.IsLoading()));
+        Assert.Equal(nameof(SceneType.resultscreen), SceneLoader.GetLoadingScene());
+        Assert.Equal(gums, CandyManager.GetAllCustomisedCandies());
+        Assert.All(gums, g => Assert.Equal("DontDestroyOnLoad", g.gameObject.scene.name));
+    }
+
+    [Fact]
+    public void FinishGate_TheFirstGumMustBeCustomised_AndOnlyAGumOnTheSuckPointGoes()
+    {
+        Open();
+        var gums = BoardGums;
+        Finish(gums[0]);
+        Assert.NotNull(gums[0].transform.parent.GetComponent<SlotOnBoard>());
+
+        gums[1].IsTasted = true;
+        Find<WinegumDetector>().SendMessage("OnTriggerEnter", gums[1].GetCollider());
+        Find<WinegumDetector>().SendMessage("OnTriggerExit", gums[1].GetCollider());
+        Tap(Find<WinegumFinishButton>());
+        EngineHost.Run(1f);
+        Assert.NotNull(gums[1].transform.parent.GetComponent<SlotOnBoard>());
+
+        Finish(gums[1]);
+        Finish(gums[0]);
+        Assert.NotNull(gums[1].transform.parent.GetComponent<BasketSlot>());
+        Assert.NotNull(gums[0].transform.parent.GetComponent<BasketSlot>());
     }
 }
