@@ -16,10 +16,10 @@ public class WinegumTests : TouchTest
     {
         Scenes.RegisterAll();
         if (throughLoader) SceneLoader.LoadScene(SceneType.winegum); else SceneManager.LoadScene(nameof(SceneType.winegum));
-        Assert.True(EngineHost.RunUntil(() => WinegumScene.Instance != null && !SceneLoader.IsLoading(), 10f));
+        Assert.True(Until(() => WinegumScene.Instance != null && !SceneLoader.IsLoading()));
         scene = WinegumScene.Instance;
         cam = Camera.main;
-        Assert.True(EngineHost.RunUntil(() => Object.FindObjectsOfType<HandSelector>().All(h => h.GetComponent<Collider>().enabled), 10f));
+        Assert.True(Until(() => Object.FindObjectsOfType<HandSelector>().All(h => h.GetComponent<Collider>().enabled)));
     }
 
     private static T Find<T>(string name = null) where T : Component => Object.FindObjectsOfType<T>().First(c => name == null || c.name == name);
@@ -179,6 +179,7 @@ public class WinegumTests : TouchTest
         Assert.InRange(Off(halfway, target), 0.1f, Off(before, target) - 0.1f);
         Assert.InRange(Off(Look(gum), target), 0f, 0.01f);
         Assert.True(Find<WaterInPool>().transform.position.y > Find<Transform>("WaterReach").position.y);
+        Assert.True(Find<Water>("Water").GetComponent<Renderer>().enabled && Find<Water>("Water").GetComponent<Collider>().enabled);
     }
 
     [Fact]
@@ -194,6 +195,7 @@ public class WinegumTests : TouchTest
         Assert.Equal(Look(gum), gum.GetColor());
         Assert.Equal(Look(gum), gum.GetCurrentColor());
         Assert.InRange(Off(gum.GetColor(), Find<ColorBottle>().color), 0f, 0.01f);
+        Assert.False(Find<Water>("Water").GetComponent<Renderer>().enabled || Find<Water>("Water").GetComponent<Collider>().enabled);
     }
 
     [Fact]
@@ -234,6 +236,7 @@ public class WinegumTests : TouchTest
         Assert.Equal(TasteType.Spicy, gum.GetTaste());
         Assert.True(gum.IsTasted);
         Assert.True(gum.GetComponentsInChildren<ParticleSystem>()[3].isPlaying);
+        Assert.True(Find<Water>("JuiceSurface").GetComponent<Collider>().enabled);
     }
 
     [Fact]
