@@ -13,7 +13,7 @@ public class DPGenericMessagePopUp : MonoBehaviour {
     private bool isActiveAndVisible;
     private DPGenericMessagePopUpUI genericMessagePopUpUI;
 
-    public static void Show(string messageText, string buttonText, UnityAction outcomeCallback) {
+    public static void Show(string messageText, string buttonText, UnityAction outcomeCallback = null) {
         if (Instance == null) {
             var container = new GameObject("DPGenericMessagePopUp");
             Instance = container.AddComponent<DPGenericMessagePopUp>();

@@ -513,7 +513,9 @@ namespace UnityEngine
                 var copy = (Events.UnityEventBase)Activator.CreateInstance(t, true);
                 foreach (var d in ev.persistent)
                 {
-                    var target = d.Target is Object o2 && map.TryGetValue(o2, out var m2) ? m2 : d.Target;
+                    // A persistent call with an argument (a closure over its target and argument) gets its target remapped.
+                    var target = d.Target is Object o2 ? (map.TryGetValue(o2, out var m2) ? m2 : o2)
+                        : d.Target != null && d.Target.GetType().IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false) ? CloneValue(d.Target, map, depth + 1, false) : d.Target;
                     var nd = Delegate.CreateDelegate(d.GetType(), target, d.Method);
                     copy.listeners.Add(nd); copy.persistent.Add(nd);
                 }

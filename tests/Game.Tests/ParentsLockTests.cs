@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using DPParentsLock;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -21,10 +24,83 @@ public static class ParentsLockTestKit
     }
 
     public static void Tap(Component ui) => Tap(ScreenOf(ui));
+
+    /// <summary>Taps the active button of that name.</summary>
+    public static void Tap(string button) => Tap(GameObject.Find(button).GetComponent<Button>());
+
+    /// <summary>The parents lock opened as the game opens it; the outcomes are kept.</summary>
+    public static List<bool> ShowLock()
+    {
+        var outcomes = new List<bool>();
+        DPParentsLockManager.Show(outcomes.Add);
+        EngineHost.Step();
+        return outcomes;
+    }
+
+    public static void EnterYear(int year) { foreach (var digit in year.ToString()) Tap("Key" + digit); }
+
+    /// <summary>The digits shown, a blank for a hidden one.</summary>
+    public static string Digits() => string.Concat(Enumerable.Range(0, 4).Select(i => GameObject.Find("Digit" + i).GetComponent<Text>()).Select(t => t.enabled ? t.text : "_"));
 }
 
 public class ParentsLockTests : EngineTest
 {
+    public ParentsLockTests()
+    {
+        Scenes.RegisterAll();
+        ParentsLockTestKit.AddEventSystem();
+    }
+
+    [Fact]
+    public void ParentsLock_AnAdultsBirthYearPasses_BackDeletesADigit_AWrongYearShakesAndFails_CloseFails()
+    {
+        var outcomes = ParentsLockTestKit.ShowLock();
+        Assert.True(DPParentsLockManager.IsActiveAndVisible);
+        ParentsLockTestKit.Tap("Key1");
+        ParentsLockTestKit.Tap("Key9");
+        ParentsLockTestKit.Tap("Back");
+        Assert.Equal("1___", ParentsLockTestKit.Digits());
+        ParentsLockTestKit.EnterYear(DateTime.Today.Year - 30 - 1000);
+        Assert.Equal((DateTime.Today.Year - 30).ToString(), ParentsLockTestKit.Digits());
+        Assert.Equal(new[] { true }, outcomes);
+        EngineHost.Run(1.1f);
+        Assert.False(DPParentsLockManager.IsActiveAndVisible);
+        Assert.Null(GameObject.Find("Digit0"));
+
+        outcomes = ParentsLockTestKit.ShowLock();
+        ParentsLockTestKit.EnterYear(DateTime.Today.Year - 10);
+        var panel = GameObject.Find("Panel").transform;
+        EngineHost.Run(0.2f);
+        Assert.NotEqual(0f, panel.position.x);
+        ParentsLockTestKit.Tap("Back");
+        Assert.Equal((DateTime.Today.Year - 10).ToString(), ParentsLockTestKit.Digits());
+        EngineHost.Run(2f);
+        Assert.Equal(new[] { false }, outcomes);
+        Assert.False(DPParentsLockManager.IsActiveAndVisible);
+
+        outcomes = ParentsLockTestKit.ShowLock();
+        ParentsLockTestKit.Tap("Close");
+        Assert.Equal(new[] { false }, outcomes);
+        Assert.False(DPParentsLockManager.IsActiveAndVisible);
+    }
+
+    [Fact]
+    public void MessagePopUp_ShowsTheMessageAndTheButtonText_AndClosesWithItsCallbackOnOk()
+    {
+        var closed = 0;
+        DPGenericMessagePopUp.Show("No internet.", "OK", () => closed++);
+        EngineHost.Step();
+        var ui = UnityEngine.Object.FindObjectOfType<DPGenericMessagePopUpUI>();
+        Assert.Equal("No internet.", ui.messageText.text);
+        Assert.Equal("OK", ui.buttonText.text);
+        Assert.True(DPGenericMessagePopUp.IsActiveAndVisible);
+
+        ParentsLockTestKit.Tap("OkButton");
+        Assert.Equal(1, closed);
+        Assert.False(DPGenericMessagePopUp.IsActiveAndVisible);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<DPGenericMessagePopUpUI>());
+    }
+
     [Fact]
     public void EventSystem_ATapOrAClickReachesTheTopmostElementOnly_AndAButtonClicks()
     {
