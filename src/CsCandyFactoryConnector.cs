@@ -1,6 +1,8 @@
 using UnityEngine;
 using CpsConnector;
-using DP.Deploy.Runtime;
+using DRATEREX.Deploy.Runtime;
+using DRATEREX.Base.GameSettings;
+using DRATEREX.Base.GameSettings.Core;
 
 public class CsCandyFactoryConnector : CpsConnectorImplement
 {
@@ -21,12 +23,12 @@ public class CsCandyFactoryConnector : CpsConnectorImplement
 
     public bool GetShowPromotion()
     {
-        return ParentPageOptionSaver.weakReferencesInstance.showPromotion;
+        return DPGameSettingsController.GetModuleStatus(DPGameSettingsModuleType.ADS);
     }
 
     public void SetShowPromotion(bool on)
     {
-        ParentPageOptionSaver.weakReferencesInstance.SaveShowPromotion(on);
+        DPGameSettingsController.ChangeModuleState(DPGameSettingsModuleType.ADS, on);
     }
 
     public bool HasSoundSettings()
@@ -36,23 +38,23 @@ public class CsCandyFactoryConnector : CpsConnectorImplement
 
     public bool GetSoundEnabled()
     {
-        return ParentPageOptionSaver.weakReferencesInstance.soundEnabled;
+        return DPGameSettingsController.GetModuleStatus(DPGameSettingsModuleType.SFX);
     }
 
     public void SetSoundEnabled(bool on)
     {
-        ParentPageOptionSaver.weakReferencesInstance.SaveSoundActivated(on);
+        DPGameSettingsController.ChangeModuleState(DPGameSettingsModuleType.SFX, on);
         ZenvoRix.SoundPlayer.ToggleSoundsMute(!on);
     }
 
     public bool GetMusicEnabled()
     {
-        return ParentPageOptionSaver.weakReferencesInstance.musicEnabled;
+        return DPGameSettingsController.GetModuleStatus(DPGameSettingsModuleType.MUSIC);
     }
 
     public void SetMusicEnabled(bool on)
     {
-        ParentPageOptionSaver.weakReferencesInstance.SaveMusicActivated(on);
+        DPGameSettingsController.ChangeModuleState(DPGameSettingsModuleType.MUSIC, on);
         ZenvoRix.SoundPlayer.ToggleMusicMute(!on);
     }
 

@@ -5,6 +5,7 @@ public class StarterScene : GameScene {
 
     protected override void Start()
     {
+        DRATEREX.Base.GameSettings.DPGameSettingsController.EnableUIPanel(DRATEREX.Base.GameSettings.CPSettingsUIPanels.ResetGamePromotionUIPanel);
         DRATEREX.Base.DPBase.Instance.LaunchUtilitiesAndModules();
         base.Start();
         if (DPStarter.IsPresent) DPStarter.Instance.Release();

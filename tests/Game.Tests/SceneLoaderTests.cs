@@ -60,7 +60,7 @@ public class SceneLoaderTests : EngineTest
 
         Assert.True(EngineHost.RunUntil(() => loads.Contains("factoryselect"), 30f));
         Assert.True(Loaded("factoryselect"));
-        Assert.Equal(new[] { "DPStarter", "SceneSelect", "Startup_Default", "sceneLoader", "empty", "factoryselect" }, loads);
+        Assert.Equal(new[] { "DPStarter", "SceneSelect", "Startup_Default", "sceneLoader", "CPMain", "CPAboutUs", "CpSettings", "CPPromo", "CPNews", "empty", "factoryselect" }, loads);
     }
 
     [Theory]

@@ -15,6 +15,7 @@ using DRATEREX.CrossPromotion.Data;
 using DRATEREX.Base.EventAggregator;
 using DRATEREX.Base;
 using DRATEREX.Base.GameSettings;
+using DRATEREX.Base.GameSettings.Core;
 using DRATEREX.Base.Language;
 
 namespace DRATEREX.CrossPromotion
@@ -101,6 +102,7 @@ namespace DRATEREX.CrossPromotion
         {
             instance = this;
             cpMainScene = SceneManager.GetActiveScene();
+            DontDestroyOnLoad(gameObject); // the overlay stays over every scene of the game
 
             // This is a static event, so OnDestroy removes the handler and a destroyed manager is
             // not called.

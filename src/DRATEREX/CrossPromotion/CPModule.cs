@@ -40,6 +40,8 @@ namespace DRATEREX.CrossPromotion
         /// </summary>
         private void Awake()
         {
+            ModuleType = (CPModuleType)System.Enum.Parse(typeof(CPModuleType), gameObject.scene.name);
+            DontDestroyOnLoad(gameObject);
             CPManager.instance.OnModuleLoaded(this);
         }
 

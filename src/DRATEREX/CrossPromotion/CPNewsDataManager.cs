@@ -8,8 +8,6 @@
 #region using
 
 using DRATEREX.CrossPromotion.Data;
-using DPConsole;
-using TinyJSON;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,6 +3,7 @@ using DRATEREX.CrossPromotion.Data;
 using DRATEREX.Base;
 using DRATEREX.Base.Language;
 using DRATEREX.Base.GameSettings;
+using DRATEREX.Base.GameSettings.Core;
 
 namespace DRATEREX.CrossPromotion
 {

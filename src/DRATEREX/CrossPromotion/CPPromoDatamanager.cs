@@ -34,7 +34,7 @@ namespace DRATEREX.CrossPromotion
 
         public void ShowHidePopUp(bool isPopUpHide)
         {
-            popUpObjectToHide.SetActive(isPopUpHide);
+            popUpObjectToHide.SetActive(!isPopUpHide);
         }
     }
 }

@@ -8,6 +8,7 @@ using UnityEngine;
 using DRATEREX.CrossPromotion.Data;
 using DRATEREX.Base;
 using DRATEREX.Base.GameSettings;
+using DRATEREX.Base.GameSettings.Core;
 
 namespace DRATEREX.CrossPromotion
 {

@@ -1,5 +1,6 @@
 using DRATEREX.Base;
 using DRATEREX.Base.GameSettings;
+using DRATEREX.Base.GameSettings.Core;
 using DRATEREX.Base.Language;
 using System.Collections;
 using UnityEngine;

@@ -74,6 +74,7 @@ namespace DRATEREX.CrossPromotion.Data {
             if (instance == null) {
                 SceneManager.SetActiveScene(SceneManager.GetSceneByName("CPMain"));
                 var go = new GameObject(typeof(CPDataManager).Name);
+                DontDestroyOnLoad(go);
                 instance = go.AddComponent<CPDataManager>();
                 instance.hasDataBeenLoaded = false;
                 instance.imagesHasBeenLoaded = false;

@@ -70,6 +70,7 @@ namespace DRATEREX.Base.GameSettings.Core
         public DPGameSettings()
         {
             savedSettings = DPGameSettingsDataManager.LoadLocalSavedSettings();
+            ApplySoundSettings();
         }
 
         public void AddCPSettingsUIPanel(string uiPanelName)
@@ -101,6 +102,7 @@ namespace DRATEREX.Base.GameSettings.Core
             data.customEnabled = DPGameSettingsController.CustomToggleDefaultState;
             savedSettings = data;
             SaveSettings();
+            ApplySoundSettings();
         }
 
         public bool GetModuleState(DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType type)
@@ -131,6 +133,7 @@ namespace DRATEREX.Base.GameSettings.Core
                 case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.ADS: savedSettings.adsEnabled = state; break;
 				case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.CUSTOM: savedSettings.customEnabled = state; break;
             }
+            ApplySoundSettings();
             if (permament)
             {
                 SaveSettings();
@@ -142,10 +145,20 @@ namespace DRATEREX.Base.GameSettings.Core
             // Only the sound settings change; ads and custom keep their values.
             SavedSettings.sfxEnabled = false;
             SavedSettings.musicEnabled = false;
+            ApplySoundSettings();
             if (permament)
             {
                 SaveSettings();
             }
+        }
+
+        /// <summary>
+        /// The game's sounds and music follow the sound-effects and music settings.
+        /// </summary>
+        private void ApplySoundSettings()
+        {
+            ZenvoRix.SoundPlayer.ToggleSoundsMute(!savedSettings.sfxEnabled);
+            ZenvoRix.SoundPlayer.ToggleMusicMute(!savedSettings.musicEnabled);
         }
 
         private void SaveSettings()
