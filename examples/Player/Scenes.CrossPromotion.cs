@@ -67,9 +67,17 @@ public static partial class Scenes
         return go;
     }
 
-    private static Text CrossPromoText(string name, Transform parent) => CrossPromoUI(name, parent, Vector2.zero).AddComponent<Text>();
+    /// <summary>A label or a picture: neither takes taps, so that the buttons under them do.</summary>
+    private static T CrossPromoGraphic<T>(string name, Transform parent) where T : Graphic
+    {
+        var graphic = CrossPromoUI(name, parent, Vector2.zero).AddComponent<T>();
+        graphic.raycastTarget = false;
+        return graphic;
+    }
 
-    private static Image CrossPromoImage(string name, Transform parent) => CrossPromoUI(name, parent, Vector2.zero).AddComponent<Image>();
+    private static Text CrossPromoText(string name, Transform parent) => CrossPromoGraphic<Text>(name, parent);
+
+    private static Image CrossPromoImage(string name, Transform parent) => CrossPromoGraphic<Image>(name, parent);
 
     /// <summary>A button at a point of its canvas, its click wired as the scene file wires it.</summary>
     private static Button CrossPromoButton(string name, Transform parent, Vector2 at, UnityAction onClick)
@@ -109,13 +117,12 @@ public static partial class Scenes
             T Block<T>(string name, Vector2 at, UnityAction open) where T : CPAbaoutUSBlockVisual, new()
             {
                 var block = CrossPromoUI(name, p, at);
+                var visual = new T { BlockObject = block, bgImage = CrossPromoImage("Background", block.transform), frontImage = CrossPromoImage("Front", block.transform) };
                 var button = CrossPromoButton(name + "Button", block.transform, Vector2.zero, open);
+                visual.buttonText = CrossPromoText("ButtonText", button.transform);
+                visual.buttonColor = button.GetComponent<Image>();
                 block.SetActive(false);
-                return new T
-                {
-                    BlockObject = block, buttonText = CrossPromoText("ButtonText", button.transform), buttonColor = button.GetComponent<Image>(),
-                    frontImage = CrossPromoImage("Front", block.transform), bgImage = CrossPromoImage("Background", block.transform)
-                };
+                return visual;
             }
             var newsletter = Block<CPVisualNewsletterBlock>("NewsletterBlock", new Vector2(-100, -300), () => manager.OpenWebsiteNewsletter());
             newsletter.newsletterTitle = CrossPromoText("Title", newsletter.BlockObject.transform);
@@ -163,12 +170,13 @@ public static partial class Scenes
             foreach (var type in new[] { DPGameSettingsModuleType.SFX, DPGameSettingsModuleType.MUSIC, DPGameSettingsModuleType.ADS, DPGameSettingsModuleType.CUSTOM, DPGameSettingsModuleType.RESETGAME })
             {
                 var module = CrossPromoUI(type.ToString(), scroll.content, new Vector2(0, 250 - 120 * row++)).AddComponent<CPSettingsUIModule>();
+                module.Set("onModuleImage", CrossPromoImage("On", module.transform)).Set("offModuleImage", CrossPromoImage("Off", module.transform))
+                    .Set("moduleTitleText", CrossPromoText("Title", module.transform));
                 var button = CrossPromoButton("Button", module.transform, Vector2.zero, null);
                 if (type == DPGameSettingsModuleType.RESETGAME) button.onClick.AddListener(() => manager.OnResetProgressButtonPressed());
                 else button.onClick.AddListener(module.OnButtonPressed);
                 module.Set("moduleType", type).Set("moduleButton", button.GetComponent<RectTransform>())
-                    .Set("onModuleImage", CrossPromoImage("On", module.transform)).Set("offModuleImage", CrossPromoImage("Off", module.transform))
-                    .Set("moduleButtonText", CrossPromoText("ButtonText", button.transform)).Set("moduleTitleText", CrossPromoText("Title", module.transform));
+                    .Set("moduleButtonText", CrossPromoText("ButtonText", button.transform));
             }
             var confirmation = CrossPromoUI("ConfirmationPanel", canvas.transform, Vector2.zero);
             CrossPromoButton("Yes", confirmation.transform, new Vector2(300, 100), () => manager.OnConfirmationWindowButtonPressed(true));
