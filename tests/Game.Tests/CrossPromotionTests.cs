@@ -5,6 +5,7 @@ using System.Linq;
 using CpsConnector;
 using DPParentsLock;
 using DRATEREX.Base;
+using DRATEREX.Base.Caching;
 using DRATEREX.Base.EventAggregator;
 using DRATEREX.Base.FullSerializer;
 using DRATEREX.Base.GameSettings;
@@ -98,6 +99,8 @@ public class CrossPromotionTests : BaseTest, IDisposable
     {
         Application.systemLanguage = SystemLanguage.German;
         File.WriteAllText(CrossPromotionTestKit.CacheFile, CrossPromotionTestKit.BackendPart().Replace("promo.sample-studio", "promo.cached"));
+        DPBaseCacher.Instance.WriteToCache("CrossPromotion", "promo.png", Convert.FromBase64String(
+            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg=="));
         var initialised = new List<string>();
         DPBaseEventAggregator.GetEvent<OnModuleInitializedEvent>().Subscribe(initialised.Add);
 
@@ -107,6 +110,7 @@ public class CrossPromotionTests : BaseTest, IDisposable
         Assert.Equal(new[] { "DPCrosspromotion" }, initialised);
         Assert.True(CPManager.IsModuleLanguageLoaded());
         Assert.Equal("An", CrossPromotionTestKit.Part<Text>(CPModuleType.CpSettings, "SettingsPanel/Content/SFX/Button/ButtonText").text);
+        Assert.NotNull(CrossPromotionTestKit.Part<Image>(CPModuleType.CPPromo, "PromoButton").sprite);
         CrossPromotionTestKit.Tap(CPModuleType.CPPromo, "PromoButton");
         Assert.Equal("https://promo.cached.example/", CrossPromotionTestKit.WebView.CurrentUrl);
     }
