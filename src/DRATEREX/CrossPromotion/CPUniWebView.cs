@@ -1,5 +1,6 @@
 using DRATEREX.Base;
 using DRATEREX.Base.GameSettings;
+using DRATEREX.Base.GameSettings.Core;
 using DRATEREX.Base.Language;
 using System.Collections;
 using UnityEngine;
@@ -272,7 +273,7 @@ namespace DRATEREX.CrossPromotion
             {
                 DPLogger.Log(nameof(CPUniWebView), " Website loading timeout after 10 seconds.");
                 webViewObject.Stop();
-                Destroy(webViewObject.gameObject);
+                Destroy(webViewObject);
                 webViewObject = null;
                 if (loadAttempts < maxLoadAttempts)
                 {
