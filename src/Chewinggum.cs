@@ -145,7 +145,7 @@ public class Chewinggum : Candy {
         return isBusy;
     }
 
-    void OnCollision(Collision col) {
+    void OnCollisionEnter(Collision col) {
         ChewinggumSounds.Play("BallBounceNormal");
     }
 }

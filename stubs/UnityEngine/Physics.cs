@@ -37,10 +37,11 @@ namespace UnityEngine
         public Vector3 angularVelocity { get; set; }
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
-        /// <summary>Only a velocity change acts at once: there is no simulation step to integrate other forces.</summary>
+        /// <summary>No simulation step integrates a force: on a body that is not kinematic (unit mass), a velocity change or an
+        /// impulse acts at once, a force or an acceleration as over one frame.</summary>
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (mode == ForceMode.VelocityChange) velocity += force;
+            if (!isKinematic) velocity += mode == ForceMode.VelocityChange || mode == ForceMode.Impulse ? force : force * Time.deltaTime;
         }
     }
 
