@@ -12,8 +12,8 @@ public class ChewinggumTests : EngineTest
     {
         _ = DPTouchEventSender.Instance; // it lives since the start, made before the scene's objects, as the earlier scenes made it
         Scenes.RegisterAll();
-        SceneManager.LoadScene(nameof(SceneType.chewinggum));
-        EngineHost.Step();
+        SceneLoader.LoadScene(SceneType.chewinggum); // as the factory screen's chewing-gum bubble asks
+        Assert.True(EngineHost.RunUntil(() => !SceneLoader.IsLoading(), 5f));
     }
 
     private static T Find<T>(string name) where T : Component => Object.FindObjectsOfType<T>().First(c => c.name == name);
@@ -77,16 +77,14 @@ public class ChewinggumTests : EngineTest
     public void Intro_TheTableCyclesItsLightsAndMachines_AndTheSpringGivesTheFirstGum()
     {
         var indicator = Find<Renderer>("Indicator");
-        EngineHost.Run(0.5f);
         Near(Color.blue, indicator.material.GetColor("_TintColor"));
-        Assert.True(Find<Renderer>("FinishTrack0").material.GetFloat("_Blend") > 0f);
         var gum = Spare();
         Assert.NotNull(gum);
         Assert.True(gum.MyRigidbody.isKinematic);
         Near(At("BallPosition"), gum.transform.position);
 
-        EngineHost.Run(3.5f);
-        Near(Color.yellow, indicator.material.GetColor("_TintColor"));
+        Assert.True(EngineHost.RunUntil(() => indicator.material.GetColor("_TintColor") == Color.yellow, 5f));
+        Assert.True(EngineHost.RunUntil(() => Find<Renderer>("FinishTrack2").material.GetFloat("_Blend") > 0f, 8f));
         Assert.Equal(Vector3.one, gum.transform.localScale);
         Assert.True(ChewinggumSounds.IsSoundPlaying("ChewinggumAmbient"));
     }
