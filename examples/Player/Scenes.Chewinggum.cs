@@ -13,7 +13,7 @@ public static partial class Scenes
 {
     public const int ChewinggumCandyLayer = 8;
     public const int ChewinggumTableLayer = 9;
-    public const int ChewinggumGumCount = 6;
+    private const int ChewinggumGumCount = 6;
     public const int ChewinggumEndPositions = 3;
 
     static partial void RegisterChewinggum()
@@ -280,7 +280,7 @@ public static partial class Scenes
     private static ParticleSystem ChewinggumParticles(string name, object parent, Vector3 position) =>
         ChewinggumPart(name, parent, position, typeof(ParticleSystem), typeof(MeshRenderer)).GetComponent<ParticleSystem>();
 
-    public static readonly Color[] ChewinggumColours = { Color.red, Color.green, Color.blue, Color.yellow };
+    private static readonly Color[] ChewinggumColours = { Color.red, Color.green, Color.blue, Color.yellow };
 
     private static ChewinggumMachineColourer ChewinggumColourer(ChewinggumGravitationArea tableGravity)
     {
