@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): the physics members the wine-gum machines call. As with
-// AddForce, only a velocity change acts at once; there is no simulation step to integrate other forces.
+// Stand-in for the Unity engine (UnityEngine): the physics members the wine-gum machines call; they hand
+// on to AddForce.
 namespace UnityEngine
 {
     public partial class Rigidbody
