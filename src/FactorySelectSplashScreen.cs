@@ -1,5 +1,7 @@
 using UnityEngine;
 using ZenvoRix;
+using DPLanguage = DRATEREX.Base.Language.DPBaseLanguage;
+using DPLanguageHelper = DRATEREX.Base.Language.Services.DPBaseLanguageChecker;
 
 public class FactorySelectSplashScreen : MonoBehaviour {
 
