@@ -402,6 +402,7 @@ namespace UnityEngine
                 DG.Tweening.DOTween.EngineTick(Time.deltaTime, Time.unscaledDeltaTime);
                 FrameTick?.Invoke(Time.deltaTime);
                 CallAll("LateUpdate");
+                GuiPass();
                 TickCoroutines(true);
                 var toDestroy = destroyQueue.ToList(); destroyQueue.Clear();
                 foreach (var o in toDestroy) DestroyNow(o);
