@@ -88,7 +88,8 @@ public class BackendTests : BaseTest
         Assert.True(EngineHost.RunUntil(() => parts.Count == 3, 1f));
         Assert.Equal("/?bundle-identifier=com.example.candyfactory&release-platform=android&language=english" +
                      "&crosspromotion-api-version=1&iap-api-version=1&iap-arg=variantb&interstitial-api-version=1", Server.Requests[asked]);
-        Assert.Equal(new[] { "cp {\"crosspromotionModules\":[],\"settingsModules\":[]}", "iap {}", "interstitial {}" }, parts);
+        Assert.Equal(new[] { "cp {\"crosspromotionModules\":[],\"settingsModules\":[]}", "interstitial {}" }, new[] { parts[0], parts[2] });
+        Assert.StartsWith("iap {\"BackendItemDatas\":[", parts[1]);
 
         DPBaseEventAggregator.GetEvent<OnDataReFetchRequestedEvent>().Publish();
         Assert.True(EngineHost.RunUntil(() => parts.Count == 6, 1f));

@@ -10,15 +10,13 @@ namespace DRATEREX.IAP.Base
         {
             StandardPurchasingModule module = StandardPurchasingModule.Instance(AndroidStore.GooglePlay);
             ConfigurationBuilder builder = ConfigurationBuilder.Instance(module);
-            SetupBuilder(builder, itemsSold);
 
             //Set your public key in the preferences so the LVL (license verification library)
             //plugin can verify.
             var key = GetPublicLVLKey();
             builder.Configure<IGooglePlayConfiguration>().SetPublicKey(key);
 
-            // Create IAP
-            UnityPurchasing.Initialize(this, builder);
+            SetupBuilder(builder, itemsSold);
         }
 
         private static string GetPublicLVLKey()

@@ -3,7 +3,6 @@
  */
 namespace DRATEREX.IAP.Overlay.UI
 {
-    using DRATEREX.IAP.Overlay.Legacy;
 
     public class IAPViews
     {

@@ -41,7 +41,7 @@ namespace DRATEREX.IAP.Overlay.UI
 		private IUIItem _itemClicked;
 		
 		/// <summary>
-		/// The UI is initialized before it is handed to the lock. The lock's UIView and listener
+		/// The UI is initialized, then hidden until Open shows it, before it is handed to the lock. The lock's UIView and listener
 		/// setters throw LockedOpenException while the lock is open. The loading animation stays
 		/// until DoBackendDataDownloaded hides it.
 		/// </summary>
@@ -50,6 +50,7 @@ namespace DRATEREX.IAP.Overlay.UI
 			_ui = ui;
 			_ui.Initialize();
 			_ui.SetController(this);
+			_ui.Hide();
 
 			_iapLock = iapLock;
 			_iapLock.UIView = _ui;

@@ -10,7 +10,6 @@ using DRATEREX.Base;
 using DRATEREX.Base.EventAggregator;
 using DRATEREX.IAP.Overlay.Data;
 using DRATEREX.IAP.Promises;
-using DRATEREX.IAP.Unity;
 using JetBrains.Annotations;
 
 namespace DRATEREX.IAP.Overlay.Unity

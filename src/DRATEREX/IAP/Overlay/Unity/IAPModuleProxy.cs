@@ -5,7 +5,6 @@
  */
 using DRATEREX.Base;
 using DRATEREX.Base.EventAggregator;
-using DRATEREX.IAP.Unity;
 
 namespace DRATEREX.IAP.Overlay.Unity
 {

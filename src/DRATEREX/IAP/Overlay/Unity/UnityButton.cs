@@ -40,7 +40,7 @@ namespace DRATEREX.IAP.Overlay.Unity
                 // full opacity, so a foreground of (0.8, 0.4, 0.2) gives a shadow of (0.4, 0.2,
                 // 0.1, 1).
                 if (_buttonShadow != null)
-                    _buttonShadow.color = new Color(_buttonForground.color.r * 0.5f, _buttonForground.color.g * 0.5f,
+                    _buttonShadow.color = new UnityEngine.Color(_buttonForground.color.r * 0.5f, _buttonForground.color.g * 0.5f,
                         _buttonForground.color.b * 0.5f, 1);
 
                 _buttonText.LabelData = value.LabelData;

@@ -4,7 +4,6 @@
  * the serialized LoadingCircle. Initialize must run first because it fetches the Image and sets up
  * the mask.
  */
-using DRATEREX.IAP.Overlay.Loader;
 using DRATEREX.IAP.Overlay.UI;
 using UnityEngine;
 using UnityEngine.UI;
