@@ -1,6 +1,6 @@
 // Stand-in for the store (Unity IAP, UnityEngine.Purchasing): billing is not rebuilt. The types the
 // scripts use, and the device's billing service that UnityPurchasing.Initialize reaches
-// (EngineHost.BillingService). By default that is the stand-in store (StandInStore below): it
+// (EngineHost.BillingService, asked on the next frame). By default that is the stand-in store (StandInStore below): it
 // initializes with the products it was configured with, answers every purchase as not paid and every
 // restore with nothing. It holds no switch to pay; a test that needs a paid store implements the store
 // interfaces itself and sets it as the billing service.
@@ -125,7 +125,9 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder) => EngineHost.BillingService(listener, builder);
+        /// <summary>The billing service answers on a later frame, as the device's store answers asynchronously.</summary>
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder) =>
+            EngineHost.AtNextFrame(() => EngineHost.BillingService(listener, builder));
     }
 
     /// <summary>The stand-in store: every product available, no price known, nothing ever paid or restored.</summary>

@@ -118,7 +118,10 @@ namespace UnityEngine
             platform = RuntimePlatform.Android; systemLanguage = SystemLanguage.English;
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; targetFrameRate = -1;
             logMessageReceived = null; logMessageReceivedThreaded = null; quitting = null;
-            if (persistentPath != null && Directory.Exists(persistentPath)) Directory.Delete(persistentPath, true);
+            // A worker thread of the game may still be writing there: the deletion is tried again until it is done.
+            for (var tries = 0; persistentPath != null && Directory.Exists(persistentPath); tries++)
+                try { Directory.Delete(persistentPath, true); }
+                catch (IOException) when (tries < 50) { System.Threading.Thread.Sleep(10); }
             persistentPath = null;
         }
     }

@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using DRATEREX.Base;
+using DRATEREX.Base.Caching.Services;
+using DRATEREX.Base.EventAggregator;
 using DRATEREX.IAP;
 using DRATEREX.IAP.Overlay;
 using DRATEREX.IAP.Overlay.Unity;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 /// <summary>The game's side of the overlay: what the listener heard.</summary>
@@ -18,36 +22,119 @@ public class IapTestListener : IIAPListener
 }
 
 /// <summary>
+/// A paid store of the tests' own, set as the device's billing service: it sells at the prices given, owns
+/// what it was told is owned (with a receipt) and pays every purchase, unless told to fail with a reason.
+/// </summary>
+public class IapPaidStore : IStoreController, IExtensionProvider
+{
+    private IStoreListener listener;
+    private readonly Dictionary<string, string> prices;
+    private readonly HashSet<string> owned;
+    public PurchaseFailureReason? FailWith;
+    public ProductCollection products { get; private set; }
+
+    public IapPaidStore(Dictionary<string, string> prices, params string[] owned)
+    {
+        this.prices = prices;
+        this.owned = new HashSet<string>(owned);
+        EngineHost.BillingService = (l, builder) =>
+        {
+            listener = l;
+            products = new ProductCollection(builder.products.Select(Product).ToArray());
+            l.OnInitialized(this, this);
+        };
+    }
+
+    private Product Product(ProductDefinition definition) =>
+        new Product(definition, new ProductMetadata { localizedTitle = definition.id, localizedPriceString = prices[definition.id] }, true,
+            owned.Contains(definition.id) ? "receipt " + definition.id : null);
+
+    public void InitiatePurchase(string productId)
+    {
+        var product = products.WithID(productId);
+        if (FailWith != null) { listener.OnPurchaseFailed(product, FailWith.Value); return; }
+        owned.Add(productId);
+        listener.ProcessPurchase(new PurchaseEventArgs(Product(product.definition)));
+    }
+
+    public T GetExtension<T>() where T : IStoreExtension => default;
+}
+
+/// <summary>
 /// The overlay keeps its singletons in statics that outlive the engine's reset; each test starts them afresh,
-/// with every scene registered and a listener set.
+/// with every scene registered, an event system and a listener set.
 /// </summary>
 public abstract class IapTest : BaseTest
 {
     public const string Bundle = "com.zenletix.zenletixcandyfactory.fun.bundle01";
     public const string Chocolate = "com.zenletix.zenletixcandyfactory.fun.chocolatefactory";
     public const string Gumball = "com.zenletix.zenletixcandyfactory.fun.gumballfactory";
+    public const string ConnectionMessage = "We had an issue connecting to the internet, please check your connection and try again.";
 
     protected readonly IapTestListener Listener = new IapTestListener();
 
     protected IapTest()
     {
+        ResetModule();
+        IAP.ToggleLog(true);
+    }
+
+    private void ResetModule()
+    {
         SetStatic(typeof(IAP), "_iapInputProcessor", null);
-        SetStatic(typeof(IAP), "_logger", null);
         SetStatic(typeof(ObjectBuilder), "_instance", null);
         SetStatic(typeof(IAPModuleProxy), "_iapInitialized", false);
         SetStatic(typeof(IAPModuleProxy), "_onScreen", false);
         SetStatic(typeof(DPBaseProxy), "_instance", null);
-        Scenes.RegisterAll();
         IAP.Listener = Listener;
-        IAP.ToggleLog(true);
+        Scenes.RegisterAll();
+        ParentsLockTestKit.AddEventSystem();
     }
 
-    /// <summary>Launches the modules as the start does, and waits until the store is set up.</summary>
-    protected void Launch()
+    /// <summary>A new start of the game on this device: the engine and the modules afresh, the files kept.</summary>
+    protected void Restart()
+    {
+        EngineHost.Run(1f); // the cache is written on a worker thread
+        var files = Directory.GetFiles(Application.persistentDataPath, "*", SearchOption.AllDirectories)
+            .ToDictionary(file => Path.GetRelativePath(Application.persistentDataPath, file), File.ReadAllBytes);
+        EngineHost.Reset();
+        foreach (var file in files)
+        {
+            var path = Path.Combine(Application.persistentDataPath, file.Key);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, file.Value);
+        }
+
+        Application.logMessageReceived += (message, stack, type) => Log.Add(message);
+        SetStatic(typeof(DPBaseEventAggregator), "_events", new Dictionary<Type, object>());
+        SetStatic(typeof(DPBaseCacherRegistry), "instance", null);
+        ResetModule();
+        Listener.Heard.Clear();
+    }
+
+    /// <summary>The store's prices: the bundle costs less than its two factories.</summary>
+    protected static Dictionary<string, string> Prices() =>
+        new Dictionary<string, string> { { Bundle, "$3.99" }, { Chocolate, "$2.99" }, { Gumball, "$2.99" } };
+
+    /// <summary>The build's store: "AndroidAmazon" sells without receipt checks (the checks need the store's keys).</summary>
+    protected static void Plan(string plan) => DPBase.Instance.RuntimeCoreData.buildInformationData.planName = plan;
+
+    /// <summary>Launches the modules as the start does (the game asking for the store at once, if given), and waits until the store is set up.</summary>
+    protected void Launch(bool waitForSetup = true, string openAt = null)
     {
         DPBase.Instance.LaunchUtilitiesAndModules();
-        Assert.True(EngineHost.RunUntil(() => Listener.Heard.Contains("setup"), 20f));
+        if (openAt != null) IAP.ShowStoreUI(openAt);
+        if (waitForSetup) Assert.True(EngineHost.RunUntil(() => Listener.Heard.Contains("setup"), 20f));
+        else EngineHost.Run(1f);
     }
+
+    protected static UnityStoreUI Store => UnityEngine.Object.FindObjectOfType<UnityUIStorage>().GetStoreUI(true) as UnityStoreUI;
+
+    protected static UnityUIItem Item(string name) => Store.transform.Find("ScrollingCanvas/Viewport/Container/" + name).GetComponent<UnityUIItem>();
+
+    protected static string PopupText() => UnityEngine.Object.FindObjectOfType<DPGenericMessagePopUpUI>()?.messageText.text;
+
+    protected static void TapBuy(UnityUIItem item) => ParentsLockTestKit.Tap(item.transform.Find("BuyButton").GetComponent<UnityEngine.UI.Button>());
 }
 
 public class IapTests : IapTest
@@ -56,6 +143,60 @@ public class IapTests : IapTest
     public void Start_LoadsTheOverlay_ShowsTheBackendData_SetsUpTheStore_AndTellsTheListener()
     {
         Launch();
-        Assert.True(Logged("DPIAP"));
+        Assert.Equal(new[] { "setup" }, Listener.Heard);
+        Assert.False(Store.OnScreen);
+        Assert.Equal(Bundle, Item("LargeItem").ID);
+        Assert.NotNull(GameObject.Find("ExclamationPoint"));
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "DPIAP/cachedBackendData.json")));
+    }
+
+    [Fact]
+    public void Start_AFailedStoreSetup_ShowsItsPopup_AndRetries()
+    {
+        var setups = 0;
+        EngineHost.BillingService = (listener, builder) => { setups++; listener.OnInitializeFailed(InitializationFailureReason.AppNotKnown); };
+        Launch(false, "Start");
+        Assert.True(Store.OnScreen);
+        Assert.Equal(1, setups);
+        Assert.True(EngineHost.RunUntil(() => PopupText() == ConnectionMessage, 2f));
+        EngineHost.Run(4f);
+        Assert.Equal(2, setups);
+        Assert.DoesNotContain("setup", Listener.Heard);
+    }
+
+    [Fact]
+    public void Ownership_AnswersFromTheStoreOnceSetUp_AndFromTheDiskBefore()
+    {
+        Assert.False(IAP.HasPurchasedItem(Chocolate));
+        Plan("AndroidAmazon");
+        new IapPaidStore(Prices(), Chocolate);
+        Launch();
+        Assert.True(IAP.HasPurchasedItem(Chocolate));
+        Assert.False(IAP.HasPurchasedItem(Gumball));
+
+        Restart();
+        Assert.True(IAP.HasPurchasedItem(Chocolate));
+        Assert.False(IAP.HasPurchasedItem(Bundle));
+    }
+
+    [Fact]
+    public void Persistence_TheItemsAndTheBackendDataSurviveARestart_AndAlteredItemsAreDetected()
+    {
+        Plan("AndroidAmazon");
+        new IapPaidStore(Prices(), Gumball);
+        Launch();
+
+        Restart();
+        PointBackendAt(null);
+        Launch(false, "Map_GumballFactory");
+        Assert.Equal(Gumball, Item("LargeItem").ID);
+        Assert.True(Item("LargeItem").GreyedOut);
+        Assert.True(IAP.HasPurchasedItem(Gumball));
+
+        var file = Path.Combine(Application.persistentDataPath, "DPIAP/itemDatabase.dat");
+        File.WriteAllText(file, File.ReadAllText(file).Replace("\"IsBought\": false", "\"IsBought\": true"));
+        Restart();
+        Assert.False(IAP.HasPurchasedItem(Bundle));
+        Assert.True(EngineHost.QuitRequested);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -60,7 +61,8 @@ public class SceneLoaderTests : EngineTest
 
         Assert.True(EngineHost.RunUntil(() => loads.Contains("factoryselect"), 30f));
         Assert.True(Loaded("factoryselect"));
-        Assert.Equal(new[] { "DPStarter", "SceneSelect", "Startup_Default", "sceneLoader", "empty", "factoryselect" }, loads);
+        // The in-app purchase overlay loads additively when its module first starts.
+        Assert.Equal(new[] { "DPStarter", "SceneSelect", "Startup_Default", "sceneLoader", "empty", "factoryselect" }, loads.Where(scene => scene != Scenes.IapScene));
     }
 
     [Theory]

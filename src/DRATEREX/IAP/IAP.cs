@@ -75,7 +75,8 @@ namespace DRATEREX.IAP
         [PublicAPI]
         public static bool HasPurchasedItem(string itemID)
         {
-            return _iapInputProcessor.HasPurchasedItem(itemID);
+            // Before Initialize there is no processor: the store layer answers from the disk.
+            return _iapInputProcessor != null ? _iapInputProcessor.HasPurchasedItem(itemID) : new IAPBase().IsPurchased(itemID);
         }
 
         [PublicAPI]
