@@ -200,3 +200,51 @@ public class IapTests : IapTest
         Assert.True(EngineHost.QuitRequested);
     }
 }
+
+public class IapStoreTests : IapTest
+{
+    private static Vector2 ShopButton => ParentsLockTestKit.ScreenOf(UnityEngine.Object.FindObjectOfType<OpenShopButton>());
+
+    [Fact]
+    public void StarterButton_AskedBeforeTheOverlayLoaded_ComesInOnceItHas_AndGoesOutOnRequest()
+    {
+        DPBase.Instance.LaunchUtilitiesAndModules();
+        IAP.ShowStarterUI();
+        EngineHost.Run(2f);
+        Assert.Equal(new Vector2(912, 84), ShopButton);
+
+        IAP.HideStarterUI();
+        EngineHost.Run(1.1f);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<OpenShopButton>());
+    }
+
+    [Fact]
+    public void OpenAndClose_FromTheStarterButton_ShowsThatAccessPointsItemsInOrder_OwnedOnesGreyed_WithTheirImages()
+    {
+        Plan("AndroidAmazon");
+        new IapPaidStore(Prices(), Chocolate);
+        Launch();
+        IAP.ShowStarterUI();
+        EngineHost.Run(1.1f);
+        IAPModuleProxy.SetModuleOnScreen(true); // as when another overlay is on screen
+        IAP.ShowStoreUI("Start");
+        Assert.False(Store.OnScreen);
+        IAPModuleProxy.SetModuleOnScreen(false);
+
+        ParentsLockTestKit.Tap(ShopButton);
+        Assert.True(Store.OnScreen);
+        Assert.Equal(new[] { "setup", "open" }, Listener.Heard);
+        var items = new[] { Item("LargeItem"), Item("SmallItem1"), Item("SmallItem2") };
+        Assert.Equal(new[] { Bundle, Chocolate, Gumball }, items.Select(item => item.ID));
+        Assert.Equal(new[] { true, true, false }, items.Select(item => item.GreyedOut));
+        Assert.True(EngineHost.RunUntil(() => items.All(item => item.Image.ImageContent != null), 3f));
+
+        EngineHost.Run(1f);
+        ParentsLockTestKit.Tap("CloseButton");
+        Assert.False(Store.OnScreen);
+        Assert.All(items, item => Assert.True(((Sprite)item.Image.ImageContent).texture == null));
+        Assert.Equal(new[] { "setup", "open", "close" }, Listener.Heard);
+        EngineHost.Run(1.1f);
+        Assert.Equal(new Vector2(912, 84), ShopButton);
+    }
+}
