@@ -147,6 +147,7 @@ public class IapTests : IapTest
         Assert.False(Store.OnScreen);
         Assert.Equal(Bundle, Item("LargeItem").ID);
         Assert.NotNull(GameObject.Find("ExclamationPoint"));
+        Assert.False(Store.transform.Find("MenuBar/RestoreButton").gameObject.activeSelf); // restored from receipts on Google Play
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "DPIAP/cachedBackendData.json")));
     }
 
@@ -246,5 +247,67 @@ public class IapStoreTests : IapTest
         Assert.Equal(new[] { "setup", "open", "close" }, Listener.Heard);
         EngineHost.Run(1.1f);
         Assert.Equal(new Vector2(912, 84), ShopButton);
+    }
+}
+
+public class IapPurchaseTests : IapTest
+{
+    private static readonly int AdultYear = DateTime.Today.Year - 30;
+
+    private static void BuyPassingTheLock(UnityUIItem item)
+    {
+        TapBuy(item);
+        Assert.True(DPParentsLock.DPParentsLockManager.IsActiveAndVisible);
+        Assert.False(Store.GetComponentsInChildren<UnityEngine.UI.GraphicRaycaster>().Any(raycaster => raycaster.enabled));
+        ParentsLockTestKit.EnterYear(AdultYear);
+        EngineHost.Run(1.1f);
+    }
+
+    [Fact]
+    public void Buy_ThroughTheParentsLock_TheStandInStoreDoesNotPay_TheItemStaysLocked_AndTheFailureIsShown()
+    {
+        Launch(true, "Map_GumballFactory");
+        BuyPassingTheLock(Item("LargeItem"));
+        Assert.Equal(ConnectionMessage, PopupText());
+        Assert.False(Item("LargeItem").GreyedOut);
+        Assert.False(IAP.HasPurchasedItem(Gumball));
+        Assert.Equal(new[] { "open", "setup" }, Listener.Heard);
+    }
+
+    [Fact]
+    public void Buy_WithAPaidStore_TheBundleAndItsItemsAreOwned_Greyed_AndSaved_ACancelShowsNothing()
+    {
+        Plan("AndroidAmazon");
+        var store = new IapPaidStore(Prices()) { FailWith = PurchaseFailureReason.UserCancelled };
+        Launch(true, "Map_GumballFactory");
+        BuyPassingTheLock(Item("LargeItem"));
+        Assert.Null(PopupText());
+        Assert.False(Item("LargeItem").GreyedOut);
+
+        store.FailWith = null;
+        Assert.Equal(Bundle, Item("SmallItem1").ID);
+        BuyPassingTheLock(Item("SmallItem1"));
+        Assert.Null(PopupText());
+        Assert.True(Item("SmallItem1").GreyedOut && Item("LargeItem").GreyedOut);
+        Assert.Equal(new[] { "open", "setup", "bought " + Bundle }, Listener.Heard);
+        Restart();
+        Assert.True(IAP.HasPurchasedItem(Bundle));
+    }
+
+    [Fact]
+    public void Restore_BeforeTheStoreIsSetUp_ShowsRestoreFailed_AfterwardsAsksTheStore()
+    {
+        DPBase.Instance.RuntimeCoreData.buildInformationData.platform = "iOS";
+        PointBackendAt(null);
+        Launch(false, "Start");
+        ParentsLockTestKit.Tap("RestoreButton");
+        Assert.Equal(ConnectionMessage, PopupText());
+        ParentsLockTestKit.Tap("OkButton");
+
+        PointBackendAt(Server.Address);
+        Assert.True(EngineHost.RunUntil(() => Listener.Heard.Contains("setup"), 10f));
+        ParentsLockTestKit.Tap("RestoreButton");
+        Assert.Null(PopupText());
+        Assert.False(IAP.HasPurchasedItem(Bundle));
     }
 }
