@@ -1,7 +1,6 @@
 using UnityEngine;
 using DRATEREX.Base.TestMode;
 using ZenvoRix;
-using DRATEREX.Android.Backup;
 
 public class CandyFactoryIAPManager : MonoBehaviour
 {

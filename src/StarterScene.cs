@@ -5,6 +5,7 @@ public class StarterScene : GameScene {
 
     protected override void Start()
     {
+        DRATEREX.IAP.IAP.Listener = new CandyFactoryIAPListener();
         DRATEREX.Base.DPBase.Instance.LaunchUtilitiesAndModules();
         base.Start();
         if (DPStarter.IsPresent) DPStarter.Instance.Release();

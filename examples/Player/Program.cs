@@ -22,9 +22,9 @@ public static class Program
             ? $"Started: {GameScene.CurrentScene.gameObject.scene.name} is up after {Time.time:F1} s."
             : "The start did not reach the startup scene.");
         reached = reached && EngineHost.RunUntil(() => released && SceneManager.GetActiveScene().name.StartsWith(nameof(SceneType.factoryselect))
-            && !SceneLoader.IsLoading() && UnityEngine.Object.FindObjectOfType<SceneLoader>() == null, 30f);
+            && !SceneLoader.IsLoading() && UnityEngine.Object.FindObjectOfType<SceneLoader>() == null && CandyFactoryIAPListener.IsSetup, 30f);
         Console.WriteLine(reached
-            ? $"The starter is released, and the factory screen {SceneManager.GetActiveScene().name} is up and the loader gone after {Time.time:F1} s."
+            ? $"The starter is released, and the factory screen {SceneManager.GetActiveScene().name} is up with the purchases set up and the loader gone after {Time.time:F1} s."
             : "The start did not reach the factory screen.");
         return reached ? 0 : 1;
     }

@@ -63,6 +63,7 @@ public class BackendTests : BaseTest
         Assert.True(Logged("Starting permission request."));
         Assert.True(Logged("Flurry startSession"));
 
+        DPBase.Instance.RuntimeCoreData.iapInformationData.enabled = false; // the factory screen asks no purchase module, as none started
         DPBaseEventAggregator.GetEvent<OnModuleInitializedEvent>().Publish(DPBaseModuleKeys.DPIAP);
         Assert.True(launched);
         Assert.True(EngineHost.RunUntil(() => crossPromotionPart != null, 1f));

@@ -16,6 +16,11 @@ public abstract class EngineTest : IDisposable
         // As at a new start of the application: no scene load is under way, the Halloween flag not yet read.
         typeof(SceneLoader).GetField("loading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         DPRemoteSettings.IsHalloweenEventEnabled = false;
+        // ... the factory screen's listeners not yet subscribed, the store not yet set up, no locks switched off.
+        typeof(CandyFactoryUI).GetField(nameof(CandyFactoryUI.OnHomeButtonClicked), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        CandyFactoryIAPListener.OnSetupCompleted = null; CandyFactoryIAPListener.OnItemBought = null; CandyFactoryIAPListener.OnToggleStoreUI = null;
+        CandyFactoryIAPListener.IsSetup = CandyFactoryIAPListener.IsOpening = false;
+        CandyFactoryIAPHelper.Instance.DsiableLocksTest = false;
         Application.logMessageReceived += (message, stack, type) => Log.Add(message);
         DPLogger.Enabled(true); // as at a new start of the application
     }

@@ -111,7 +111,9 @@ public class SceneLoaderTests : EngineTest
             Assert.False(HomeButton.activeSelf);
             Assert.True(Loaded("factoryselect"));
 
-            // On the factory screen a click only tells the listeners: the screen goes back to its splash.
+            // On the factory screen a click only tells the listeners: the screen goes back to its splash
+            // (the purchase module is off here, as it is not launched).
+            DRATEREX.Base.DPBase.Instance.RuntimeCoreData.iapInformationData.enabled = false;
             CandyFactoryUI.ShowWholeButton();
             HomeButton.GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
             Assert.Equal(2, clicks);
