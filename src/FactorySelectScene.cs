@@ -4,7 +4,7 @@ using ZenvoRix;
 /// <summary>
 /// The root of the factory screen. The title shows until the enter button is tapped, which brings out the
 /// factory bubbles (and, later, the home button); the home button goes back to the title. Coming back from
-/// the parents' page skips the title.
+/// the parents' page skips the title. A screen that opens after the store is set up tells its parts at once.
 /// </summary>
 public class FactorySelectScene : GameScene
 {
@@ -22,6 +22,10 @@ public class FactorySelectScene : GameScene
         base.Start();
         enterButton.OnTouch += OnEnterButtonClick;
         CandyFactoryUI.OnHomeButtonClicked += OnHomeButtonClicked;
+        if (CandyFactoryIAPListener.IsSetup && CandyFactoryIAPListener.OnSetupCompleted != null)
+        {
+            CandyFactoryIAPListener.OnSetupCompleted();
+        }
         if (backFromCP)
         {
             backFromCP = false;

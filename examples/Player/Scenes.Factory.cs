@@ -27,8 +27,8 @@ public static partial class Scenes
         var title = FactoryObject("Title", splash.transform, new Vector3(0, 2, 0));
         splash.AddComponent<FactorySelectSplashScreen>().Set("titleRender", title.AddComponent<MeshRenderer>())
             .Set("languages", new[] { new Texture2D(4, 4) { name = "English" }, new Texture2D(4, 4) { name = "German" } });
-        var enterButton = FactoryObject("EnterButton", splash.transform, new Vector3(0, -2, 0));
-        enterButton.AddComponent<BoxCollider>().size = new Vector3(3, 1, 1);
+        var enterButton = FactoryObject("EnterButton", splash.transform, new Vector3(0, -0.8f, 0));
+        enterButton.AddComponent<BoxCollider>().size = new Vector3(3, 0.8f, 1);
         var enter = enterButton.AddComponent<DPRaycastReceiver>();
 
         var bubbles = FactoryBubbleScenes.Select((scene, i) => FactoryBubble(scene, i)).ToArray();
@@ -124,10 +124,10 @@ public static partial class Scenes
     public static readonly FactorySelectAnimal.AnimalType[] FactoryAnimalTypes =
         { FactorySelectAnimal.AnimalType.Cat, FactorySelectAnimal.AnimalType.Cow, FactorySelectAnimal.AnimalType.Hippo, FactorySelectAnimal.AnimalType.Monkey, FactorySelectAnimal.AnimalType.Pig };
 
-    /// <summary>The animals beside the road, waiting for their places (which the purchases decide); the road's trigger sees the truck pass.</summary>
+    /// <summary>The animals beside the road, waiting for their places (which the purchases decide); a trigger at the hub sees the truck pass.</summary>
     private static void FactoryAnimals()
     {
-        var manager = FactoryObject("Animals", null, new Vector3(0, -3, 4));
+        var manager = FactoryObject("Animals", null, new Vector3(0, -4, 5));
         manager.AddComponent<BoxCollider>().isTrigger = true;
         var positions = FactoryAnimalTypes.Select((type, i) => FactoryObject("Place" + i, manager.transform, new Vector3(-4 + 2 * i, -3, 4)).transform).ToArray();
         var animals = FactoryAnimalTypes.Select(type =>
