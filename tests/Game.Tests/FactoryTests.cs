@@ -134,6 +134,22 @@ public class FactoryTests : FactoryTest
     }
 
     [Fact]
+    public void Trucks_OnceTheBundleIsBought_DriveToEveryFactory()
+    {
+        Plan("AndroidAmazon");
+        new IapPaidStore(Prices(), Bundle);
+        Start();
+        var boxes = Scenes.FactoryBubbleScenes.Select(scene => GameObject.Find(scene + "Loading").transform.GetChild(0)).ToArray();
+        var emptied = new bool[3];
+        for (int i = 0; i < 90 * 30; i++)
+        {
+            EngineHost.Step();
+            for (int b = 0; b < 3; b++) emptied[b] |= boxes[b].localScale == Vector3.zero;
+        }
+        Assert.Equal(new[] { true, true, true }, emptied);
+    }
+
+    [Fact]
     public void Animals_AsManyAsThePurchasesAllow_WaveWhenTapped_AndAllWhenTheTruckPasses()
     {
         Start();
