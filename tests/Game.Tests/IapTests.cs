@@ -123,7 +123,12 @@ public abstract class IapTest : BaseTest
     protected void Launch(bool waitForSetup = true, string openAt = null)
     {
         DPBase.Instance.LaunchUtilitiesAndModules();
-        if (openAt != null) IAP.ShowStoreUI(openAt);
+        if (openAt != null)
+        {
+            // The modules load once the base's language has (at once in English).
+            Assert.True(EngineHost.RunUntil(() => typeof(IAP).GetField("_iapInputProcessor", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) != null, 5f));
+            IAP.ShowStoreUI(openAt);
+        }
         if (waitForSetup) Assert.True(EngineHost.RunUntil(() => Listener.Heard.Contains("setup"), 20f));
         else EngineHost.Run(1f);
     }
@@ -309,5 +314,88 @@ public class IapPurchaseTests : IapTest
         ParentsLockTestKit.Tap("RestoreButton");
         Assert.Null(PopupText());
         Assert.False(IAP.HasPurchasedItem(Bundle));
+    }
+}
+
+public class IapRulesTests : IapTest
+{
+    [Fact]
+    public void Offline_TheStoreShowsTheNoInternetIndicator_ItsLoadingCircle_AndALocalisedPopup_AndToggleLogSilencesTheLog()
+    {
+        Application.systemLanguage = SystemLanguage.German;
+        SetStatic(typeof(DRATEREX.Base.Language.DPBaseLanguageManager), "instance", null);
+        PointBackendAt(null);
+        IAP.ToggleLog(false);
+        Launch(false, "Start");
+        Assert.True(EngineHost.RunUntil(() => PopupText() != null, 8f));
+        Assert.StartsWith("Wir hatten ein Problem mit der Internetverbindung.", PopupText());
+        Assert.NotNull(GameObject.Find("NoInternetIndicator"));
+        Assert.True(Store.transform.Find("MenuBar/LoadingCircle").gameObject.activeSelf);
+        Assert.False(Logged("IAPLogger"));
+
+        IAP.ToggleLog(true);
+        EngineHost.Run(4.5f);
+        Assert.True(Logged("Download backend iap data from internet"));
+        SetStatic(typeof(DRATEREX.Base.Language.DPBaseLanguageManager), "instance", null);
+    }
+
+    [Fact]
+    public void Promises_HandlersOnASettledOneRunAtOnce_AThrowRejects_ARejectionReachesTheCatch_AllKeepsTheOrder()
+    {
+        var seen = new List<string>();
+        var settled = new DRATEREX.IAP.Promises.Promise<int>();
+        settled.Resolve(2);
+        settled.Resolve(3);
+        settled.Then(v => seen.Add("then " + v)).Then(v => v * 10)
+            .Then(v => { if (v == 20) throw new InvalidOperationException("twenty"); })
+            .Then(v => seen.Add("skipped")).Catch(e => seen.Add("caught " + e.Message));
+        var inner = new DRATEREX.IAP.Promises.Promise();
+        settled.Then(v => (DRATEREX.IAP.Promises.IPromise)inner).Then(() => seen.Add("after inner"));
+        var message = new DRATEREX.IAP.Promises.Promise<string>();
+        var ok = new DRATEREX.IAP.Promises.Promise<string>();
+        DRATEREX.IAP.Promises.Promise<string>.All(message, ok).Then(all => seen.Add(string.Join(",", all)));
+        ok.Resolve("OK");
+        Assert.Equal(new[] { "then 2", "caught twenty" }, seen);
+
+        inner.Resolve();
+        message.Resolve("message");
+        Assert.Equal(new[] { "then 2", "caught twenty", "after inner", "message,OK" }, seen);
+    }
+
+    private static DRATEREX.IAP.Overlay.Data.IAPBackendData Backend(string bundlePrice) => new DRATEREX.IAP.Overlay.Data.IAPBackendData
+    {
+        BackendItemDatas = new[]
+        {
+            new DRATEREX.IAP.Overlay.Data.BackendItemData { ID = Bundle, Price = bundlePrice, BundleIncludedItems = new[] { Chocolate, Gumball } },
+            new DRATEREX.IAP.Overlay.Data.BackendItemData { ID = Chocolate }, new DRATEREX.IAP.Overlay.Data.BackendItemData { ID = Gumball }
+        }
+    };
+
+    private static DRATEREX.IAP.Base.BaseItemData StoreItem(string id, string price, bool bought)
+    {
+        var item = new DRATEREX.IAP.Base.BaseItemData(id, price, ProductType.NonConsumable, id);
+        item.SetItemBought(bought);
+        return item;
+    }
+
+    [Fact]
+    public void DataMerge_TakesTheStoresPricesAndOwnership_ABoughtBundleOwnsItsItems_ABundleCheaperThanItsUnownedItemsIsOwned()
+    {
+        var bundleBought = Backend("");
+        DataSynchronizer.SynchronizeData(new List<DRATEREX.IAP.Base.BaseItemData>
+            { StoreItem(Bundle, "$3.99", true), StoreItem(Chocolate, "$2.99", false), StoreItem(Gumball, "2,99 €", false) }, bundleBought);
+        Assert.Equal(new[] { "$3.99", "$2.99", "2,99 €" }, bundleBought.BackendItemDatas.Select(item => item.Price));
+        Assert.All(bundleBought.BackendItemDatas, item => Assert.True(item.IsBought));
+
+        bool[] Owned(string bundlePrice)
+        {
+            var data = Backend("");
+            DataSynchronizer.SynchronizeData(new List<DRATEREX.IAP.Base.BaseItemData>
+                { StoreItem(Bundle, bundlePrice, false), StoreItem(Chocolate, "$2.99", true), StoreItem(Gumball, "$2.99", false) }, data);
+            return data.BackendItemDatas.Select(item => item.IsBought).ToArray();
+        }
+        Assert.Equal(new[] { true, true, false }, Owned("$3.99"));
+        Assert.Equal(new[] { false, true, false }, Owned("$2.50"));
+        Assert.Equal(new[] { false, true, false }, Owned(""));
     }
 }

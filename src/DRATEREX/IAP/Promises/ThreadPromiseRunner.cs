@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using DRATEREX.Base;
 
 namespace DRATEREX.IAP.Promises
@@ -6,7 +8,7 @@ namespace DRATEREX.IAP.Promises
 	{
 		public static void Execute(ThreadPromise threadPromise)
 		{
-			DPBaseThreadManager.RunAsync(
+			StartNextFrame(
 				() =>
 				{
 					threadPromise.Action.Invoke();
@@ -28,7 +30,7 @@ namespace DRATEREX.IAP.Promises
 		
 		public static void Execute<T>(ThreadPromise<T> threadPromise)
 		{
-			DPBaseThreadManager.RunAsync(
+			StartNextFrame(
 				() =>
 				{
 					threadPromise.Action.Invoke();
@@ -46,6 +48,21 @@ namespace DRATEREX.IAP.Promises
 							}
 						});
 				});
+		}
+
+		/// <summary>
+		/// The work reports through the promise's fields, which its creator holds only once the
+		/// constructor has returned: the worker starts on the next frame.
+		/// </summary>
+		private static void StartNextFrame(Action work)
+		{
+			new DPBaseTask(RunNextFrame(work));
+		}
+
+		private static IEnumerator RunNextFrame(Action work)
+		{
+			yield return null;
+			DPBaseThreadManager.RunAsync(work);
 		}
 	}
 }
