@@ -178,7 +178,6 @@ public class FactoryTests : FactoryTest
         DPRemoteSettings.IsHalloweenEventEnabled = true;
         Start();
         Assert.Equal("factoryselectHalloween", SceneManager.GetActiveScene().name);
-        var started = Time.time;
         Assert.True(GameObject.Find("Lightning").GetComponent<ParticleSystem>().isPlaying);
         var bat = GameObject.Find("Bat");
         Assert.True(bat.GetComponent<Animation>().isPlaying);
@@ -194,8 +193,14 @@ public class FactoryTests : FactoryTest
         EngineHost.Run(3f);
         Assert.Equal(0f, spider.transform.localPosition.z, 3);
 
-        Assert.True(EngineHost.RunUntil(() => FactorySelectSounds.IsSoundPlaying("S_Lightning"), 10f));
-        Assert.InRange(Time.time - started, 9f, 10.5f);
+        Func<bool> lightning = () => FactorySelectSounds.IsSoundPlaying("S_Lightning");
+        var strikes = new float[2];
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.True(EngineHost.RunUntil(() => !lightning(), 2f) && EngineHost.RunUntil(lightning, 11f));
+            strikes[i] = Time.time;
+        }
+        Assert.Equal(10f, strikes[1] - strikes[0], 1);
     }
 
     [Fact]
