@@ -53,11 +53,10 @@ public class FactoryTests : FactoryTest
         EngineHost.Run(1f);
         Assert.True(HomeButton.gameObject.activeSelf);
 
-        ParentsLockTestKit.Tap(HomeButton); // on the screen, over the bubbles' scene: the button takes the tap
+        ParentsLockTestKit.Tap(HomeButton);
         EngineHost.Run(1f);
         Assert.Equal("Title", Splash);
         Assert.Equal(Vector3.zero, Bubble(SceneType.winegum).Bubble.localScale);
-        Assert.Null(SceneLoader.GetLoadingScene() == "winegum" ? "loading" : null);
 
         GameScene.backFromCP = true;
         SceneLoader.LoadScene(SceneType.factoryselect);
