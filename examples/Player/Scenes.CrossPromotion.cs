@@ -101,7 +101,7 @@ public static partial class Scenes
         manager = CrossPromoModule<CPAboutUsManager>(nameof(CPModuleType.CPAboutUs), canvas =>
         {
             var t = canvas.transform;
-            CrossPromoButton("AboutUsButton", t, new Vector2(-450, 330), () => manager.AboutUsButtonLogic());
+            CrossPromoButton("AboutUsButton", t, new Vector2(-450, -330), () => manager.AboutUsButtonLogic());
             var panel = CrossPromoUI("AboutUsPanel", t, Vector2.zero);
             panels.Add(panel);
             var p = panel.transform;

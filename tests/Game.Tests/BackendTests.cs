@@ -63,6 +63,7 @@ public class BackendTests : BaseTest
         Assert.True(Logged("Starting permission request."));
         Assert.True(Logged("Flurry startSession"));
 
+        DPBase.Instance.RuntimeCoreData.iapInformationData.enabled = false; // the factory screen asks no purchase module, as none started
         DPBaseEventAggregator.GetEvent<OnModuleInitializedEvent>().Publish(DPBaseModuleKeys.DPIAP);
         Assert.True(launched);
         Assert.True(EngineHost.RunUntil(() => crossPromotionPart != null, 1f));
@@ -89,7 +90,8 @@ public class BackendTests : BaseTest
         Assert.Equal("/?bundle-identifier=com.example.candyfactory&release-platform=android&language=english" +
                      "&crosspromotion-api-version=1&iap-api-version=1&iap-arg=variantb&interstitial-api-version=1", Server.Requests[asked]);
         Assert.StartsWith("cp {\"crosspromotionModules\":[\"promotionModule\",\"newsModule\"],", parts[0]);
-        Assert.Equal(new[] { "iap {}", "interstitial {}" }, parts.GetRange(1, 2));
+        Assert.StartsWith("iap {\"BackendItemDatas\":[", parts[1]);
+        Assert.Equal("interstitial {}", parts[2]);
 
         DPBaseEventAggregator.GetEvent<OnDataReFetchRequestedEvent>().Publish();
         Assert.True(EngineHost.RunUntil(() => parts.Count == 6, 1f));

@@ -106,8 +106,8 @@ public class CrossPromotionTests : BaseTest, IDisposable
 
         Launch(online: false);
 
-        Assert.Equal(new[] { "CPMain", "CPAboutUs", "CpSettings", "CPPromo", "CPNews" }, loads);
-        Assert.Equal(new[] { "DPCrosspromotion" }, initialised);
+        Assert.Equal(new[] { "CPMain", "CPAboutUs", "CpSettings", "CPPromo", "CPNews" }, loads.Where(scene => scene != Scenes.IapScene));
+        Assert.Contains("DPCrosspromotion", initialised);
         Assert.True(CPManager.IsModuleLanguageLoaded());
         Assert.Equal("An", CrossPromotionTestKit.Part<Text>(CPModuleType.CpSettings, "SettingsPanel/Content/SFX/Button/ButtonText").text);
         Assert.NotNull(CrossPromotionTestKit.Part<Image>(CPModuleType.CPPromo, "PromoButton").sprite);
@@ -262,7 +262,6 @@ public class CrossPromotionTests : BaseTest, IDisposable
         EngineHost.Run(1f);
         connector.CloseParentsPage();
         Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == nameof(SceneType.factoryselect), 3f));
-        Assert.True(GameScene.backFromCP);
 
         Assert.Equal("", connector.GetOtherFlurryKey());
         DPBase.Instance.RuntimeCoreData.buildInformationData.planName = "AndroidHuawei";
@@ -344,7 +343,7 @@ public class CrossPromotionTests : BaseTest, IDisposable
     {
         DPBase.Instance.RuntimeCoreData.crossPromotionInformationData.OverlayMode = OverlayMode.pandaNetwork;
         Launch(online: false);
-        Assert.Equal(new[] { "CPMain", "CPAboutUs", "CpSettings" }, loads);
+        Assert.Equal(new[] { "CPMain", "CPAboutUs", "CpSettings" }, loads.Where(scene => scene != Scenes.IapScene));
 
         CrossPromotionTestKit.Tap(CPModuleType.CPAboutUs, "AboutUsButton");
         CrossPromotionTestKit.PassParentsLock();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -60,7 +61,8 @@ public class SceneLoaderTests : EngineTest
 
         Assert.True(EngineHost.RunUntil(() => loads.Contains("factoryselect"), 30f));
         Assert.True(Loaded("factoryselect"));
-        Assert.Equal(new[] { "DPStarter", "SceneSelect", "Startup_Default", "sceneLoader", "CPMain", "CPAboutUs", "CpSettings", "CPPromo", "CPNews", "empty", "factoryselect" }, loads);
+        // The in-app purchase overlay loads additively when its module first starts.
+        Assert.Equal(new[] { "DPStarter", "SceneSelect", "Startup_Default", "sceneLoader", "CPMain", "CPAboutUs", "CpSettings", "CPPromo", "CPNews", "empty", "factoryselect" }, loads.Where(scene => scene != Scenes.IapScene));
     }
 
     [Theory]
@@ -109,7 +111,9 @@ public class SceneLoaderTests : EngineTest
             Assert.False(HomeButton.activeSelf);
             Assert.True(Loaded("factoryselect"));
 
-            // On the factory screen a click only tells the listeners: the screen goes back to its splash.
+            // On the factory screen a click only tells the listeners: the screen goes back to its splash
+            // (the purchase module is off here, as it is not launched).
+            DRATEREX.Base.DPBase.Instance.RuntimeCoreData.iapInformationData.enabled = false;
             CandyFactoryUI.ShowWholeButton();
             HomeButton.GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
             Assert.Equal(2, clicks);

@@ -1,14 +1,33 @@
+/*
+ * Tells the running build's platform, plan and store data, read from the runtime settings' build
+ * information: platform "iOS", or an Android plan naming its store (AndroidGoogle, AndroidAmazon).
+ */
+using DRATEREX.Base;
+using DRATEREX.Deploy.Platforms;
+
 namespace DRATEREX.Deploy.Runtime
 {
-    /// <summary>
-    /// What this build is, as the runtime settings' build information says.
-    /// </summary>
     public static class BuildChecker
     {
-        /// <summary>The build's plan: the store and platform it is made for, e.g. "AndroidGoogle".</summary>
-        public static string GetPlan()
+        public static IPlatform GetPlatform()
         {
-            return DRATEREX.Base.DPBase.Instance.RuntimeCoreData.buildInformationData.planName;
+            var build = DPBase.Instance.RuntimeCoreData.buildInformationData;
+            if (build.platform == "iOS") return new IOS();
+            if (build.planName == "AndroidGoogle") return new Google();
+            if (build.planName == "AndroidAmazon") return new Amazon();
+            return new OtherPlatform();
         }
+
+        public static string GetPlan() => DPBase.Instance.RuntimeCoreData.buildInformationData.planName;
+
+        public static BuildData GetData() => new BuildData { Platform = GetPlatform(), Plan = GetPlan() };
+    }
+
+    public class BuildData
+    {
+        public IPlatform Platform;
+        public string Plan;
+        /// <summary>The Google Play licence key the store checks receipts with; the runtime settings hold none.</summary>
+        public string GoogleLVLKey = string.Empty;
     }
 }
