@@ -85,6 +85,55 @@ public class ParentsLockTests : EngineTest
     }
 
     [Fact]
+    public void ParentsLock_ItsLabelsShowTheBaseModulesTranslation()
+    {
+        // The language and the settings singletons are made anew on first use, here and after the test.
+        void Anew() { foreach (var t in new[] { typeof(DRATEREX.Base.Language.DPBaseLanguageManager), typeof(DRATEREX.Base.GameSettings.Core.DPGameSettings) })
+            t.GetField("instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null); }
+        Application.systemLanguage = SystemLanguage.German;
+        Anew();
+        try
+        {
+            var loaded = false;
+            DRATEREX.Base.Language.DPBaseLanguageManager.Instance.LoadModuleLanguage("DPBase", () => loaded = true);
+            Assert.True(EngineHost.RunUntil(() => loaded, 1f));
+            ParentsLockTestKit.ShowLock();
+            Assert.NotNull(UnityEngine.Object.FindObjectsOfType<Text>().FirstOrDefault(t => t.text == "Frag deine Eltern"));
+        }
+        finally { Application.systemLanguage = SystemLanguage.English; Anew(); }
+    }
+
+    [Fact]
+    public void ParentsLock_AgesFrom14To100Pass_13And101Fail()
+    {
+        foreach (var (age, passes) in new[] { (14, true), (100, true), (13, false), (101, false) })
+        {
+            var outcomes = ParentsLockTestKit.ShowLock();
+            ParentsLockTestKit.EnterYear(DateTime.Today.Year - age);
+            EngineHost.Run(2f);
+            Assert.Equal(new[] { passes }, outcomes);
+            Assert.False(DPParentsLockManager.IsActiveAndVisible);
+        }
+    }
+
+    [Fact]
+    public void ParentsLock_EscapeDeletesADigit_AndWithNoneLeftFails()
+    {
+        var outcomes = ParentsLockTestKit.ShowLock();
+        ParentsLockTestKit.Tap("Key2");
+        EngineHost.SetKey(KeyCode.Escape, true);
+        EngineHost.Step();
+        Assert.Equal("____", ParentsLockTestKit.Digits());
+        Assert.Empty(outcomes);
+        EngineHost.SetKey(KeyCode.Escape, false);
+        EngineHost.Step();
+        EngineHost.SetKey(KeyCode.Escape, true);
+        EngineHost.Step();
+        Assert.Equal(new[] { false }, outcomes);
+        Assert.False(DPParentsLockManager.IsActiveAndVisible);
+    }
+
+    [Fact]
     public void MessagePopUp_ShowsTheMessageAndTheButtonText_AndClosesWithItsCallbackOnOk()
     {
         var closed = 0;
