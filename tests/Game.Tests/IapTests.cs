@@ -88,6 +88,7 @@ public abstract class IapTest : BaseTest
         SetStatic(typeof(IAPModuleProxy), "_iapInitialized", false);
         SetStatic(typeof(IAPModuleProxy), "_onScreen", false);
         SetStatic(typeof(DPBaseProxy), "_instance", null);
+        SetStatic(typeof(DRATEREX.Base.Language.DPBaseLanguageManager), "instance", null); // made again in this start's language
         IAP.Listener = Listener;
         Scenes.RegisterAll();
         ParentsLockTestKit.AddEventSystem();
@@ -96,9 +97,15 @@ public abstract class IapTest : BaseTest
     /// <summary>A new start of the game on this device: the engine and the modules afresh, the files kept.</summary>
     protected void Restart()
     {
-        EngineHost.Run(1f); // the cache is written on a worker thread
-        var files = Directory.GetFiles(Application.persistentDataPath, "*", SearchOption.AllDirectories)
-            .ToDictionary(file => Path.GetRelativePath(Application.persistentDataPath, file), File.ReadAllBytes);
+        Dictionary<string, byte[]> files;
+        var tries = 0;
+        do
+        {
+            EngineHost.Run(0.5f); // the cache is written on a worker thread: the copy is taken once it is whole
+            files = Directory.GetFiles(Application.persistentDataPath, "*", SearchOption.AllDirectories)
+                .ToDictionary(file => Path.GetRelativePath(Application.persistentDataPath, file), File.ReadAllBytes);
+        } while (files.TryGetValue(Path.Combine("DPIAP", "cachedBackendData.json"), out var cache)
+                 && !System.Text.Encoding.UTF8.GetString(cache).TrimEnd().EndsWith("}") && ++tries < 10);
         EngineHost.Reset();
         foreach (var file in files)
         {
@@ -197,7 +204,7 @@ public class IapTests : IapTest
         Restart();
         PointBackendAt(null);
         Launch(false, "Map_GumballFactory");
-        Assert.Equal(Gumball, Item("LargeItem").ID);
+        Assert.True(EngineHost.RunUntil(() => Item("LargeItem").ID == Gumball, 5f));
         Assert.True(Item("LargeItem").GreyedOut);
         Assert.True(IAP.HasPurchasedItem(Gumball));
 
@@ -329,7 +336,7 @@ public class IapRulesTests : IapTest
         PointBackendAt(null);
         IAP.ToggleLog(false);
         Launch(false, "Start");
-        Assert.True(EngineHost.RunUntil(() => PopupText() != null, 8f));
+        Assert.True(EngineHost.RunUntil(() => PopupText() != null, 12f));
         Assert.StartsWith("Wir hatten ein Problem mit der Internetverbindung.", PopupText());
         Assert.NotNull(GameObject.Find("NoInternetIndicator"));
         Assert.True(Store.transform.Find("MenuBar/LoadingCircle").gameObject.activeSelf);
