@@ -94,6 +94,10 @@ public abstract class IapTest : BaseTest
         ParentsLockTestKit.AddEventSystem();
     }
 
+    /// <summary>Runs frames until the condition holds, giving the game's worker threads (the cache) time between frames.</summary>
+    protected static bool RunUntil(Func<bool> condition, float seconds) =>
+        EngineHost.RunUntil(() => { if (condition()) return true; System.Threading.Thread.Sleep(5); return false; }, seconds);
+
     /// <summary>A new start of the game on this device: the engine and the modules afresh, the files kept.</summary>
     protected void Restart()
     {
@@ -101,7 +105,7 @@ public abstract class IapTest : BaseTest
         var tries = 0;
         do
         {
-            EngineHost.Run(0.5f); // the cache is written on a worker thread: the copy is taken once it is whole
+            RunUntil(() => false, 0.5f); // the cache is written on a worker thread: the copy is taken once it is whole
             files = Directory.GetFiles(Application.persistentDataPath, "*", SearchOption.AllDirectories)
                 .ToDictionary(file => Path.GetRelativePath(Application.persistentDataPath, file), File.ReadAllBytes);
         } while (files.TryGetValue(Path.Combine("DPIAP", "cachedBackendData.json"), out var cache)
@@ -138,7 +142,7 @@ public abstract class IapTest : BaseTest
             Assert.True(EngineHost.RunUntil(() => typeof(IAP).GetField("_iapInputProcessor", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) != null, 5f));
             IAP.ShowStoreUI(openAt);
         }
-        if (waitForSetup) Assert.True(EngineHost.RunUntil(() => Listener.Heard.Contains("setup"), 20f));
+        if (waitForSetup) Assert.True(RunUntil(() => Listener.Heard.Contains("setup"), 20f));
         else EngineHost.Run(1f);
     }
 
@@ -173,7 +177,7 @@ public class IapTests : IapTest
         Launch(false, "Start");
         Assert.True(Store.OnScreen);
         Assert.Equal(1, setups);
-        Assert.True(EngineHost.RunUntil(() => PopupText() == ConnectionMessage, 2f));
+        Assert.True(RunUntil(() => PopupText() == ConnectionMessage, 2f));
         EngineHost.Run(4f);
         Assert.Equal(2, setups);
         Assert.DoesNotContain("setup", Listener.Heard);
@@ -204,7 +208,7 @@ public class IapTests : IapTest
         Restart();
         PointBackendAt(null);
         Launch(false, "Map_GumballFactory");
-        Assert.True(EngineHost.RunUntil(() => Item("LargeItem").ID == Gumball, 5f));
+        Assert.True(RunUntil(() => Item("LargeItem").ID == Gumball, 5f));
         Assert.True(Item("LargeItem").GreyedOut);
         Assert.True(IAP.HasPurchasedItem(Gumball));
 
@@ -252,7 +256,7 @@ public class IapStoreTests : IapTest
         var items = new[] { Item("LargeItem"), Item("SmallItem1"), Item("SmallItem2") };
         Assert.Equal(new[] { Bundle, Chocolate, Gumball }, items.Select(item => item.ID));
         Assert.Equal(new[] { true, true, false }, items.Select(item => item.GreyedOut));
-        Assert.True(EngineHost.RunUntil(() => items.All(item => item.Image.ImageContent != null), 3f));
+        Assert.True(RunUntil(() => items.All(item => item.Image.ImageContent != null), 3f));
 
         EngineHost.Run(1f);
         ParentsLockTestKit.Tap("CloseButton");
@@ -319,7 +323,7 @@ public class IapPurchaseTests : IapTest
         ParentsLockTestKit.Tap("OkButton");
 
         PointBackendAt(Server.Address);
-        Assert.True(EngineHost.RunUntil(() => Listener.Heard.Contains("setup"), 10f));
+        Assert.True(RunUntil(() => Listener.Heard.Contains("setup"), 10f));
         ParentsLockTestKit.Tap("RestoreButton");
         Assert.Null(PopupText());
         Assert.False(IAP.HasPurchasedItem(Bundle));
@@ -336,7 +340,7 @@ public class IapRulesTests : IapTest
         PointBackendAt(null);
         IAP.ToggleLog(false);
         Launch(false, "Start");
-        Assert.True(EngineHost.RunUntil(() => PopupText() != null, 12f));
+        Assert.True(RunUntil(() => PopupText() != null, 12f));
         Assert.StartsWith("Wir hatten ein Problem mit der Internetverbindung.", PopupText());
         Assert.NotNull(GameObject.Find("NoInternetIndicator"));
         Assert.True(Store.transform.Find("MenuBar/LoadingCircle").gameObject.activeSelf);
