@@ -23,7 +23,7 @@ public class SceneLoaderTests : EngineTest
     public SceneLoaderTests()
     {
         Scenes.RegisterAll();
-        foreach (var scene in new[] { "chocolate", "resultscreen", "resultscreenHalloween" })
+        foreach (var scene in new[] { "loaderTest", "resultscreen", "resultscreenHalloween" })
             EngineHost.AddScene(scene, () => root = new GameObject(scene).AddComponent<Root>());
         SceneManager.sceneLoaded += (scene, mode) => loads.Add(scene.name);
     }
@@ -38,7 +38,7 @@ public class SceneLoaderTests : EngineTest
     public void LoadScene_CoversTheScreen_LoadsEmptyThenTheScene_TellsItsRoot_AndGoes()
     {
         CandyFactoryUI.ShowWholeButton();
-        SceneLoader.LoadScene(SceneType.chocolate);
+        SceneLoader.LoadScene("loaderTest");
         Assert.False(HomeButton.activeSelf);
 
         EngineHost.Step(2);
@@ -46,8 +46,8 @@ public class SceneLoaderTests : EngineTest
         Assert.NotNull(loader);
         SceneLoader.LoadScene(SceneType.resultscreen);
 
-        Assert.True(Loaded("chocolate"));
-        Assert.Equal(new[] { "sceneLoader", "empty", "chocolate" }, loads);
+        Assert.True(Loaded("loaderTest"));
+        Assert.Equal(new[] { "sceneLoader", "empty", "loaderTest" }, loads);
         Assert.Equal(new[] { "loaded", "out" }, root.Calls);
         Assert.True(HomeButton.activeSelf);
         Assert.True(loader == null);
