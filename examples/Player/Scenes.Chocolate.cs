@@ -92,9 +92,9 @@ public static partial class Scenes
         spawnButton.gameObject.AddComponent<ChocolateSpawnButton>().Set("putOnConveyor", putOnConveyor).Set("button", spawnButton)
             .Set("inactiveTexture", ChocolateTexture(4, Color.grey));
 
-        // The decorating table: it slides in from above the screen with the chocolate on it.
+        // The decorating table stands at its place on the screen, 30 % from the left (where it slides in), before it slides out upwards.
         var area = new GameObject("WorkingArea");
-        area.transform.position = new Vector3(0f, 0f, 25f);
+        area.transform.position = new Vector3(camera.ViewportToWorldPoint(new Vector3(0.3f, 0.5f, 20f)).x, 0f, 2f);
         ChocolateObject("Table", area.transform, Vector3.zero, typeof(BoxCollider)).layer = ChocolateTableLayer;
         area.transform.Find("Table").GetComponent<BoxCollider>().size = new Vector3(16f, 0.2f, 12f);
 

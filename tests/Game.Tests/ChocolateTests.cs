@@ -124,4 +124,198 @@ public class ChocolateTests : EngineTest
         Assert.NotSame(before, arm.GetEnabledHead());
         Assert.Single(arm.GetComponentsInChildren<ChocolateMachineHead>(), h => h.isEnabled);
     }
+
+    private Transform Head => GameObject.Find("Head").transform;
+
+    /// <summary>The finger takes the arm's head and drags it to each point in turn (at the head's height), holding it there a while.</summary>
+    private void DragHead(params (Vector3 point, float seconds)[] stops)
+    {
+        var start = Head.position;
+        Touch(TouchPhase.Began, start);
+        Touch(TouchPhase.Stationary, start, 10);
+        foreach (var (point, seconds) in stops) Touch(TouchPhase.Moved, point.CopyChangeY(Head.position.y), Mathf.CeilToInt(seconds * 30f));
+    }
+
+    /// <summary>Holds the head at a point (at the head's height) until the condition holds, at most the given time.</summary>
+    private bool HoldHead(Vector3 point, System.Func<bool> condition, float seconds = 3f)
+    {
+        for (int i = 0; i < seconds * 30f && !condition(); i++) Touch(TouchPhase.Moved, point.CopyChangeY(Head.position.y));
+        return condition();
+    }
+
+    private void Release() => Touch(TouchPhase.Ended, Head.position);
+
+    [Fact]
+    public void Decorate_Colour_TheArmDipsIntoAColourAndSpraysTheChocolate()
+    {
+        Load();
+        var chocolate = SuckUp();
+        var arm = Find<ChocolateMachineArm>("Arm");
+        var picker = Find<ChocolateUtilColourPicker>("PickerDark");
+        var nozzle = Field<Transform>(picker, "customInteractionPoint");
+        DragHead();
+        Assert.True(HoldHead(nozzle.position, () => arm.GetState() == ChocolateMachineArmState.DraggedSnaped));
+        Assert.True(HoldHead(nozzle.position, () => arm.GetState() == ChocolateMachineArmState.Dragged));
+        HoldHead(chocolate.MyTransform.position, () => false, 0.5f);
+        Release();
+        EngineHost.Run(1.5f);
+        var dark = Field<Color>(picker, "paint");
+        Assert.Equal(ChocolateColour.Dark, chocolate.GetChocolateColour());
+        Assert.Equal(dark, chocolate.GetColor());
+        Assert.True(dark == chocolate.GetComponentInChildren<MeshRenderer>().material.color);
+        Assert.Equal(ChocolateMachineArmState.Idle, arm.GetState());
+    }
+
+    /// <summary>The decorating table with a chocolate on it and the given head on the arm, its tools moved in.</summary>
+    private Chocolate Table<THead>(out THead head) where THead : ChocolateMachineHead
+    {
+        var chocolate = SuckUp();
+        head = Object.FindObjectOfType<THead>();
+        Find<ChocolateMachinesManager>("MachinesManager").ChangeHead(head);
+        EngineHost.Run(1f);
+        return chocolate;
+    }
+
+    private static Vector3 ToolPoint => GameObject.Find("WorkingArea").transform.TransformPoint(new Vector3(5f, 3f, 0f));
+
+    private static Texture2D Texture(Chocolate chocolate) => (Texture2D)chocolate.GetComponentInChildren<MeshRenderer>().material.mainTexture;
+
+    private static Color32 Pixel(Chocolate chocolate) => Texture(chocolate).GetPixel(8, 8);
+
+    /// <summary>Turns a dial by dragging a finger around its centre, anticlockwise as seen from above, in steps of 30 degrees.</summary>
+    private void TurnDial(string name, int steps)
+    {
+        var centre = GameObject.Find(name).transform.position;
+        for (int i = 0; i <= steps; i++)
+            Touch(i == 0 ? TouchPhase.Began : TouchPhase.Moved, centre + 0.5f * new Vector3(Mathf.Sin(i * 30f * Mathf.Deg2Rad), 0f, Mathf.Cos(i * 30f * Mathf.Deg2Rad)));
+        Touch(TouchPhase.Ended, centre);
+    }
+
+    [Fact]
+    public void Decorate_Pattern_TheHeadTakesTheRollsPatternAndRollsItOntoTheChocolate()
+    {
+        Load();
+        var chocolate = Table(out ChocolateMachinePatternHead head);
+        Assert.Equal((Color32)Color.white, Pixel(chocolate));
+        DragHead((ToolPoint, 0.5f), (chocolate.MyTransform.position, 0.5f));
+        var pattern = head.GetPattern();
+        Assert.NotEqual(ChocolatePattern.None, pattern);
+        Release();
+        EngineHost.Run(2.5f);
+        Assert.Equal((Color32)(pattern == ChocolatePattern.Stripes ? Color.magenta : Color.yellow), Pixel(chocolate));
+    }
+
+    [Fact]
+    public void Decorate_Stamp_TurningTheGearChoosesTheStampThatTheHeadPressesIntoTheChocolate()
+    {
+        Load();
+        var chocolate = Table(out ChocolateMachineStampHead head);
+        var stamps = Object.FindObjectOfType<ChocolateUtilsContainerStamp>();
+        TurnDial("StampGear", 3);
+        Assert.Equal(ChocolateStamp.Smile, stamps.GetStamp());
+        DragHead((ToolPoint, 0.5f), (chocolate.MyTransform.position, 0.5f));
+        Assert.Equal(ChocolateStamp.Smile, head.GetCurrentStamp());
+        Release();
+        EngineHost.Run(2f);
+        Assert.Equal((Color32)Color.red, Pixel(chocolate));
+    }
+
+    [Fact]
+    public void Decorate_Shape_PullingTheLeverBringsTheNextMould_WhichTheHeadPressesIntoANewShape()
+    {
+        Load();
+        var chocolate = Table(out ChocolateMachineShapeHead head);
+        var middle = GameObject.Find("Shapes").GetComponentsInChildren<ChocolateUtilShape>().OrderBy(u => Vector3.Distance(u.transform.position, ToolPoint)).First();
+        TurnDial("ShapeLever", 3);
+        EngineHost.Run(1f);
+        var next = GameObject.Find("Shapes").GetComponentsInChildren<ChocolateUtilShape>().OrderBy(u => Vector3.Distance(u.transform.position, ToolPoint)).First();
+        Assert.NotSame(middle, next);
+        var shape = Field<ChocolateShape>(next, "currentShape");
+        DragHead((ToolPoint, 0.5f), (chocolate.MyTransform.position, 0.5f));
+        Assert.Equal(shape, head.GetCurrentShape());
+        Release();
+        EngineHost.Run(2f);
+        Assert.Equal(shape.ToString(), chocolate.GetComponentInChildren<MeshFilter>().mesh.name);
+        Assert.Equal(shape.ToString(), chocolate.GetComponentInChildren<MeshCollider>().sharedMesh.name);
+        Assert.Equal((Color32)(shape == ChocolateShape.Heart ? Color.red : Color.cyan), Pixel(chocolate));
+    }
+
+    [Fact]
+    public void Decorate_Sprinkles_TheHeadSprinklesTheChocolateWhereItIsDraggedOverIt()
+    {
+        Load();
+        var chocolate = Table(out ChocolateMachineSprinklesHead head);
+        var centre = chocolate.MyTransform.position;
+        DragHead((ToolPoint, 0.5f), (centre, 0.3f), (centre + new Vector3(0.1f, 0f, 0.1f), 0.3f), (centre, 0.3f));
+        Release();
+        Assert.Contains(Texture(chocolate).GetPixels(), p => (Color32)p is var c && (c.Equals((Color32)Color.green) || c.Equals((Color32)Color.blue)));
+    }
+
+    [Fact]
+    public void Decorate_FruitsNuts_TheHeadPicksAFruitOrNutFromTheConveyorAndPutsItOnTheChocolate()
+    {
+        Load();
+        var chocolate = Table(out ChocolateMachineFruitsNutsHead head);
+        DragHead((ToolPoint, 0.5f));
+        var fruitNut = head.GetFruitNut();
+        Assert.NotNull(fruitNut);
+        DragHead((chocolate.MyTransform.position, 0.5f));
+        Release();
+        EngineHost.Run(0.5f);
+        Assert.Equal(1, chocolate.GetNumberOfFruitsNuts());
+        Assert.Same(chocolate.MyTransform, fruitNut.parent);
+        Assert.Null(head.GetFruitNut());
+    }
+
+    [Fact]
+    public void FinishDecorating_TheFinishButtonSlidesTheChocolateOutDownTheLiftAndBackOntoTheConveyor()
+    {
+        Load();
+        var chocolate = SuckUp();
+        var arm = Find<ChocolateMachineArm>("Arm");
+        Tap("FinishButton");
+        Assert.True(Find<ChocolateWorkingArea>("WorkingArea").IsEnabled());
+        EngineHost.Run(0.6f);
+        Tap("FinishButton");
+        Assert.Equal(ChocolateMachineArmState.Disabled, arm.GetState());
+        EngineHost.Run(4f);
+        Assert.False(Find<ChocolateWorkingArea>("WorkingArea").IsEnabled());
+        Near(GameObject.Find("AreaOff").transform.position, GameObject.Find("WorkingArea").transform.position);
+        Near(GameObject.Find("ConveyorOut").transform.position, chocolate.MyTransform.position);
+        Near(Vector3.one, chocolate.MyTransform.lossyScale);
+        Assert.Null(chocolate.MyTransform.parent);
+        Assert.True(chocolate.IsCustomized());
+        Assert.False(chocolate.MyRigidbody.isKinematic);
+    }
+
+    [Fact]
+    public void Pack_TheCartTakesFinishedChocolatesIntoItsBuckets_KeepsThemSweetWithTheirColour_AndGoesToTheResultScreenWhenFull()
+    {
+        Load();
+        var cart = Find<ChocolateConveyorChecker>("CartChecker");
+        var first = Spawn();
+        first.GetCustomizationManager().AddColour(Color.white, ChocolateColour.White);
+        first.SetCustomized();
+        cart.SendMessage("OnTriggerEnter", first.MyCollider);
+        EngineHost.Step();
+        Tap("CartButton");
+        EngineHost.Run(2f);
+        Assert.Same(GameObject.Find("Bucket0").transform, first.MyTransform.parent);
+        Assert.Equal(new Candy[] { first }, CandyManager.GetAllCustomisedCandies());
+        Assert.False(SceneLoader.IsLoading());
+
+        var second = Spawn();
+        cart.SendMessage("OnTriggerEnter", second.MyCollider);
+        EngineHost.Step();
+        Tap("CartButton");
+        Assert.True(EngineHost.RunUntil(() => SceneLoader.IsLoading(), 3f));
+        Assert.Equal(nameof(SceneType.resultscreen), SceneLoader.GetLoadingScene());
+        EngineHost.Run(3f);
+        Assert.True(first != null && second != null);
+        Assert.Equal(new Candy[] { first, second }, CandyManager.GetAllCustomisedCandies());
+        Assert.All(CandyManager.GetAllCustomisedCandies(), c => Assert.Equal(TasteType.Sweet, c.GetTaste()));
+        Assert.Equal(Color.white, first.GetColor());
+        Assert.Equal(ChocolateColour.White, first.GetChocolateColour());
+        CandyManager.CleanCandyList();
+    }
 }
