@@ -60,7 +60,7 @@ public class ChocolateMachineStampHead : ChocolateMachineHead {
     private void PutAStamp(Vector2 position)
     {
         ChocolateSounds.Play("StampPattern");
-        machineArm.PutSplash(position);
+        machineArm.PutSplash(head.position);
 
         Vector3 armToChocolate = machineArm.GetChocolate().MyTransform.position - machineArm.MyTransform.position;
         float angle = Quaternion.LookRotation(armToChocolate.CopyChangeY(0)).eulerAngles.y;

@@ -58,7 +58,7 @@ public static partial class Scenes
             "ArmLoop", "ArmMoldChange", "ArmMove", "ArmShapeChocolate", "ArmSwitchButton", "BarrelLid", "CenterButton", "ChocolateCartMove",
             "ChocolateDrop", "ChocolateKnock", "ChocolateMoveDown", "ChocolateMoveUp", "ChocolateOnCart", "ChocolateOut", "ChocolateSuck", "ColourRefill",
             "ConveyorOut", "DecorativeSlideIn", "DecorativeSlideOut", "ExitButtonLidClose", "ExitButtonLidOpen", "FruitNutDrop", "FruitNutLever",
-            "FruitNutPickUp", "GreenButton", "MouseJumpScared", "MouseRun", "MouseStandIdle", "PatternChange", "PatternRoll", "PatternSwitchButton",
+            "FruitNutPickUp", "GreenButton", "MouseJumpScared", "MouseRun", "MouseStandIdle", "PatternChange", "PatternRoll", "PatternSwitchButton", "PipeButton",
             "ShapeMoldLever", "SprinkleWheel", "StampMold", "StampPattern",
         }.Select(n => Sound(n)).Concat(new[] { "ChocolateAmbient", "NozzleSprayLoop", "NozzleSuck", "PipeSuck", "SprinkleSuckLoop", "TurningStampPattern" }
             .Select(n => Sound(n, 2f, true))).ToArray()));

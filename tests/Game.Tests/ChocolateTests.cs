@@ -218,6 +218,8 @@ public class ChocolateTests : EngineTest
         Release();
         EngineHost.Run(2f);
         Assert.Equal((Color32)Color.red, Pixel(chocolate));
+        var splash = Object.FindObjectsOfType<ParticleSystem>().Single(p => p.name.StartsWith("Splash") && p.transform.position.y > -10f).transform.position;
+        Assert.True(Vector2.Distance(new Vector2(splash.x, splash.z), new Vector2(chocolate.MyTransform.position.x, chocolate.MyTransform.position.z)) < 1.5f, splash.ToString());
     }
 
     [Fact]
@@ -317,5 +319,84 @@ public class ChocolateTests : EngineTest
         Assert.Equal(Color.white, first.GetColor());
         Assert.Equal(ChocolateColour.White, first.GetChocolateColour());
         CandyManager.CleanCandyList();
+    }
+
+    [Fact]
+    public void SpawnLimit_CountsTheChocolatesOfThisVisitOnly()
+    {
+        Load();
+        Spawn();
+        Spawn();
+        SceneManager.LoadScene(nameof(SceneType.empty));
+        EngineHost.Step();
+        Assert.Equal(0, CandyManager.GetNumberOfActiveCandies());
+
+        SceneManager.LoadScene(nameof(SceneType.chocolate));
+        EngineHost.Step();
+        for (int i = 0; i < 5; i++) Spawn();
+        Assert.True(Find<ChocolateButton>("SpawnButton").IsBlinking());
+        Spawn();
+        Assert.Equal(6, CandyManager.GetNumberOfActiveCandies());
+        Assert.False(Find<ChocolateButton>("SpawnButton").IsBlinking());
+    }
+
+    [Fact]
+    public void Arm_ReleasedWhileSnappedStaysSnapped_IgnoresTheFinishButton_ThenGoesBackToIdle()
+    {
+        Load();
+        SuckUp();
+        var arm = Find<ChocolateMachineArm>("Arm");
+        var nozzle = Field<Transform>(Find<ChocolateUtilColourPicker>("PickerWhite"), "customInteractionPoint");
+        DragHead();
+        Assert.True(HoldHead(nozzle.position, () => arm.GetState() == ChocolateMachineArmState.DraggedSnaped));
+        Release();
+        Assert.Equal(ChocolateMachineArmState.Snapped, arm.GetState());
+        Tap("FinishButton");
+        EngineHost.Run(0.2f);
+        Assert.True(Find<ChocolateMachineColouringHead>("ColouringHead").IsBusy());
+        Assert.True(EngineHost.RunUntil(() => arm.GetState() == ChocolateMachineArmState.MoveBack, 1f));
+        Assert.True(Find<ChocolateWorkingArea>("WorkingArea").IsEnabled());
+        Assert.True(EngineHost.RunUntil(() => arm.GetState() == ChocolateMachineArmState.Idle, 1.5f));
+        Assert.Equal(ChocolateColour.White, Find<ChocolateMachineColouringHead>("ColouringHead").GetColour());
+        Near(GameObject.Find("Head").transform.TransformPoint(Vector3.zero), arm.transform.TransformPoint(new Vector3(0f, 0f, 1f)));
+    }
+
+    [Fact]
+    public void Colour_BlendsFromTheOldColourToTheNew_IsBusyMeanwhile_AndIsHandedOnAtOnce()
+    {
+        Load();
+        var chocolate = Spawn();
+        var manager = chocolate.GetCustomizationManager();
+        var material = chocolate.GetComponentInChildren<MeshRenderer>().material;
+        Assert.True(Scenes.ChocolateStartColor == material.color);
+        manager.AddColour(Color.white, ChocolateColour.White);
+        Assert.True(manager.IsBusy());
+        Assert.Equal(Color.white, chocolate.GetColor());
+        Assert.Equal(Scenes.ChocolateStartColor, chocolate.GetPreviousColor());
+        EngineHost.Run(0.5f);
+        Assert.True(material.color.r > Scenes.ChocolateStartColor.r && material.color.r < 1f);
+
+        manager.AddColour(Color.black, ChocolateColour.Dark);
+        Assert.Equal(Color.white, chocolate.GetPreviousColor());
+        manager.FinishedCustomising();
+        Assert.False(manager.IsBusy());
+        Assert.True(Color.black == material.color);
+        Assert.Equal(ChocolateColour.Dark, chocolate.GetChocolateColour());
+    }
+
+    [Fact]
+    public void FruitsNuts_AtMostTwentyOnAChocolate_AndHoveringOverOnePicksItBackUp()
+    {
+        Load();
+        var chocolate = Table(out ChocolateMachineFruitsNutsHead head);
+        var manager = chocolate.GetCustomizationManager();
+        for (int i = 0; i < 20; i++)
+            manager.AddFruitNut(chocolate.MyTransform.position, new GameObject("Nut", typeof(SphereCollider)).transform, 0f);
+        DragHead((ToolPoint, 1f));
+        Assert.Null(head.GetFruitNut());
+
+        Assert.True(HoldHead(chocolate.MyTransform.position, () => head.GetFruitNut() != null));
+        Assert.Equal(19, chocolate.GetNumberOfFruitsNuts());
+        Assert.True(head.GetFruitNut().GetComponent<Collider>().enabled);
     }
 }
