@@ -1,25 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): the collision details handed with OnCollisionEnter/Exit (the
-// host builds and sends them), and the texture's raw pixel data (RGBA32).
+// host builds and sends them).
 namespace UnityEngine
 {
     public partial class Collision
     {
         public Collider collider { get; set; }
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
-    }
-
-    public partial class Texture2D
-    {
-        public byte[] GetRawTextureData()
-        {
-            var data = new byte[pixels.Length * 4];
-            for (int i = 0; i < pixels.Length; i++)
-            {
-                Color32 c = pixels[i];
-                data[i * 4] = c.r; data[i * 4 + 1] = c.g; data[i * 4 + 2] = c.b; data[i * 4 + 3] = c.a;
-            }
-            return data;
-        }
     }
 }

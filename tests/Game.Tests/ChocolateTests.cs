@@ -341,6 +341,23 @@ public class ChocolateTests : EngineTest
     }
 
     [Fact]
+    public void Spawn_WhileTheConveyorIsBusyTheChocolateWaits_ThenGoesOnWhenItIsFree()
+    {
+        Load();
+        var checker = Find<ChocolateConveyorChecker>("SpawnChecker");
+        var first = Spawn();
+        checker.SendMessage("OnTriggerEnter", first.MyCollider);
+        var second = Spawn();
+        Near(GameObject.Find("WaitingPoint").transform.position, second.MyTransform.position);
+        Assert.True(second.MyRigidbody.isKinematic);
+
+        checker.SendMessage("OnTriggerExit", first.MyCollider);
+        EngineHost.Run(1.5f);
+        Near(GameObject.Find("PointOnTheConveyor").transform.position, second.MyTransform.position);
+        Assert.False(second.MyRigidbody.isKinematic);
+    }
+
+    [Fact]
     public void Arm_ReleasedWhileSnappedStaysSnapped_IgnoresTheFinishButton_ThenGoesBackToIdle()
     {
         Load();
