@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): the texture's raw pixel data (RGBA32).
+// Stand-in for the Unity engine (UnityEngine): a texture's raw pixel data, RGBA32, four bytes a pixel.
 namespace UnityEngine
 {
     public partial class Texture2D
