@@ -67,7 +67,7 @@ public class AnimalEatEffectHelper : MonoBehaviour
 	/// Changes the head texture.
 	/// </summary>
 	/// <param name="color">Color.</param>
-	public void ChangeHeadTexture(Color? color, float time = 0f)
+	public void ChangeHeadTexture(Color? color = null, float time = 0f)
 	{
 		SetRenderColor(head, color, time);
 	}
@@ -76,7 +76,7 @@ public class AnimalEatEffectHelper : MonoBehaviour
 	/// Changes the tongue texture.
 	/// </summary>
 	/// <param name="color">Color.</param>
-	public void ChangeTongueTexture(Color? color, float time = 3f)
+	public void ChangeTongueTexture(Color? color = null, float time = 3f)
 	{
 		SetRenderColor(tongue, color, time);
 	}

@@ -1,10 +1,7 @@
 using UnityEngine;
 
 
-public class AnimalEventReceiver : MonoBehaviour {
-	public delegate void AnimalEventHandler(string eventName);
-
-	public event AnimalEventHandler OnAnimalAnimationEvent;
+public partial class AnimalEventReceiver : MonoBehaviour {
 
 	void OnAnimationEvent(string animationEventString)
 	{

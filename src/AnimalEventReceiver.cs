@@ -1,14 +1,8 @@
 using UnityEngine;
 
-public class AnimalEventReceiver : MonoBehaviour {
+public partial class AnimalEventReceiver : MonoBehaviour {
 
 	public delegate void AnimalEventHandler(string eventName);
 
 	public event AnimalEventHandler OnAnimalAnimationEvent;
-
-	void OnAnimationEvent(string eventName)
-	{
-		if (OnAnimalAnimationEvent != null)
-			OnAnimalAnimationEvent(eventName);
-	}
 }
