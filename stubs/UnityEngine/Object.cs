@@ -17,7 +17,12 @@ namespace UnityEngine
         private string objectName = "";
         internal bool destroyed;
 
-        public string name { get => objectName; set => objectName = value ?? ""; }
+        /// <summary>A component's name is its game object's.</summary>
+        public string name
+        {
+            get => this is Component c && c.owner != null ? c.owner.name : objectName;
+            set { if (this is Component c && c.owner != null) c.owner.name = value; else objectName = value ?? ""; }
+        }
         public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => instanceId;
 
