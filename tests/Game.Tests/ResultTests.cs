@@ -31,6 +31,14 @@ public abstract class ResultTestKit : EngineTest
     /// <summary>From the load until the camera is down at the table and the candies can be dragged.</summary>
     protected const float ToTable = 9f;
 
+    /// <summary>Candies fall off the table onto the destroy plane (the engine's trigger message).</summary>
+    protected static void FallOff(System.Collections.Generic.IEnumerable<Candy> candies)
+    {
+        var plane = Object.FindObjectOfType<CandyDestroyPlane>();
+        foreach (var candy in candies) plane.SendMessage("OnTriggerEnter", candy.MyCollider);
+        EngineHost.Step();
+    }
+
     protected static CandyFactoryAnimal[] Animals => Object.FindObjectsOfType<CandyFactoryAnimal>();
     protected static bool In(Component c, string state) => c.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
     protected static bool Playing(Component c, string sound) => c.GetComponentInChildren<SoundPlayer>().IsSoundPlaying(sound);
@@ -135,9 +143,10 @@ public class ResultTests : ResultTestKit
     }
 
     [Fact]
-    public void Halloween_KnockAfter5s_TapTheDoorLetsCandiesAndAnimalsIn_CandyOnTheBasketFliesIntoIt()
+    public void Halloween_KnockAfter5s_TapTheDoorLetsCandiesAndAnimalsIn_CandyOnTheBasketFliesIntoIt_TheEndComesAfter03s()
     {
-        var candy = FromMachine(true, ("wine gum", TasteType.Spicy, Red), ("wine gum", TasteType.Spicy, Red), ("wine gum", TasteType.Spicy, Red))[0];
+        var candies = FromMachine(true, ("wine gum", TasteType.Spicy, Red), ("wine gum", TasteType.Spicy, Red), ("wine gum", TasteType.Spicy, Red));
+        var candy = candies[0];
         Assert.Equal(Scenes.ResultHalloween, SceneManager.GetActiveScene().name);
         var door = Object.FindObjectOfType<ResultSceneBackgroundMgr>();
         var panda = Object.FindObjectOfType<PandaInFeedingScreen>();
@@ -155,6 +164,7 @@ public class ResultTests : ResultTestKit
         Assert.Equal(12f, candy.transform.position.y, 3);
 
         EngineHost.Run(ToTable);
+        FallOff(candies.Skip(1));
         var animal = Animals.First();
         var basket = animal.transform.Find("Basket");
         Drag(Scenes.ResultTablePoint, basket.position);
@@ -165,6 +175,9 @@ public class ResultTests : ResultTestKit
         EngineHost.Run(1.5f);
         Assert.True(candy == null);
         Assert.True(Playing(animal, "thankful"));
+        EngineHost.Run(0.3f);
+        Assert.True(SceneLoader.IsLoading());
+        Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "factoryselectHalloween", 1.5f));
     }
 
     [Fact]
@@ -197,22 +210,55 @@ public class ResultTests : ResultTestKit
     {
         var candies = FromMachine(false, ("chocolate", TasteType.Sweet, Color.white), ("chocolate", TasteType.Sweet, Color.white), ("chocolate", TasteType.Sweet, Color.white));
         EngineHost.Run(ToTable);
-        var destroyPlane = Object.FindObjectOfType<CandyDestroyPlane>();
-        foreach (var thrown in candies.Skip(1)) destroyPlane.SendMessage("OnTriggerEnter", thrown.MyCollider); // two fell off the table
-        EngineHost.Step();
+        FallOff(candies.Skip(1));
+        var panda = Object.FindObjectOfType<PandaInFeedingScreen>();
+        Assert.False(In(panda, "byebye")); // a candy is left
         var candy = candies[0];
         var animal = Animals.OrderBy(a => a.transform.position.x).First();
         Drag(Scenes.ResultTablePoint, animal.transform.position);
         EngineHost.Run(1f);
         Assert.True(candy == null);
-        Assert.Equal(nameof(SceneType.resultscreen), SceneManager.GetActiveScene().name); // still eating
+        Assert.False(In(panda, "byebye")); // no candy is left, but the animal still eats
 
         EatClipEnds(animal);
-        Assert.True(In(Object.FindObjectOfType<PandaInFeedingScreen>(), "byebye"));
+        Assert.True(In(panda, "byebye"));
         Assert.All(Animals, a => Assert.True(In(a, "run")));
         EngineHost.Run(4.5f);
         Assert.Equal(nameof(SceneType.resultscreen), SceneManager.GetActiveScene().name);
         Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == nameof(SceneType.factoryselect), 3f));
         Assert.Empty(CandyManager.GetAllCustomisedCandies());
+    }
+
+    [Theory]
+    [InlineData("chocolate bar", TasteType.Sweet, 2, 3)]
+    [InlineData("wine gum", TasteType.Sour, 3, 1)]
+    [InlineData("other", TasteType.Spicy, 0, 2)]
+    [InlineData("chewing gum", TasteType.Cool, -1, 0)]
+    public void EatReaction_KindByClassOrElseByName_TasteIndexCoolSourSpicySweet(string name, TasteType taste, int kind, int tasteIndex)
+    {
+        var candy = new GameObject(name).AddComponent<Candy>();
+        candy.SetTaste(taste);
+        var reaction = new EatReactionHelper().GetEatReaction(candy);
+        Assert.Equal(tasteIndex, reaction.taste);
+        if (kind >= 0) Assert.Equal(kind, reaction.candyType);
+        else Assert.InRange(reaction.candyType, 0, 1); // a chewing gum pops or succeeds at random
+        Assert.Equal(3, new EatReactionHelper().GetEatReaction(new GameObject("no name").AddComponent<Winegum>()).candyType);
+    }
+
+    [Fact]
+    public void EntryPoints_OneCandyEvery02sAtAFreePoint_APointIsBusyFor07s()
+    {
+        var candies = FromMachine(false, Enumerable.Repeat(("wine gum", TasteType.Sweet, Red), 4).ToArray());
+        var arrived = new float[4];
+        EngineHost.RunUntil(() =>
+        {
+            for (int i = 0; i < 4; i++) if (arrived[i] == 0f && candies[i].transform.position.y == 12f) arrived[i] = Time.time;
+            return arrived.All(t => t > 0f);
+        }, 3f);
+        Assert.InRange(arrived[1] - arrived[0], 0.2f, 0.3f); // counted down frame by frame
+        Assert.InRange(arrived[2] - arrived[1], 0.2f, 0.3f);
+        Assert.InRange(arrived[3] - arrived[0], 0.7f, 1f); // the fourth waits for the first point to be free again
+        Assert.Equal(3, candies.Take(3).Select(c => c.transform.position).Distinct().Count()); // a used point is busy
+        Assert.Equal(candies[0].transform.position, candies[3].transform.position);
     }
 }
