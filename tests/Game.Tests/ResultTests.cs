@@ -82,7 +82,12 @@ public class ResultTests : ResultTestKit
     [Fact]
     public void SetTheTable_MachineCandiesDropInThroughThePipeAndLandOnTheTable_AnimalsTakeTheirPlaces_PandaWelcomes()
     {
-        var candies = FromMachine(false, ("wine gum", TasteType.Sour, Red), ("chocolate", TasteType.Sweet, Color.white), ("chewing gum", TasteType.Cool, Color.blue));
+        SceneManager.LoadScene(nameof(SceneType.winegum)); // the wine-gum machine's basket keeps its gums, then loads the result screen
+        EngineHost.Run(1f);
+        Candy[] candies = Object.FindObjectsOfType<SlotOnBoard>().Select(s => s.GetComponentInChildren<Winegum>()).Where(g => g != null).Take(3).ToArray();
+        foreach (var gum in candies) CandyManager.AddCustomisedCandy(gum);
+        SceneLoader.LoadScene(SceneType.resultscreen);
+        Assert.True(EngineHost.RunUntil(() => ResultScreenScene.Instance != null, 5f));
         EngineHost.Run(1f);
         Assert.All(candies, c => Assert.Equal(12f, c.transform.position.y, 3));
         Assert.True(ScenePlaying("shopbackground"));
