@@ -22,7 +22,14 @@ public abstract class EngineTest : IDisposable
         CandyFactoryIAPListener.OnSetupCompleted = null; CandyFactoryIAPListener.OnItemBought = null; CandyFactoryIAPListener.OnToggleStoreUI = null;
         CandyFactoryIAPListener.IsSetup = CandyFactoryIAPListener.IsOpening = false;
         CandyFactoryIAPHelper.Instance.DsiableLocksTest = false;
-        // ... the purchase module not yet started, and no worker results of an earlier start queued.
+        StartPurchaseModuleAfresh();
+        Application.logMessageReceived += (message, stack, type) => Log.Add(message);
+        DPLogger.Enabled(true); // as at a new start of the application
+    }
+
+    /// <summary>The purchase module not yet started, and no worker results of an earlier start queued.</summary>
+    protected static void StartPurchaseModuleAfresh()
+    {
         const System.Reflection.BindingFlags Static = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
         ((Queue<Action>)typeof(DRATEREX.Base.DPBaseThreadManager).GetField("mainThreadActions", Static).GetValue(null)).Clear();
         foreach (var (type, field, value) in new (Type, string, object)[] {
@@ -30,8 +37,6 @@ public abstract class EngineTest : IDisposable
             (typeof(DRATEREX.IAP.Overlay.Unity.IAPModuleProxy), "_iapInitialized", false), (typeof(DRATEREX.IAP.Overlay.Unity.IAPModuleProxy), "_onScreen", false),
             (typeof(DRATEREX.IAP.Overlay.Unity.DPBaseProxy), "_instance", null) })
             type.GetField(field, Static).SetValue(null, value);
-        Application.logMessageReceived += (message, stack, type) => Log.Add(message);
-        DPLogger.Enabled(true); // as at a new start of the application
     }
 
     protected bool Logged(string text) => Log.Exists(line => line.Contains(text));

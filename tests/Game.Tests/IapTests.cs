@@ -81,13 +81,7 @@ public abstract class IapTest : BaseTest
 
     private void ResetModule()
     {
-        // Work an earlier test's threads handed back is not this start's.
-        ((Queue<Action>)typeof(DPBaseThreadManager).GetField("mainThreadActions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
-        SetStatic(typeof(IAP), "_iapInputProcessor", null);
-        SetStatic(typeof(ObjectBuilder), "_instance", null);
-        SetStatic(typeof(IAPModuleProxy), "_iapInitialized", false);
-        SetStatic(typeof(IAPModuleProxy), "_onScreen", false);
-        SetStatic(typeof(DPBaseProxy), "_instance", null);
+        StartPurchaseModuleAfresh();
         SetStatic(typeof(DRATEREX.Base.Language.DPBaseLanguageManager), "instance", null); // made again in this start's language
         IAP.Listener = Listener;
         Scenes.RegisterAll();
