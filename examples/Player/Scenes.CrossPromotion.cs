@@ -91,8 +91,10 @@ public static partial class Scenes
 
     /// <summary>
     /// CPAboutUs: the about-us button and, on each canvas, the about-us panel (closed) with the link buttons,
-    /// the social button template, the optional newsletter and rate-us blocks (off until the backend names them),
-    /// the settings button and the texts and images the data fills.
+    /// the social button template in a row that lays out its clones, the optional newsletter and rate-us blocks
+    /// (off until the backend names them), the settings button and the texts and images the data fills. The
+    /// panel's buttons stand in two rows clear of the about-us button (which closes the panel), the other
+    /// modules' buttons, the home button and the store's starter button.
     /// </summary>
     public static void BuildCrossPromotionAboutUs()
     {
@@ -105,12 +107,15 @@ public static partial class Scenes
             var panel = CrossPromoUI("AboutUsPanel", t, Vector2.zero);
             panels.Add(panel);
             var p = panel.transform;
-            CrossPromoButton("PrivacyPolicy", p, new Vector2(-400, -300), () => manager.OpenWebsitePrivacyPolicy());
-            CrossPromoButton("Support", p, new Vector2(-250, -300), () => manager.OpenWebsiteSupport());
-            CrossPromoButton("Settings", p, new Vector2(350, -300), () => manager.OnSettingsButtonPressed());
-            CrossPromoButton("Info", p, new Vector2(-400, -150), () => manager.OpenInfoButtonPanel());
-            CrossPromoButton("LearnMore", p, new Vector2(200, -300), () => manager.OpenWebsiteLearnMoreAboutZenleTix());
-            var social = CrossPromoButton("SocialButton", p, new Vector2(-250, -150), null);
+            CrossPromoButton("PrivacyPolicy", p, new Vector2(-330, -180), () => manager.OpenWebsitePrivacyPolicy());
+            CrossPromoButton("Support", p, new Vector2(-210, -180), () => manager.OpenWebsiteSupport());
+            CrossPromoButton("Settings", p, new Vector2(270, -180), () => manager.OnSettingsButtonPressed());
+            CrossPromoButton("Info", p, new Vector2(-330, -40), () => manager.OpenInfoButtonPanel());
+            CrossPromoButton("LearnMore", p, new Vector2(150, -180), () => manager.OpenWebsiteLearnMoreAboutZenleTix());
+            var socialButtons = CrossPromoUI("SocialButtons", p, new Vector2(40, -40));
+            ((RectTransform)socialButtons.transform).sizeDelta = new Vector2(600, 100);
+            socialButtons.AddComponent<HorizontalLayoutGroup>().spacing = 20;
+            var social = CrossPromoButton("SocialButton", socialButtons.transform, Vector2.zero, null);
             var socialButton = social.gameObject.AddComponent<CpAboutUsSocialMediaButton>().Set("icon", social.GetComponent<Image>());
             social.onClick.AddListener(socialButton.OpenSocialMediaWebsite);
             social.gameObject.SetActive(false);
@@ -124,10 +129,10 @@ public static partial class Scenes
                 block.SetActive(false);
                 return visual;
             }
-            var newsletter = Block<CPVisualNewsletterBlock>("NewsletterBlock", new Vector2(-100, -300), () => manager.OpenWebsiteNewsletter());
+            var newsletter = Block<CPVisualNewsletterBlock>("NewsletterBlock", new Vector2(-90, -180), () => manager.OpenWebsiteNewsletter());
             newsletter.newsletterTitle = CrossPromoText("Title", newsletter.BlockObject.transform);
             newsletter.newsletterDescription = CrossPromoText("Description", newsletter.BlockObject.transform);
-            var rateUs = Block<CPDataRateUsBlock>("RateUsBlock", new Vector2(50, -300), () => manager.OpenWebsiteRateUs());
+            var rateUs = Block<CPDataRateUsBlock>("RateUsBlock", new Vector2(30, -180), () => manager.OpenWebsiteRateUs());
             rateUs.rateUsTitle = CrossPromoText("Title", rateUs.BlockObject.transform);
             rateUs.rateDescription = CrossPromoText("Description", rateUs.BlockObject.transform);
             canvas.AddComponent<CPAboutUsDataManager>()
@@ -137,7 +142,7 @@ public static partial class Scenes
                 {
                     privacyPolicyText = CrossPromoText("PrivacyPolicyText", p), supportText = CrossPromoText("SupportText", p),
                     informationText = CrossPromoText("InformationText", p), conectWithPandaTitle = CrossPromoText("ConnectTitle", p),
-                    conectWithPandaDescription = CrossPromoText("ConnectDescription", p), panelForSocialMediaButtons = p,
+                    conectWithPandaDescription = CrossPromoText("ConnectDescription", p), panelForSocialMediaButtons = socialButtons.transform,
                     defaultSocialMediaButton = social.gameObject
                 })
                 .Set("learnMoreAboutPandaBlock", new CPAbaoutUSLearnMoreAboutZenleTixBlockVisual

@@ -132,7 +132,7 @@ public class CrossPromotionTests : BaseTest, IDisposable
         Assert.Equal("About us", CrossPromotionTestKit.Part<Text>(CPModuleType.CPAboutUs, "AboutUsPanel/HeaderText").text);
         Assert.NotNull(CrossPromotionTestKit.Part<Image>(CPModuleType.CPAboutUs, "AboutUsPanel/Header").sprite);
         Assert.Equal("Sign up", CrossPromotionTestKit.Part<Text>(CPModuleType.CPAboutUs, "AboutUsPanel/NewsletterBlock/NewsletterBlockButton/ButtonText").text);
-        Assert.NotNull(CrossPromotionTestKit.Canvas(CPModuleType.CPAboutUs).Find("AboutUsPanel/SocialButton(Clone)"));
+        Assert.NotNull(CrossPromotionTestKit.Canvas(CPModuleType.CPAboutUs).Find("AboutUsPanel/SocialButtons/SocialButton(Clone)"));
     }
 
     [Fact]
@@ -185,6 +185,23 @@ public class CrossPromotionTests : BaseTest, IDisposable
     }
 
     [Fact]
+    public void PromoPage_LeftBeforeItsLoadingOverlayHides_KeepsTheUsersSoundChoices()
+    {
+        Launch();
+        CPSettingsManager.ShowSettings();
+        CrossPromotionTestKit.Tap(CPModuleType.CpSettings, "SettingsPanel/Content/MUSIC/Button");
+        CrossPromotionTestKit.Tap(CPModuleType.CpSettings, "SettingsPanel/SettingsBack");
+        CrossPromotionTestKit.Tap(CPModuleType.CPPromo, "PromoButton");
+        CrossPromotionTestKit.WebView.PageLoaded(true);
+        CrossPromotionTestKit.PressBack();
+        EngineHost.Run(4f);
+
+        Assert.False(CPWebViewLoadingOverlay.Instance.IsVisible);
+        Assert.Equal((1f, 0f), (AudioVolumeControl.getSoundVolume(), AudioVolumeControl.getMusicVolume()));
+        Assert.Contains("\"sfxEnabled\":true,\"musicEnabled\":false", PlayerPrefs.GetString("settings"));
+    }
+
+    [Fact]
     public void NewsPage_OpensTheNewsWebView_AndLogsTheVideoTaps()
     {
         Launch();
@@ -199,26 +216,48 @@ public class CrossPromotionTests : BaseTest, IDisposable
         Assert.True(Logged("Flurry logEvent: NewsPage_VideoTap TileID=7"));
     }
 
-    [Fact]
-    public void AboutUs_BehindTheParentsLock_OpensTheBackendsLinksAndSocialButtons_AndItsSettingsButtonOpensTheSettings()
+    /// <summary>The game started as the startup scene does, up to the factory screen with the modules' data in and the store's starter shown.</summary>
+    private static void StartToTheFactoryScreen()
     {
-        Launch();
+        SceneManager.LoadScene(nameof(SceneType.Startup_Default));
+        Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == nameof(SceneType.factoryselect) && CPManager.IsAllModuleLoaded()
+            && CPDataManager.ImagesHasBeenLoaded && CandyFactoryIAPListener.IsSetup, 20f));
+        ParentsLockTestKit.AddEventSystem(); // the game's is the starter's, kept across loads
+        EngineHost.Run(2f);
+    }
+
+    [Theory]
+    [InlineData(1024, 768)]
+    [InlineData(1280, 800)]
+    public void AboutUs_FromTheStart_BehindTheParentsLock_EachButtonTakesItsTap_TheLinksSocialButtonsAndSettingsOpen_AndItsButtonCloses(int width, int height)
+    {
+        (Screen.width, Screen.height) = (width, height);
+        StartToTheFactoryScreen();
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<DRATEREX.IAP.Overlay.Unity.OpenShopButton>());
         CrossPromotionTestKit.Tap(CPModuleType.CPAboutUs, "AboutUsButton");
         Assert.False(Shown(CPModuleType.CPAboutUs, "AboutUsPanel"));
         CrossPromotionTestKit.PassParentsLock();
         Assert.True(Shown(CPModuleType.CPAboutUs, "AboutUsPanel"));
         EngineHost.Run(1.1f);
 
+        var panel = CrossPromotionTestKit.Canvas(CPModuleType.CPAboutUs).Find("AboutUsPanel");
+        var socials = panel.Find("SocialButtons").Cast<Transform>().Where(button => button.gameObject.activeSelf).ToList();
+        Assert.Equal(2, socials.Count);
         foreach (var (button, url) in new[] { ("PrivacyPolicy", "https://sample-studio.example/privacy"), ("Support", "https://support.sample-studio.example/"),
                      ("NewsletterBlock/NewsletterBlockButton", "https://newsletter.sample-studio.example/"), ("RateUsBlock/RateUsBlockButton", "https://store.example/app/candyfactory"),
-                     ("LearnMore", "https://sample-studio.example/"), ("SocialButton(Clone)", "https://social.example/samplestudio") })
+                     ("LearnMore", "https://sample-studio.example/") }.Select(link => (panel.Find(link.Item1), link.Item2))
+                     .Concat(socials.Zip(new[] { "https://social.example/samplestudio", "https://video.example/samplestudio" })))
         {
-            CrossPromotionTestKit.Tap(CPModuleType.CPAboutUs, "AboutUsPanel/" + button);
+            ParentsLockTestKit.Tap(button);
             Assert.Equal("OpenURL: " + url, Log.Last(line => line.StartsWith("OpenURL")));
         }
 
         CrossPromotionTestKit.Tap(CPModuleType.CPAboutUs, "AboutUsPanel/Settings");
         Assert.True(CPSettingsUIManager.Visible);
+        CrossPromotionTestKit.Tap(CPModuleType.CpSettings, "SettingsPanel/SettingsBack");
+        Assert.False(CPSettingsUIManager.Visible);
+        CrossPromotionTestKit.Tap(CPModuleType.CPAboutUs, "AboutUsButton");
+        Assert.False(Shown(CPModuleType.CPAboutUs, "AboutUsPanel"));
     }
 
     [Fact]
@@ -296,6 +335,16 @@ public class CrossPromotionTests : BaseTest, IDisposable
         CrossPromotionTestKit.Tap(CPModuleType.CpSettings, "SettingsPanel/SettingsBack");
         Assert.False(CPSettingsUIManager.Visible);
         Assert.True(Logged("Flurry logEvent: Settings_ResetData"));
+    }
+
+    [Fact]
+    public void SettingsPanel_TurnsMultiTouchOffWhileOpen_AndBackOnWhenClosed()
+    {
+        Launch();
+        CPSettingsManager.ShowSettings();
+        Assert.False(Input.multiTouchEnabled);
+        CrossPromotionTestKit.Tap(CPModuleType.CpSettings, "SettingsPanel/SettingsBack");
+        Assert.True(Input.multiTouchEnabled);
     }
 
     [Fact]

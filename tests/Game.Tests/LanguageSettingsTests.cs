@@ -103,7 +103,7 @@ public class LanguageSettingsTests : BaseTest
     }
 
     [Fact]
-    public void GameSettings_ReadsChangesAndSavesModuleStates_RaisesItsEvents_MutesAll_AndResetsToDefaults()
+    public void GameSettings_ReadsChangesAndSavesModuleStates_RaisesItsEvents_MutesAll_AndResetsToTheStoredSettings()
     {
         StartGame();
         var typed = new List<DPGameSettingsModuleType>();
@@ -129,12 +129,10 @@ public class LanguageSettingsTests : BaseTest
         Assert.False(DPGameSettingsController.ShouldShowCrossPromotion());
         Assert.True(DPGameSettingsController.GetModuleStatus(DPGameSettingsModuleType.CUSTOM));
 
+        DPGameSettings.Instance.ChangeModuleState(DPGameSettingsModuleType.MUSIC, true, false);
         DPGameSettingsController.ResetToDefaultSettings();
-        StartGame();
-        Assert.True(DPGameSettingsController.GetModuleStatus(DPGameSettingsModuleType.MUSIC));
-        Assert.True(DPGameSettingsController.GetModuleStatus(DPGameSettingsModuleType.SFX));
-        Assert.True(DPGameSettingsController.ShouldShowCrossPromotion());
-        Assert.False(DPGameSettingsController.GetModuleStatus(DPGameSettingsModuleType.CUSTOM));
+        Assert.False(DPGameSettingsController.GetModuleStatus(DPGameSettingsModuleType.MUSIC));
+        Assert.Equal(0f, AudioVolumeControl.getMusicVolume());
     }
 
     [Fact]

@@ -98,10 +98,8 @@ namespace DRATEREX.Base.GameSettings.Core
 
         public void ResetToDefault()
         {
-            DRATEREX.Base.GameSettings.Core.DPGameSettingsData data = new DRATEREX.Base.GameSettings.Core.DPGameSettingsData();
-            data.customEnabled = DPGameSettingsController.CustomToggleDefaultState;
+            DRATEREX.Base.GameSettings.Core.DPGameSettingsData data = DRATEREX.Base.GameSettings.Core.DPGameSettingsDataManager.LoadLocalSavedSettings();
             savedSettings = data;
-            SaveSettings();
             ApplySoundSettings();
         }
 

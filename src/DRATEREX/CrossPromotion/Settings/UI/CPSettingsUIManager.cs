@@ -81,8 +81,6 @@ namespace DRATEREX.CrossPromotion.Settings.UI
         {
             if (Instance != null)
             {
-                //we don't want the player to use of the multi touch mode while in setting page
-                Input.multiTouchEnabled = false;
                 Instance.OnSettingChanged += listener;
                 Instance.OnSettingsResetConfirmed += resetListener;
 
