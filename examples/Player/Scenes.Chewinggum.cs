@@ -2,7 +2,8 @@
 // (x to the right, z up the screen) with the spring that gives gums, the shooter, two flippers, bumpers,
 // arrows, rails, the four machines that customise a gum and the finish rail; and the gum prefab, of which
 // the scene holds a pool. Touches reach the Default layer only; gums lie on the Candy layer, the table on the
-// Table layer (the shooter's drag plane), every other collider on Ignore Raycast.
+// Table layer (the shooter's drag plane), every other collider on Ignore Raycast. The touched parts keep clear of the
+// buttons kept across scenes (home at the top left, about-us at the bottom left, promo and news at the top right).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,9 +41,9 @@ public static partial class Scenes
         var table = new List<ZenvoRix.SoundPlayer.Sound>(Array.ConvertAll(soundNames, n => Sound(n)))
             { Sound("ChewinggumAmbient", 30f, true), Sound("RingLoop", 1f, true) };
         sounds.AddComponent<ChewinggumSounds>().Set("soundPlayer", AddSoundPlayer(sounds, false, table.ToArray()));
-        var mouse = ChewinggumTouch("Mouse", scene, new Vector3(-12, 0, 9.5f), typeof(Animator)).AddComponent<MouseAni>();
+        var mouse = ChewinggumTouch("Mouse", scene, new Vector3(-9, 0, 9.5f), typeof(Animator)).AddComponent<MouseAni>();
         var mousePath = ChewinggumPart("MousePath", scene, Vector3.zero).AddComponent<MousePath>()
-            .Set("points", new[] { ChewinggumPart("From", scene, new Vector3(-12, 0, 9.5f)).transform, ChewinggumPart("To", scene, new Vector3(12, 0, 9.5f)).transform })
+            .Set("points", new[] { ChewinggumPart("From", scene, new Vector3(-9, 0, 9.5f)).transform, ChewinggumPart("To", scene, new Vector3(9, 0, 9.5f)).transform })
             .Set("Branches", new MousePath[0]).Set("EscapePath", new MousePath[0]);
         var mouseControl = scene.AddComponent<MouseControll>().Set("mouse", mouse).Set("startPath", new[] { mousePath });
         scene.AddComponent<ChewinggumScene>().Set("mouse", mouseControl);
@@ -116,7 +117,7 @@ public static partial class Scenes
         var bigBumper = big.gameObject.AddComponent<ChewinggumBigBumper>().Set("light", big.GetComponent<MeshRenderer>())
             .Set("bumperStartColor", Color.white).Set("animation", bounce);
 
-        ChewinggumFlipper("LeftFlipper", -3, new Vector3(-11, 0, -9.5f), 30f);
+        ChewinggumFlipper("LeftFlipper", -3, new Vector3(-9, 0, -9.5f), 30f);
         ChewinggumFlipper("RightFlipper", 3, new Vector3(-7, 0, -9.5f), -30f);
 
         var colourer = ChewinggumColourer(gravity);
@@ -284,7 +285,7 @@ public static partial class Scenes
 
     private static ChewinggumMachineColourer ChewinggumColourer(ChewinggumGravitationArea tableGravity)
     {
-        var centre = new Vector3(-9, 0, 6);
+        var centre = new Vector3(-7.5f, 0, 6);
         var machine = ChewinggumMachine<ChewinggumMachineColourer>("ColourMachine", centre, tableGravity);
         var holders = new ChewinggumColourHolder[5];
         for (int i = 0; i < holders.Length; i++)
@@ -305,9 +306,10 @@ public static partial class Scenes
 
     private static ChewinggumMachinePattern ChewinggumPatternMachine(ChewinggumGravitationArea tableGravity)
     {
-        var centre = new Vector3(-3, 0, 6);
+        var centre = new Vector3(-2.5f, 0, 6);
         var machine = ChewinggumMachine<ChewinggumMachinePattern>("PatternMachine", centre, tableGravity);
-        var button = ChewinggumTouch("PatternButton", machine, centre + Vector3.up);
+        var button = ChewinggumTouch("PatternButton", machine, centre);
+        machine.transform.Find("Start").position = centre + Vector3.back * 0.8f; // the gum circles the button from beside its axis
         var trigger = ChewinggumPart("Trigger", button, centre, typeof(SphereCollider));
         trigger.GetComponent<Collider>().isTrigger = true;
         var patternButton = button.AddComponent<ChewinggumPatternButton>().Set("collider", button.GetComponent<Collider>())
@@ -340,7 +342,7 @@ public static partial class Scenes
 
     private static ChewinggumMachineSizer ChewinggumSizer(ChewinggumGravitationArea tableGravity)
     {
-        var centre = new Vector3(3, 0, 6);
+        var centre = new Vector3(2.5f, 0, 6);
         var machine = ChewinggumMachine<ChewinggumMachineSizer>("SizeMachine", centre, tableGravity);
         var wall = ChewinggumPart("Wall", machine, centre, typeof(BoxCollider));
         wall.transform.localScale = Vector3.zero;
@@ -355,7 +357,7 @@ public static partial class Scenes
 
     private static ChewinggumMachineTaster ChewinggumTaster(ChewinggumGravitationArea tableGravity)
     {
-        var centre = new Vector3(9, 0, 6);
+        var centre = new Vector3(7.5f, 0, 6);
         var machine = ChewinggumMachine<ChewinggumMachineTaster>("TasteMachine", centre, tableGravity);
         var tastes = new List<ChewinggumTasteHolder>();
         foreach (TasteType taste in Enum.GetValues(typeof(TasteType)))

@@ -4,7 +4,8 @@
 // right, the taster with its juicer and the shaper with its pot and moulds on the left), and the finish
 // button that pipes gums into the basket. Six gums lie in the board's slots; two slots are left empty for
 // the hands' gums. A camera casts the touch rays; drags run on two planes facing it, the hands' in front
-// of the machines' tools. Machines wait above the screen and slide down into it.
+// of the machines' tools. Machines wait above the screen and slide down into it; their touched parts keep clear of
+// the buttons kept across scenes.
 using UnityEngine;
 using ZenvoRix;
 
@@ -62,9 +63,11 @@ public static partial class Scenes
         var controller = WinegumPart("Finish", root, new Vector3(5.5f, -3f, 0f)).AddComponent<GetWinegumController>();
         var f = controller.transform.position;
         var button = WinegumTouchable("FinishButton", controller.transform, f + new Vector3(0f, -1.5f, -0.5f), 0.8f, true);
-        WinegumPart("SuckPoint", button.transform, f, typeof(BoxCollider)).AddComponent<WinegumDetector>().GetComponent<Collider>().isTrigger = true;
+        var suckPoint = WinegumPart("SuckPoint", button.transform, board.transform.position + new Vector3(1.6f, 0.3f, 0f), typeof(BoxCollider)); // where the board's slots pass
+        suckPoint.AddComponent<WinegumDetector>().GetComponent<Collider>().isTrigger = true;
         var model = WinegumPart("Model", button.transform, button.transform.position, typeof(MeshRenderer));
-        board.Set("doneButton", button.AddComponent<WinegumFinishButton>().Set("buttonModel", model.transform).Set("buttonRender", model.GetComponent<Renderer>()));
+        board.Set("doneButton", button.AddComponent<WinegumFinishButton>().Set("buttonModel", model.transform).Set("buttonRender", model.GetComponent<Renderer>())
+            .Set("enableTexture", new Texture2D(4, 4) { name = "FinishEnabled" }).Set("disableTexture", new Texture2D(4, 4) { name = "FinishDisabled" }));
         var basket = WinegumPart("Basket", controller.transform, f + new Vector3(0f, 1.5f, 0.5f)).AddComponent<BasketForWinegum>();
         var basketSlots = new BasketSlot[6];
         for (int i = 0; i < basketSlots.Length; i++)
@@ -262,7 +265,7 @@ public static partial class Scenes
         var at = t.position;
         machine.Set("winegumFloatPoint", WinegumPart("FloatPoint", t, at + new Vector3(0f, 0f, 0.3f)).transform)
             .Set("sprinkleParticle", new[] { WinegumParticles("Sprinkling", t) });
-        var plug = WinegumDraggable("Plug", t, at + new Vector3(2.5f, 4f, -0.5f), 0.5f, plane, false);
+        var plug = WinegumDraggable("Plug", t, at + new Vector3(2f, 4f, -0.5f), 0.5f, plane, false);
         plug.AddComponent<Animator>();
         plug.AddComponent<PlugHeadInSprinkle>().Set("plugSet", WinegumPart("Socket", t, at + new Vector3(1.5f, -1.5f, 0.3f), typeof(BoxCollider)).GetComponent<Collider>())
             .Set("circleEffectsControl", WinegumParticles("Circles", t).transform)

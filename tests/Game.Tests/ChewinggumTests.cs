@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 using ZenvoRix;
@@ -239,6 +240,27 @@ public class ChewinggumTests : EngineTest
     }
 
     [Fact]
+    public void PatternButton_TheGumCirclesIt_ItsTapPushesTheGumAwayOverTheFloor_AndAWallSendsItBack()
+    {
+        var machine = Find<ChewinggumMachinePattern>("PatternMachine");
+        var button = At("PatternButton");
+        var gum = DropGum();
+        EnterMachine(machine, gum);
+        var from = gum.transform.position;
+        EngineHost.Run(0.3f);
+        Assert.True(Vector3.Distance(from, gum.transform.position) > 0.3f);
+        Assert.Equal(Vector3.Distance(from, button), Vector3.Distance(gum.transform.position, button), 3);
+
+        Vector3 Flat(Vector3 direction) => new Vector3(direction.x, 0, direction.z).normalized * 10;
+        Touch(TouchPhase.Began, button);
+        Near(Flat(gum.transform.position - button), gum.MyRigidbody.velocity);
+        Assert.True(ChewinggumSounds.IsSoundPlaying("PatternButton"));
+        Touch(TouchPhase.Ended, button);
+        Collide(Find<ChewinggumPatternWall>("Wall2"), gum, Vector3.forward);
+        Near(Flat(button - gum.transform.position), gum.MyRigidbody.velocity);
+    }
+
+    [Fact]
     public void SizeMachine_ScalesTheGumWithTheTouchDistanceFromItsCentre()
     {
         var machine = Find<ChewinggumMachineSizer>("SizeMachine");
@@ -361,7 +383,7 @@ public class ChewinggumTests : EngineTest
     }
 
     [Fact]
-    public void Finish_CustomisedGumsThatRunTheFinishRailAreKept_AndWhenEveryEndIsUsedTheResultScreenLoads()
+    public void Finish_CustomisedGumsThatRunTheFinishRailAreKept_AndWhenEveryEndIsUsedTheResultScreenLoads_WithoutAnException()
     {
         var finish = Find<ChewinggumRailPath>("FinishRail");
         var kept = new System.Collections.Generic.List<Candy>();
@@ -385,6 +407,8 @@ public class ChewinggumTests : EngineTest
         Assert.Null(Object.FindObjectOfType<ChewinggumScene>());
         Assert.Equal(kept, CandyManager.GetAllCustomisedCandies());
         Assert.All(kept, g => Assert.True(g != null));
+        Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == nameof(SceneType.resultscreen), 3f));
+        Assert.DoesNotContain(Log, line => line.Contains("Exception"));
     }
 
     [Fact]
@@ -416,5 +440,33 @@ public class ChewinggumTests : EngineTest
         Shoot(2f);
         Trigger(finish, plain);
         Assert.False(plain.MyCollider.enabled);
+    }
+}
+
+/// <summary>The machine scenes loaded from the factory screen as its bubbles load them, under the overlay buttons kept across scenes.</summary>
+public class MachineLayoutTests : FactoryTest
+{
+    [Theory]
+    [InlineData(SceneType.chewinggum)]
+    [InlineData(SceneType.winegum)]
+    public void EveryTouchPart_TakesATapAtItsPlace_NoButtonKeptAcrossScenesLiesOverIt(SceneType scene)
+    {
+        Start();
+        SceneLoader.LoadScene(scene);
+        Assert.True(EngineHost.RunUntil(() => !SceneLoader.IsLoading(), 5f));
+        Assert.All(new[] { "HomeButton", "AboutUsButton", "PromoButton", "PopUp", "NewsButton" }, name => Assert.NotNull(GameObject.Find(name)));
+        foreach (var machine in Object.FindObjectsOfType<CustomMachine>()) machine.transform.position = GameObject.Find(machine.GetType().Name + "In").transform.position; // slid in
+        foreach (var part in Object.FindObjectsOfType<DPRaycastReceiver>())
+        {
+            var bounds = part.GetComponent<Collider>().bounds;
+            for (int corner = 0; corner < 9; corner++)
+            {
+                var at = corner == 8 ? bounds.center : new Vector3((corner & 1) == 0 ? bounds.min.x : bounds.max.x,
+                    (corner & 2) == 0 ? bounds.min.y : bounds.max.y, (corner & 4) == 0 ? bounds.min.z : bounds.max.z);
+                EngineHost.SetMouse(Camera.main.WorldToScreenPoint(at), false);
+                EngineHost.Step();
+                Assert.False(EventSystem.current.IsPointerOverGameObject(), $"{part.name} at {at}");
+            }
+        }
     }
 }

@@ -292,6 +292,24 @@ public class WinegumTests : TouchTest
         Assert.False(In(taster) || In(shaper));
     }
 
+    [Fact]
+    public void FinishAShapedGum_TheBoardCarriesItOverTheSuckPoint_AndTheLitFinishButtonTakesIt()
+    {
+        var gum = IntoFirstMachine(HandSelector.HandType.Left, tasted: true, shaped: true);
+        PassOn(TransferButton.ButtonType.Taster, gum);
+        Tap(Transfer(TransferButton.ButtonType.Shaper));
+        Assert.True(Until(() => gum.transform.parent != null && gum.transform.parent.GetComponent<SlotOnBoard>() != null && !gum.GetIsLocked()));
+        Assert.False(gum.GetComponent<DPDragOnPlane>().enabled); // only the board carries it on
+        var suckPoint = Find<WinegumDetector>().GetComponent<Collider>();
+        Assert.True(Until(() => suckPoint.bounds.Intersects(gum.GetCollider().bounds), 20f));
+        suckPoint.SendMessage("OnTriggerEnter", gum.GetCollider()); // as the engine does when the gum comes into the suck point
+        var button = Find<WinegumFinishButton>();
+        Assert.Equal("FinishEnabled", button.GetComponentInChildren<Renderer>().material.mainTexture.name);
+        Tap(button);
+        EngineHost.Run(1f);
+        Assert.NotNull(gum.transform.parent.GetComponent<BasketSlot>());
+    }
+
     /// <summary>The gum passes the suck point, and the finish button is pressed.</summary>
     private void Finish(Winegum gum)
     {
