@@ -64,16 +64,16 @@ public static partial class Scenes
         return sprite;
     }
 
-    /// <summary>A factory's bubble: the tap target, a holder and the bubble's sprite, which pops in and floats.</summary>
+    /// <summary>A factory's bubble: a holder and the bubble's sprite, which pops in and floats; the tap target goes with the bubble, hidden while the title hides it.</summary>
     private static FactorySelectButton FactoryBubble(SceneType scene, int index)
     {
         var button = FactoryObject(scene + "Button", null, new Vector3(-4 + 4 * index, 1, 0));
-        button.AddComponent<SphereCollider>().radius = 1;
-        button.AddComponent<DPRaycastReceiver>();
         var holder = FactoryObject("Holder", button.transform, button.transform.position);
         var bubble = FactoryObject("Bubble", holder.transform, button.transform.position);
         bubble.AddComponent<SpriteRenderer>().sprite = FactorySprite(scene + "Bubble");
-        return button.AddComponent<FactorySelectButton>().Set("sceneType", scene).Set("bubble", bubble.transform)
+        bubble.AddComponent<SphereCollider>().radius = 1;
+        bubble.AddComponent<DPRaycastReceiver>();
+        return bubble.AddComponent<FactorySelectButton>().Set("sceneType", scene).Set("bubble", bubble.transform)
             .Set("popUp", (FactorySelectButton.PopUp)index).Set("iapIconOffset", new Vector3(0, 0.2f, 0));
     }
 
@@ -101,6 +101,7 @@ public static partial class Scenes
 
         var truck = FactoryObject("Truck", null, hub);
         truck.AddComponent<BoxCollider>();
+        truck.AddComponent<Rigidbody>().isKinematic = true;
         truck.AddComponent<FactorySelectTruck>().Set("startPoint", roads[2]).Set("speed", 2f);
 
         var rail = FactoryObject("Rail", null, new Vector3(0, -4, 6));

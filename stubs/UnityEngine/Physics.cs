@@ -122,6 +122,7 @@ namespace UnityEngine
             hit = default;
             var c = transform.TransformPoint(center);
             var r = WorldRadius;
+            if (r <= 0f) return false;
             var oc = ray.origin - c;
             var b = Vector3.Dot(oc, ray.direction);
             var disc = b * b - (oc.sqrMagnitude - r * r);

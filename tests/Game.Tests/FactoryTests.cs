@@ -88,6 +88,20 @@ public class FactoryTests : FactoryTest
     }
 
     [Fact]
+    public void ABubbleHiddenByTheTitle_TakesNoTap_OnceShownTheSameTapChoosesTheFactory()
+    {
+        Start();
+        var place = Bubble(SceneType.winegum).transform.position;
+        Tap(place);
+        Assert.False(SceneLoader.IsLoading());
+
+        Tap("EnterButton");
+        EngineHost.Run(2f);
+        Tap(place);
+        Assert.Equal("winegum", SceneLoader.GetLoadingScene());
+    }
+
+    [Fact]
     public void LockedFactories_ShowTheLockUntilBought_AndTheStarterShopButtonUnlessEntered()
     {
         Plan("AndroidAmazon");
@@ -126,6 +140,8 @@ public class FactoryTests : FactoryTest
         Assert.True(conveyor.mainTextureOffset.x > offset.x + 10);
 
         var rail = Object.FindObjectOfType<FactorySelectRail>();
+        Assert.All(new Component[] { rail, Object.FindObjectOfType<FactorySelectAnimalManager>() }, trigger => Assert.True(trigger.GetComponent<Collider>().isTrigger
+            && (trigger.GetComponent<Rigidbody>() != null || GameObject.Find("Truck").GetComponent<Rigidbody>() != null))); // the engine sends trigger messages only then
         rail.SendMessage("OnTriggerEnter", GameObject.Find("Truck").GetComponent<Collider>());
         Assert.True(rail.GetComponent<Animation>().IsPlaying("RailMoveUp"));
         rail.SendMessage("OnTriggerExit", GameObject.Find("Truck").GetComponent<Collider>());
