@@ -130,5 +130,6 @@ public class ChocolateMachineFruitsNutsHead : ChocolateMachineHead
     public void RemoveFruitNut()
     {
         fruitNut = null;
+        isReady = false;
     }
 }

@@ -78,10 +78,11 @@ public static partial class Scenes
         var spawnChecker = Checker("SpawnChecker", -13f);
         var pipeChecker = Checker("PipeChecker", 4f);
         var pipeOutChecker = Checker("PipeOutChecker", 8f);
+        pipeOutChecker.GetComponent<BoxCollider>().size = new Vector3(2f, 1f, 0.8f); // the belt only, clear of the pipe's way out above it
         var cartChecker = Checker("CartChecker", 12f);
 
         // The spawner: the centre button drops a chocolate from the pool onto the conveyor, or onto the waiting point while the conveyor is busy.
-        var spawnButton = ChocolateButtonAt("SpawnButton", new Vector3(-14f, 0.5f, -9.5f));
+        var spawnButton = ChocolateButtonAt("SpawnButton", new Vector3(-10f, 0.5f, -9.5f));
         var putOnConveyor = new GameObject("PutOnConveyor", typeof(MeshRenderer)).AddComponent<ChocolatePutOnConveyor>()
             .Set("waitingPoint", ChocolatePoint("WaitingPoint", null, new Vector3(-14f, 0.5f, -7f)))
             .Set("pointOnTheConveyor", ChocolatePoint("PointOnTheConveyor", null, new Vector3(-13f, 0.5f, -5f)))
@@ -130,7 +131,7 @@ public static partial class Scenes
         var splashes = Enum.GetNames(typeof(ChocolateColour)).Select(n => ChocolateObject("Splash" + n, null, new Vector3(0f, -50f, 0f), typeof(ParticleSystem))).ToArray();
         var chocolateMask = (LayerMask)(1 << ChocolateMeshLayer);
         var manager = new GameObject("MachinesManager").AddComponent<ChocolateMachinesManager>()
-            .Set("button", ChocolateObject("SwitchButton", null, new Vector3(-14f, 0.5f, 9f), typeof(BoxCollider), typeof(DPRaycastReceiver)).GetComponent<DPRaycastReceiver>());
+            .Set("button", ChocolateObject("SwitchButton", null, new Vector3(-10f, 0.5f, 9f), typeof(BoxCollider), typeof(DPRaycastReceiver)).GetComponent<DPRaycastReceiver>());
 
         // The heads, each with its tools: colour pickers on the left of the table, the other tools on the right.
         T Head<T>(string name, ChocolateUtilsContainer utils) where T : ChocolateMachineHead =>
@@ -193,9 +194,12 @@ public static partial class Scenes
         var shapeMeshes = Enum.GetNames(typeof(ChocolateShape)).Select(ChocolateQuad).ToArray();
         var shapeTextures = new[] { ChocolateTexture(16, Color.red), ChocolateTexture(16, Color.cyan), ChocolateTexture(16, Color.white) };
         shapes.Set("utils", new[] { ChocolateShape.Heart, ChocolateShape.Star }.Select(shape =>
-            (ChocolateUtil)Util<ChocolateUtilShape>("Mould" + shape, shapes.transform, new Vector3(5f, 3f, -8f)).Set("meshes", shapeMeshes).Set("textures", shapeTextures)
+        {
+            var mould = Util<ChocolateUtilShape>("Mould" + shape, shapes.transform, new Vector3(5f, 3f, -8f));
+            return (ChocolateUtil)mould.Set("meshes", shapeMeshes).Set("textures", shapeTextures).Set("hintAnimation", ChocolateAnimation(mould.gameObject, ("SwingShape", 0.5f)))
                 .Set("currentShape", shape).Set("currentTexture", shapeTextures[(int)shape])
-                .Set("headShapes", Enum.GetNames(typeof(ChocolateShape)).Select(n => ChocolatePoint(n, shapes.transform, Vector3.zero)).ToArray())).ToArray())
+                .Set("headShapes", Enum.GetNames(typeof(ChocolateShape)).Select(n => ChocolatePoint(n, shapes.transform, Vector3.zero)).ToArray());
+        }).ToArray())
             .Set("lever", shapeLever).Set("moveSpeed", 0.5f)
             .Set("waitingPoint", ChocolatePoint("Waiting", shapes.transform, new Vector3(5f, 3f, -8f)))
             .Set("waitingToMiddle", ChocolatePoint("WaitingToMiddle", shapes.transform, new Vector3(5f, 3f, -4f)))
@@ -258,20 +262,20 @@ public static partial class Scenes
             .Set("chocolateInPoint", ChocolatePoint("ChocolateIn", area.transform, new Vector3(0f, 1f, 0f)));
         manager.Set("workingArea", workingArea).Set("heads", heads);
 
-        // The cart: a finished chocolate goes into the next bucket; the last point is the cart's way out.
+        // The cart: a finished chocolate goes into the next bucket, three for the result screen's camera to follow; the last point is the cart's way out.
         var cartButton = ChocolateButtonAt("CartButton", new Vector3(14f, 0.5f, -9.5f));
         new GameObject("Cart").AddComponent<ChocolateFinishedConveyorManager>().Set("conveyorChecker", cartChecker)
             .Set("conveyorPoint", ChocolatePoint("CartConveyorPoint", null, new Vector3(12f, 0.5f, -5f)))
             .Set("waitingPoint", ChocolatePoint("CartWaitingPoint", null, new Vector3(12f, 1f, -7f)))
             .Set("buttonVisual", cartButton.transform).Set("chocolateButton", cartButton).Set("inactiveTexture", ChocolateTexture(4, Color.grey))
-            .Set("buckets", new[] { 0, 1 }.Select(i => ChocolatePoint("Bucket" + i, null, new Vector3(12f - 2f * i, 0f, -8f))).ToArray())
-            .Set("firstBucketPoints", new[] { 12f, 14f, 16f }.Select(x => ChocolatePoint("BucketPoint", null, new Vector3(x, 0f, -8f))).ToArray());
+            .Set("buckets", new[] { 0, 1, 2 }.Select(i => ChocolatePoint("Bucket" + i, null, new Vector3(12f - 2f * i, 0f, -8f))).ToArray())
+            .Set("firstBucketPoints", new[] { 12f, 14f, 16f, 18f }.Select(x => ChocolatePoint("BucketPoint", null, new Vector3(x, 0f, -8f))).ToArray());
 
-        // The mouse that runs along the top of the screen now and then.
-        var mouse = ChocolateObject("Mouse", null, new Vector3(6f, 0.5f, 10.5f), typeof(BoxCollider), typeof(DPRaycastReceiver), typeof(Animator)).AddComponent<MouseAni>();
+        // The mouse that runs along the top of the screen now and then, clear of the promo buttons in the top right corner.
+        var mouse = ChocolateObject("Mouse", null, new Vector3(3f, 0.5f, 10.5f), typeof(BoxCollider), typeof(DPRaycastReceiver), typeof(Animator)).AddComponent<MouseAni>();
         mouse.GetComponent<Animator>().runtimeAnimatorController = EngineHost.CreateAnimatorController("idle", ("run", "RunToIdle", "idle"));
         var path = new GameObject("MousePath").AddComponent<MousePath>().Set("Branches", new MousePath[0]).Set("EscapePath", new MousePath[0])
-            .Set("points", new[] { 6f, 12f }.Select(x => ChocolatePoint("MousePoint", null, new Vector3(x, 0.5f, 10.5f))).ToArray());
+            .Set("points", new[] { 3f, 9f }.Select(x => ChocolatePoint("MousePoint", null, new Vector3(x, 0.5f, 10.5f))).ToArray());
         new GameObject("ChocolateScene").AddComponent<ChocolateScene>()
             .Set("mouse", new GameObject("MouseControll").AddComponent<MouseControll>().Set("mouse", mouse).Set("startPath", new[] { path }));
     }

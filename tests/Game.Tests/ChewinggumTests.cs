@@ -449,6 +449,7 @@ public class MachineLayoutTests : FactoryTest
     [Theory]
     [InlineData(SceneType.chewinggum)]
     [InlineData(SceneType.winegum)]
+    [InlineData(SceneType.chocolate)]
     public void EveryTouchPart_TakesATapAtItsPlace_NoButtonKeptAcrossScenesLiesOverIt(SceneType scene)
     {
         Start();
@@ -456,6 +457,8 @@ public class MachineLayoutTests : FactoryTest
         Assert.True(EngineHost.RunUntil(() => !SceneLoader.IsLoading(), 5f));
         Assert.All(new[] { "HomeButton", "AboutUsButton", "PromoButton", "PopUp", "NewsButton" }, name => Assert.NotNull(GameObject.Find(name)));
         foreach (var machine in Object.FindObjectsOfType<CustomMachine>()) machine.transform.position = GameObject.Find(machine.GetType().Name + "In").transform.position; // slid in
+        foreach (var table in Object.FindObjectsOfType<ChocolateWorkingArea>()) table.transform.position = GameObject.Find("AreaOn").transform.position;
+        foreach (var tools in Object.FindObjectsOfType<ChocolateUtilsContainer>()) tools.transform.position = GameObject.Find(tools.name + "On").transform.position;
         foreach (var part in Object.FindObjectsOfType<DPRaycastReceiver>())
         {
             var bounds = part.GetComponent<Collider>().bounds;

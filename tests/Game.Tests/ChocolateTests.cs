@@ -243,6 +243,15 @@ public class ChocolateTests : EngineTest
     }
 
     [Fact]
+    public void Shape_WhileTheToolWaits_TheMouldInTheMiddleSwingsAsAHint()
+    {
+        Load();
+        Table(out ChocolateMachineShapeHead head);
+        Assert.True(EngineHost.RunUntil(() => GameObject.Find("Shapes").GetComponentsInChildren<Animation>().Any(a => a.IsPlaying("SwingShape")), 5f));
+        Assert.DoesNotContain(Log, line => line.Contains("Exception"));
+    }
+
+    [Fact]
     public void Decorate_Sprinkles_TheHeadSprinklesTheChocolateWhereItIsDraggedOverIt()
     {
         Load();
@@ -269,6 +278,40 @@ public class ChocolateTests : EngineTest
         Assert.Null(head.GetFruitNut());
     }
 
+    /// <summary>Runs, sending the conveyor's checkers the trigger messages that the engine would send for the chocolate's box.</summary>
+    private static void RunWithTriggers(Chocolate chocolate, float seconds)
+    {
+        var inside = new System.Collections.Generic.HashSet<ChocolateConveyorChecker>();
+        for (int i = 0; i < seconds * 30f; i++)
+        {
+            EngineHost.Step();
+            foreach (var checker in Object.FindObjectsOfType<ChocolateConveyorChecker>())
+            {
+                bool overlaps = chocolate.MyCollider.enabled && checker.GetComponent<Collider>().bounds.Intersects(chocolate.MyCollider.bounds);
+                if (overlaps == inside.Contains(checker)) continue;
+                checker.SendMessage(overlaps ? "OnTriggerEnter" : "OnTriggerExit", chocolate.MyCollider);
+                if (!inside.Add(checker)) inside.Remove(checker);
+            }
+        }
+    }
+
+    [Fact]
+    public void FruitsNuts_AFruitGivenBackToTheTray_ThenAReleaseOverTheChocolate_TheArmGoesBackAndTheSwitchWorks()
+    {
+        Load();
+        var chocolate = Table(out ChocolateMachineFruitsNutsHead head);
+        var arm = Find<ChocolateMachineArm>("Arm");
+        DragHead((ToolPoint, 0.5f), (chocolate.MyTransform.position, 0.5f), (ToolPoint, 0.5f));
+        Assert.Null(head.GetFruitNut());
+        DragHead((chocolate.MyTransform.position, 0.5f));
+        Release();
+        Assert.True(EngineHost.RunUntil(() => arm.GetState() == ChocolateMachineArmState.Idle, 2f));
+        Assert.Equal(0, chocolate.GetNumberOfFruitsNuts());
+        Tap("SwitchButton");
+        Assert.NotSame(head, arm.GetEnabledHead());
+        Assert.DoesNotContain(Log, line => line.Contains("Exception"));
+    }
+
     [Fact]
     public void FinishDecorating_TheFinishButtonSlidesTheChocolateOutDownTheLiftAndBackOntoTheConveyor()
     {
@@ -280,7 +323,7 @@ public class ChocolateTests : EngineTest
         EngineHost.Run(0.6f);
         Tap("FinishButton");
         Assert.Equal(ChocolateMachineArmState.Disabled, arm.GetState());
-        EngineHost.Run(4f);
+        RunWithTriggers(chocolate, 4f);
         Assert.False(Find<ChocolateWorkingArea>("WorkingArea").IsEnabled());
         Near(GameObject.Find("AreaOff").transform.position, GameObject.Find("WorkingArea").transform.position);
         Near(GameObject.Find("ConveyorOut").transform.position, chocolate.MyTransform.position);
@@ -291,7 +334,7 @@ public class ChocolateTests : EngineTest
     }
 
     [Fact]
-    public void Pack_TheCartTakesFinishedChocolatesIntoItsBuckets_KeepsThemSweetWithTheirColour_AndGoesToTheResultScreenWhenFull()
+    public void Pack_TheCartTakesFinishedChocolatesIntoItsBuckets_KeepsThemSweetWithTheirColour_WhenFullTheResultScreenServesThem()
     {
         Load();
         var cart = Find<ChocolateConveyorChecker>("CartChecker");
@@ -306,18 +349,33 @@ public class ChocolateTests : EngineTest
         Assert.Equal(new Candy[] { first }, CandyManager.GetAllCustomisedCandies());
         Assert.False(SceneLoader.IsLoading());
 
-        var second = Spawn();
-        cart.SendMessage("OnTriggerEnter", second.MyCollider);
-        EngineHost.Step();
-        Tap("CartButton");
+        var packed = new[] { first, Spawn(), Spawn() };
+        foreach (var chocolate in packed.Skip(1))
+        {
+            cart.SendMessage("OnTriggerEnter", chocolate.MyCollider);
+            EngineHost.Step();
+            Tap("CartButton");
+            EngineHost.Run(2f);
+        }
         Assert.True(EngineHost.RunUntil(() => SceneLoader.IsLoading(), 3f));
         Assert.Equal(nameof(SceneType.resultscreen), SceneLoader.GetLoadingScene());
         EngineHost.Run(3f);
-        Assert.True(first != null && second != null);
-        Assert.Equal(new Candy[] { first, second }, CandyManager.GetAllCustomisedCandies());
+        Assert.True(packed.All(c => c != null));
+        Assert.Equal(packed, CandyManager.GetAllCustomisedCandies());
         Assert.All(CandyManager.GetAllCustomisedCandies(), c => Assert.Equal(TasteType.Sweet, c.GetTaste()));
         Assert.Equal(Color.white, first.GetColor());
         Assert.Equal(ChocolateColour.White, first.GetChocolateColour());
+
+        // the result screen's camera follows the three down to the table, where the panda welcomes; once it is down, an animal eats one
+        Assert.True(EngineHost.RunUntil(() => packed.All(c => c.transform.position == Scenes.ResultTablePoint), 12f));
+        Assert.True(Object.FindObjectOfType<PandaInFeedingScreen>().GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName("welcome"));
+        cam = Camera.main;
+        var animal = Object.FindObjectsOfType<CandyFactoryAnimal>().OrderBy(a => a.transform.position.x).First();
+        EngineHost.Run(3f);
+        Touch(TouchPhase.Began, Scenes.ResultTablePoint);
+        Touch(TouchPhase.Moved, animal.transform.position, 15);
+        Touch(TouchPhase.Ended, animal.transform.position);
+        Assert.True(animal.IsEating);
         CandyManager.CleanCandyList();
     }
 
