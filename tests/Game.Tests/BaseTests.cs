@@ -10,6 +10,9 @@ using DRATEREX.Base.Caching;
 using DRATEREX.Base.Caching.Services;
 using DRATEREX.Base.EventAggregator;
 using DRATEREX.Base.FullSerializer;
+using DRATEREX.Base.GameSettings;
+using DRATEREX.Base.GameSettings.Core;
+using DRATEREX.Base.Language;
 using DRATEREX.Base.TestMode.Services;
 using UnityEngine;
 using Xunit;
@@ -34,6 +37,17 @@ public abstract class BaseTest : EngineTest
     /// <summary>Maps the backend's host to an address; none leaves the device offline.</summary>
     protected static void PointBackendAt(string address) =>
         Environment.SetEnvironmentVariable("STANDIN_HOSTS", address == null ? "" : BackendServer.HostName + "=" + address);
+
+    /// <summary>The language and settings singletons made again on first use, with no settings listeners and no module panels.</summary>
+    protected static void StartSettingsAfresh()
+    {
+        SetStatic(typeof(DPBaseLanguageManager), "instance", null);
+        SetStatic(typeof(DPGameSettings), "instance", null);
+        DPGameSettings.UIModulePanelList = new List<string>();
+        DPGameSettingsController.OnSettingsDataChanged = null;
+        DPGameSettingsController.OnSettingsDataChangedWithType = null;
+        DPGameSettingsController.OnSettingsGameResetProgress = null;
+    }
 
     protected static void SetStatic(Type type, string field, object value) =>
         type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);

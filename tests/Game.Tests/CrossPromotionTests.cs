@@ -56,12 +56,7 @@ public class CrossPromotionTests : BaseTest, IDisposable
 
     public CrossPromotionTests()
     {
-        SetStatic(typeof(DPBaseLanguageManager), "instance", null);
-        SetStatic(typeof(DPGameSettings), "instance", null);
-        DPGameSettings.UIModulePanelList = new List<string>();
-        DPGameSettingsController.OnSettingsDataChanged = null;
-        DPGameSettingsController.OnSettingsDataChangedWithType = null;
-        DPGameSettingsController.OnSettingsGameResetProgress = null;
+        StartSettingsAfresh();
         CPBackendData.IsLocalBackendData = false;
         SetStatic(typeof(CPBackendData), "cpJsonData", null);
         CPLoader.SetIsModuleOnScreen = false;

@@ -20,12 +20,7 @@ public class LanguageSettingsTests : BaseTest
     private static void StartGame(SystemLanguage systemLanguage = SystemLanguage.English)
     {
         Application.systemLanguage = systemLanguage;
-        SetStatic(typeof(DPBaseLanguageManager), "instance", null);
-        SetStatic(typeof(DPGameSettings), "instance", null);
-        DPGameSettings.UIModulePanelList = new List<string>();
-        DPGameSettingsController.OnSettingsDataChanged = null;
-        DPGameSettingsController.OnSettingsDataChangedWithType = null;
-        DPGameSettingsController.OnSettingsGameResetProgress = null;
+        StartSettingsAfresh();
         SetStatic(typeof(DPGameSettingsController), "customToggleDefaultState", false);
     }
 
