@@ -17,12 +17,13 @@ public abstract class EngineTest : IDisposable
         typeof(SceneLoader).GetField("loading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         DPRemoteSettings.IsHalloweenEventEnabled = false;
         GameScene.backFromCP = false;
-        // ... the factory screen's listeners not yet subscribed, the store not yet set up, no locks switched off.
+        // ... the factory screen's listeners not yet subscribed, the store not yet set up, no locks switched off, nothing muted.
         typeof(CandyFactoryUI).GetField(nameof(CandyFactoryUI.OnHomeButtonClicked), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         CandyFactoryIAPListener.OnSetupCompleted = null; CandyFactoryIAPListener.OnItemBought = null; CandyFactoryIAPListener.OnToggleStoreUI = null;
         CandyFactoryIAPListener.IsSetup = CandyFactoryIAPListener.IsOpening = false;
         CandyFactoryIAPHelper.Instance.DsiableLocksTest = false;
         StartPurchaseModuleAfresh();
+        ZenvoRix.SoundPlayer.ToggleSoundsMute(false); ZenvoRix.SoundPlayer.ToggleMusicMute(false);
         Application.logMessageReceived += (message, stack, type) => Log.Add(message);
         DPLogger.Enabled(true); // as at a new start of the application
     }
