@@ -50,7 +50,7 @@ public static class CrossPromotionTestKit
     public static string CacheFile => Application.persistentDataPath + "/CPBackendData.json";
 }
 
-public class CrossPromotionTests : BaseTest, IDisposable
+public class CrossPromotionTests : BaseTest
 {
     private readonly List<string> loads = new List<string>();
 
@@ -63,13 +63,6 @@ public class CrossPromotionTests : BaseTest, IDisposable
         Scenes.RegisterAll();
         ParentsLockTestKit.AddEventSystem();
         SceneManager.sceneLoaded += (scene, mode) => loads.Add(scene.name);
-    }
-
-    void IDisposable.Dispose()
-    {
-        ZenvoRix.SoundPlayer.ToggleSoundsMute(false);
-        ZenvoRix.SoundPlayer.ToggleMusicMute(false);
-        Dispose();
     }
 
     /// <summary>The base platform launches its modules, as the startup scene has it, until the cached or (online) the backend's data is in.</summary>

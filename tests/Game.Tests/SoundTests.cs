@@ -49,26 +49,18 @@ public class SoundTests : EngineTest
     {
         sounds.Play(Sounds.ChocolateAmbient);
         music.Play("shopbackground");
-        try
-        {
-            SoundPlayer.ToggleSoundsMute(true);
-            Assert.True(Playing(sounds, "ChocolateAmbient").mute);
-            Assert.False(Playing(music, "shopbackground").mute);
-            sounds.Play(Sounds.ArmMove);
-            Assert.True(Playing(sounds, "ArmMove").mute);
+        SoundPlayer.ToggleSoundsMute(true);
+        Assert.True(Playing(sounds, "ChocolateAmbient").mute);
+        Assert.False(Playing(music, "shopbackground").mute);
+        sounds.Play(Sounds.ArmMove);
+        Assert.True(Playing(sounds, "ArmMove").mute);
 
-            SoundPlayer.ToggleMusicMute(true);
-            SoundPlayer.ToggleSoundsMute(false);
-            Assert.True(Playing(music, "shopbackground").mute);
-            Assert.False(Playing(sounds, "ChocolateAmbient").mute);
-            Assert.Equal(0f, AudioVolumeControl.getMusicVolume());
-            Assert.Equal(1f, AudioVolumeControl.getSoundVolume());
-        }
-        finally
-        {
-            SoundPlayer.ToggleSoundsMute(false);
-            SoundPlayer.ToggleMusicMute(false);
-        }
+        SoundPlayer.ToggleMusicMute(true);
+        SoundPlayer.ToggleSoundsMute(false);
+        Assert.True(Playing(music, "shopbackground").mute);
+        Assert.False(Playing(sounds, "ChocolateAmbient").mute);
+        Assert.Equal(0f, AudioVolumeControl.getMusicVolume());
+        Assert.Equal(1f, AudioVolumeControl.getSoundVolume());
     }
 
     [Fact]
