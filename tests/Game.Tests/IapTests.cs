@@ -178,6 +178,30 @@ public class IapTests : IapTest
     }
 
     [Fact]
+    public void Start_WithTheCacheUnwritable_StillSetsUpTheStore_AndRetriesTheSetupWhoseSaveFailed()
+    {
+        Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "DPIAP/cachedBackendData.json")); // a folder where the file goes
+        Launch();
+        EngineHost.Run(4.5f);
+        Assert.Equal(2, Log.Count(line => line.Contains("Setup IAP Base.")));
+    }
+
+    [Fact]
+    public void StoreSetup_AfterAFailure_ASecondSetupTriesAgain()
+    {
+        var setups = 0;
+        EngineHost.BillingService = (listener, builder) => { setups++; listener.OnInitializeFailed(InitializationFailureReason.AppNotKnown); };
+        var database = new DRATEREX.IAP.Base.IAPItemDatabase();
+        database.AddItem(new DRATEREX.IAP.Base.BaseItemData(Chocolate, string.Empty, 1, Chocolate));
+        var setup = new DRATEREX.IAP.Base.SetupAction(DRATEREX.Deploy.Runtime.BuildChecker.GetPlatform(), database);
+        setup.Setup();
+        EngineHost.Run(0.1f);
+        setup.Setup();
+        EngineHost.Run(0.1f);
+        Assert.Equal(2, setups);
+    }
+
+    [Fact]
     public void Ownership_AnswersFromTheStoreOnceSetUp_AndFromTheDiskBefore()
     {
         Assert.False(IAP.HasPurchasedItem(Chocolate));
@@ -367,6 +391,79 @@ public class IapRulesTests : IapTest
         inner.Resolve();
         message.Resolve("message");
         Assert.Equal(new[] { "then 2", "caught twenty", "after inner", "message,OK" }, seen);
+    }
+
+    [Fact]
+    public void InternetLoad_AFetchAlreadySettled_AnswersEveryForcedRefresh()
+    {
+        DPBaseProxy.Instance.DoModuleInitialized();
+        DPBaseEventAggregator.GetEvent<OnIAPReceiveDataEvent>().Publish(DRATEREX.IAP.Overlay.Data.IAPSerializer.ConvertToJson(Backend("")));
+        var loader = new IAPDataLoader();
+        var answers = new List<DRATEREX.IAP.Overlay.Data.LoadingError>();
+        loader.LoadFromInternet(DPBaseProxy.Instance, true).Then(result => answers.Add(result.LoadingError));
+        loader.LoadFromInternet(DPBaseProxy.Instance, true).Then(result => answers.Add(result.LoadingError));
+        Assert.Equal(new[] { DRATEREX.IAP.Overlay.Data.LoadingError.None, DRATEREX.IAP.Overlay.Data.LoadingError.None }, answers);
+    }
+
+    private class TestImage : DRATEREX.IAP.Overlay.UI.IUIImage
+    {
+        public string ImageURL { get; set; }
+        public object ImageContent { get; set; }
+        public bool Loading;
+        public void InformLoadStarted() => Loading = true;
+        public void InformLoadEnded() => Loading = false;
+        public void Initialize() { }
+        public void Show() { }
+        public void Hide() { }
+    }
+
+    /// <summary>Downloads when the test settles Web; the disk fails each URL once, then serves it.</summary>
+    private class TestSpriteLoader : DRATEREX.IAP.Overlay.ISpriteLoader, DRATEREX.IAP.Overlay.ITimer
+    {
+        public readonly DRATEREX.IAP.Promises.Promise Web = new DRATEREX.IAP.Promises.Promise();
+        private readonly List<string> _diskFailed = new List<string>();
+        public bool IsCached(string imageURL) => true;
+        public DRATEREX.IAP.Promises.IPromise<DRATEREX.IAP.Overlay.Data.ImageData> LoadSpriteFromDisk(string imageURL)
+        {
+            var promise = new DRATEREX.IAP.Promises.Promise<DRATEREX.IAP.Overlay.Data.ImageData>();
+            if (_diskFailed.Contains(imageURL)) promise.Resolve(new DRATEREX.IAP.Overlay.Data.ImageData("sprite", imageURL));
+            else { _diskFailed.Add(imageURL); promise.Reject(new IOException("unreadable")); }
+            return promise;
+        }
+        public DRATEREX.IAP.Promises.IPromise LoadSpriteFromWeb(string imageURL) => Web;
+        public void Unload(object imageContent) { }
+        public int WaitSeconds(float seconds, Action onTimeOver) { onTimeOver(); return 0; }
+        public void Stop(int id) { }
+    }
+
+    [Fact]
+    public void ItemImages_AFailedDiskLoadDoesNotBlockTheNext_AndOneDownloadEndsEveryItemWaitingOnItsURL()
+    {
+        var sprites = new TestSpriteLoader();
+        var loader = new DRATEREX.IAP.Overlay.UI.ItemImageLoader(sprites, sprites);
+        loader.LoadFromDiskFor(new TestImage { ImageURL = "a.png" });
+        sprites.Web.Resolve();
+        var again = new TestImage { ImageURL = "a.png" };
+        loader.LoadFromDiskFor(again);
+        Assert.Equal("sprite", again.ImageContent);
+
+        sprites = new TestSpriteLoader();
+        loader = new DRATEREX.IAP.Overlay.UI.ItemImageLoader(sprites, sprites);
+        var items = new[] { new TestImage { ImageURL = "b.png" }, new TestImage { ImageURL = "b.png" } };
+        foreach (var item in items) loader.LoadFromWebFor(item, false);
+        sprites.Web.Resolve();
+        Assert.All(items, item => Assert.False(item.Loading));
+    }
+
+    [Fact]
+    public void Button_WithoutALabel_TakesItsData()
+    {
+        var button = new GameObject("Button").AddComponent<UnityButton>();
+        typeof(UnityButton).GetField("_buttonForground", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(button, button.gameObject.AddComponent<UnityEngine.UI.Image>());
+        button.Initialize();
+        button.ButtonData = new DRATEREX.IAP.Overlay.Data.ButtonData();
+        Assert.Same(button.ButtonData.LabelData, button.ButtonData.LabelData);
     }
 
     private static DRATEREX.IAP.Overlay.Data.IAPBackendData Backend(string bundlePrice) => new DRATEREX.IAP.Overlay.Data.IAPBackendData

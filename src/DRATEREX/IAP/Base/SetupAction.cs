@@ -94,6 +94,7 @@ namespace DRATEREX.IAP.Base
         private void OnSetupFailed(InitializeIAPBaseError initializeIAPError)
         {
             Logger.Log("Store setup for " + _chosenStore.GetType() + " was unsuccessful! Error: " + initializeIAPError);
+            _isSettingUp = false;
 
             OnFailed?.Invoke(initializeIAPError);
         }

@@ -81,6 +81,13 @@ namespace DRATEREX.IAP.Overlay
                                             // branches report ABTesting.None.
                                             _client.DoModuleInitialized(result.BackendData.ABTestingID);
                                             LoadInternetData();
+                                        })
+                                        .Catch(e =>
+                                        {
+                                            // A failed resave still reports the module and starts the download.
+                                            IAP.Logger.Log($"Resaving the cached data failed : \n{e.Message}");
+                                            _client.DoModuleInitialized(result.BackendData.ABTestingID);
+                                            LoadInternetData();
                                         });
                                 }
                                 else
@@ -143,9 +150,10 @@ namespace DRATEREX.IAP.Overlay
 
                         _iapBackendData = x.BackendData;
                         _iapBackendData.BackendVersion = IAP.BackendVersion;
-                        // Store setup starts only once the downloaded data has been cached.
+                        // Store setup starts once the downloaded data has been cached, or its caching has failed.
                         _dataLoader.SaveToCache(_iapBackendData)
-                            .Then(SetupStore);
+                            .Then(SetupStore)
+                            .Catch(e => SetupStore());
                     }
                 })
                 .Catch(e => DoLoadingBackendDataFailed(e));
@@ -164,7 +172,8 @@ namespace DRATEREX.IAP.Overlay
                 .Catch(exception =>
                 {
                     IAP.Logger.Log($"Setup of IAP Base failed. Will retry in {CheckInternetInterval}s");
-                    var error = ((SetupFailedException)exception).Error;
+                    // A failure other than the store's own, such as a cache save throwing, is reported as Unknown.
+                    var error = exception is SetupFailedException setupFailed ? setupFailed.Error : InitializeIAPBaseError.Unknown;
                     _client.DoIAPBaseSetupFailed(error);
                     // Retries the whole setup after the interval with the same backend data; there
                     // is no retry limit.

@@ -11,7 +11,8 @@ namespace DRATEREX.IAP.Promises
 			StartNextFrame(
 				() =>
 				{
-					threadPromise.Action.Invoke();
+					// A throwing action rejects the promise as if it had set Error.
+					try { threadPromise.Action.Invoke(); } catch (Exception e) { threadPromise.Error = e.Message; }
 					
 					DPBaseThreadManager.QueueOnMainThread(
 						() =>
@@ -33,7 +34,8 @@ namespace DRATEREX.IAP.Promises
 			StartNextFrame(
 				() =>
 				{
-					threadPromise.Action.Invoke();
+					// A throwing action rejects the promise as if it had set Error.
+					try { threadPromise.Action.Invoke(); } catch (Exception e) { threadPromise.Error = e.Message; }
 					
 					DPBaseThreadManager.QueueOnMainThread(
 						() =>

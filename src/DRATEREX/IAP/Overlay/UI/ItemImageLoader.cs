@@ -116,6 +116,7 @@ namespace DRATEREX.IAP.Overlay.UI
                                 x =>
                                 {
                                     IAP.Logger.Log("Loading sprite from disk failed with following error : " + x.Message + "\n" + x.StackTrace);
+                                    _loadingFromDiskImages.Remove(client.ImageURL);
                                     // A failed disk load is retried as a web load, which downloads
                                     // the image again after TimeBeforeReload seconds.
                                     _timer.WaitSeconds(TimeBeforeReload, () => RetryLoadImageFor(client, Source.Web));
@@ -156,7 +157,11 @@ namespace DRATEREX.IAP.Overlay.UI
             
             if (!_displayImagesRequested)
             {
-                client.InformLoadEnded();
+                // Every client waiting on this URL is ended, not only the one that started the download.
+                foreach (var waitingClient in _clients.Where(x => x.ImageURL == client.ImageURL))
+                {
+                    waitingClient.InformLoadEnded();
+                }
             }
             else
             {

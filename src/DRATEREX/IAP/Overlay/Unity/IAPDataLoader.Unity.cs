@@ -173,10 +173,11 @@ namespace DRATEREX.IAP.Overlay.Unity
                 if (!_requestingDataFetch)
                 {
                     Logger.Log("Requesting from " + typeof(DPBaseProxy) + " data fetched from DPBase");
+                    // Set before asking: an already settled fetch runs its handler, which clears it, at once.
+                    _requestingDataFetch = true;
                     moduleProxy.GetFetchedData()
                         .Then(data => HandleDataFetchingSucceed(data))
                         .Catch(e => HandleDataFetchingFailed());
-                    _requestingDataFetch = true;
                 }
             }
 

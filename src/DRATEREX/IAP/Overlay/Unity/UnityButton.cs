@@ -1,6 +1,6 @@
 /*
  * Binds ButtonData to a Unity button: the setter paints the foreground, derives a darker shadow
- * and passes the label data to the child UnityLabel, and Button_Click forwards a press to the
+ * and passes the label data to the child UnityLabel, if any, and Button_Click forwards a press to the
  * Click action. Initialize must run first, since it looks up the Button and the child label that
  * the setter, Enable and Disable use.
  */
@@ -43,7 +43,8 @@ namespace DRATEREX.IAP.Overlay.Unity
                     _buttonShadow.color = new UnityEngine.Color(_buttonForground.color.r * 0.5f, _buttonForground.color.g * 0.5f,
                         _buttonForground.color.b * 0.5f, 1);
 
-                _buttonText.LabelData = value.LabelData;
+                if (_buttonText != null)
+                    _buttonText.LabelData = value.LabelData;
             }
         }
 
