@@ -42,6 +42,7 @@ public class DPGenericMessagePopUp : MonoBehaviour {
     }
 
     void ShowMessagePopUp() {
+        genericMessagePopUpUI.OnOkBtnPressed -= OnPressOkBtnPressed;
         genericMessagePopUpUI.OnOkBtnPressed += OnPressOkBtnPressed;
         isActiveAndVisible = true;
     }

@@ -74,7 +74,8 @@ public class ParentsLockTests : EngineTest
         Assert.NotEqual(0f, panel.position.x);
         ParentsLockTestKit.Tap("Back");
         Assert.Equal((DateTime.Today.Year - 10).ToString(), ParentsLockTestKit.Digits());
-        EngineHost.Run(2f);
+        Assert.True(EngineHost.RunUntil(() => outcomes.Count > 0, 3f));
+        Assert.Equal(0f, panel.position.x, 3); // the shake ends where it started
         Assert.Equal(new[] { false }, outcomes);
         Assert.False(DPParentsLockManager.IsActiveAndVisible);
 
@@ -148,6 +149,18 @@ public class ParentsLockTests : EngineTest
         Assert.Equal(1, closed);
         Assert.False(DPGenericMessagePopUp.IsActiveAndVisible);
         Assert.Null(UnityEngine.Object.FindObjectOfType<DPGenericMessagePopUpUI>());
+    }
+
+    [Fact]
+    public void MessagePopUp_ShownAgainWhileOpen_RunsEachCallbackOnceOnOk()
+    {
+        var closed = new List<string>();
+        DPGenericMessagePopUp.Show("No internet.", "OK", () => closed.Add("first"));
+        DPGenericMessagePopUp.Show("No internet.", "OK", () => closed.Add("second"));
+        EngineHost.Step();
+        ParentsLockTestKit.Tap("OkButton");
+        Assert.Equal(new[] { "first", "second" }, closed);
+        Assert.False(DPGenericMessagePopUp.IsActiveAndVisible);
     }
 
     [Fact]

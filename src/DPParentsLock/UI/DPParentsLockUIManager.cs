@@ -59,6 +59,7 @@ namespace DPParentsLock.UI {
         }
 
         public IEnumerator ParentLockShake (RectTransform rectTransform, UnityAction onMotionFinished) {
+            Vector3 startPosition = rectTransform.position;
             Vector3 toMoveLeft = new Vector3(rectTransform.position.x - 14, rectTransform.position.y, rectTransform.position.z);
             Vector3 toMoveRight = new Vector3(rectTransform.position.x + 14, rectTransform.position.y, rectTransform.position.z);
             float duration = 0.1f;
@@ -81,10 +82,11 @@ namespace DPParentsLock.UI {
             yield return new WaitForSeconds(duration + 0.03f);
             rectTransform.DPMove(toMoveLeft, duration, DPTweenEaseType.LinearEaseIn, null);
             yield return new WaitForSeconds(duration + 0.03f);
-            rectTransform.DPMove(new Vector3(rectTransform.position.x + 3, rectTransform.position.y, rectTransform.position.z), duration, DPTweenEaseType.LinearEaseOut, onMotionFinished);
+            rectTransform.DPMove(startPosition, duration, DPTweenEaseType.LinearEaseOut, onMotionFinished);
         }
 
         public void ForceShakeToStop() {
+            StopAllCoroutines();
             if (landscapeCanvas.activeInHierarchy) {
                 DPTweenTransform.StopAll(landscapeObjectToShakeAfterError);
             } else if (portraitCanvas.activeInHierarchy) {
