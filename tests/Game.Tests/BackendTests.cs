@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using DRATEREX.Base;
 using DRATEREX.Base.Core;
@@ -15,19 +16,24 @@ public class BackendTests : BaseTest
     /// </summary>
     private sealed class TestModule : IDPBaseModuleProxy
     {
-        public bool Loaded, OnScreen;
-        public string GetModuleKey() => DPBaseModuleKeys.DPIAP;
+        public bool Loaded, OnScreen, InitialisedAtOnce;
+        public string Key = DPBaseModuleKeys.DPIAP;
+        public string GetModuleKey() => Key;
         public bool IsModuleOnScreen() => OnScreen;
-        public void LoadAndInitializeModule() => Loaded = true;
+        public void LoadAndInitializeModule()
+        {
+            Loaded = true;
+            if (InitialisedAtOnce) DPBaseEventAggregator.GetEvent<OnModuleInitializedEvent>().Publish(Key);
+        }
     }
 
-    private static TestModule AddModule()
+    private static TestModule AddModule(params TestModule[] modules)
     {
-        var module = new TestModule();
+        modules = modules.Length > 0 ? modules : new[] { new TestModule() };
         var manager = typeof(DPBase).GetField("moduleProxyManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(DPBase.Instance);
         typeof(DPBaseModuleProxyManager).GetField("moduleProxies", BindingFlags.Instance | BindingFlags.NonPublic)
-            .SetValue(manager, new List<IDPBaseModuleProxy> { module });
-        return module;
+            .SetValue(manager, new List<IDPBaseModuleProxy>(modules));
+        return modules[0];
     }
 
     private readonly List<string> parts = new List<string>();
@@ -71,6 +77,20 @@ public class BackendTests : BaseTest
     }
 
     [Fact]
+    public void Start_AModuleInitialisedWhileTheModulesLoad_LaunchesOnceTheLaterOneIsToo()
+    {
+        var later = new TestModule { Key = DPBaseModuleKeys.DPCrosspromotion };
+        AddModule(new TestModule { InitialisedAtOnce = true }, later);
+        var launched = 0;
+        DPBase.Instance.OnUtilitiesAndModulesLaunched += () => launched++;
+        DPBase.Instance.LaunchUtilitiesAndModules();
+        Assert.True(EngineHost.RunUntil(() => later.Loaded, 1f));
+        Assert.Equal(0, launched);
+        DPBaseEventAggregator.GetEvent<OnModuleInitializedEvent>().Publish(later.Key);
+        Assert.Equal(1, launched);
+    }
+
+    [Fact]
     public void IsOnScreen_WhileAnyModuleShowsItself()
     {
         Assert.False(DPBase.IsOnScreen);
@@ -97,6 +117,29 @@ public class BackendTests : BaseTest
         Assert.True(EngineHost.RunUntil(() => parts.Count == 6, 1f));
         Assert.Equal(asked + 2, Server.Requests.Count);
         Assert.Equal(0f, failedAt);
+    }
+
+    [Fact]
+    public void Fetch_ForcedWhileFetching_DropsTheFirstRequest_AndPublishesOnce()
+    {
+        ListenAndRequestFetch();
+        DPBaseDataFetcher.Instance.FetchData(isForced: true);
+        EngineHost.Run(3f);
+        Assert.Equal(3, parts.Count);
+        Assert.False(Logged("Retrying"));
+    }
+
+    [Fact]
+    public void Fetch_LowersTheAddressAlikeUnderEveryCulture()
+    {
+        DPBase.Instance.RuntimeCoreData.iapInformationData.dataFetchingArguments = new[] { "VariantI" };
+        var asked = Server.Requests.Count;
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("tr-TR");
+        try { ListenAndRequestFetch(); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.True(EngineHost.RunUntil(() => parts.Count == 3, 1f));
+        Assert.Contains("&iap-arg=varianti&", Server.Requests[asked]);
     }
 
     [Fact]

@@ -73,7 +73,7 @@ public class LanguageSettingsTests : BaseTest
     }
 
     [Fact]
-    public void ModuleLanguage_Rules_MissingFileCallsBack_TablesStayApart_LatestRequestIsAnswered_LoadedAnswersAtOnce()
+    public void ModuleLanguage_Rules_MissingFileCallsBack_TablesStayApart_EachRequestIsAnswered_LoadedAnswersAtOnce()
     {
         StartGame(SystemLanguage.Norwegian);
         var untranslated = Label("Off", autoLocalize: false);
@@ -88,7 +88,7 @@ public class LanguageSettingsTests : BaseTest
         DPBaseLanguageManager.Instance.LoadModuleLanguage(Module, () => answered.Add("second"));
         Assert.True(EngineHost.RunUntil(() => answered.Count > 0, 1f));
         EngineHost.Step(2);
-        Assert.Equal(new[] { "second" }, answered);
+        Assert.Equal(new[] { "first", "second" }, answered);
         Assert.Equal("Av", DPBaseLanguageManager.Instance.GetModuleLocalizedText(Module, "Off"));
         Assert.Equal("Off", DPBaseLanguageManager.Instance.GetModuleLocalizedText(Module, "Off", isCustom: true));
         Assert.Equal("Off", untranslated.text);

@@ -180,7 +180,10 @@ namespace DRATEREX.Base
             if(OnUtilitiesAndModulesLaunched != null)
             {
                 DPBaseActionCleaner.CleanAction(ref OnUtilitiesAndModulesLaunched);
-                OnUtilitiesAndModulesLaunched();
+                if(OnUtilitiesAndModulesLaunched != null)
+                {
+                    OnUtilitiesAndModulesLaunched();
+                }
             }
         }
 

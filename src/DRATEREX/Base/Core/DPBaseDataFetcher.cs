@@ -93,7 +93,7 @@ namespace DRATEREX.Base.Core
         {
             if( !AssertState(DPBaseDataFetcherState.Fetching) || isForced )
             {
-                if(AssertState(DPBaseDataFetcherState.Retrying))
+                if(IsFetching)
                 {
                     TryStopDataRequest();
                     TryStopRetryDataRoutine();
@@ -202,7 +202,7 @@ namespace DRATEREX.Base.Core
 
             builder.Append(GetModulesUrl());
 
-            return Uri.EscapeUriString(builder.ToString().ToLower());
+            return Uri.EscapeUriString(builder.ToString().ToLowerInvariant());
         }
 
         private string GetModulesUrl()

@@ -79,13 +79,13 @@ namespace DRATEREX.Base.Core
         public void LoadAndInitializeEnabledModules()
         {
             pendingModulesKeys.Clear();
+            moduleProxies.ForEach(moduleProxy => pendingModulesKeys.Add(moduleProxy.GetModuleKey()));
 
             if(moduleProxies.Count > 0)
             {
                 foreach (IDPBaseModuleProxy moduleProxy in moduleProxies)
                 {
                     LogMessage("Loading a module with key " + moduleProxy.GetModuleKey());
-                    pendingModulesKeys.Add(moduleProxy.GetModuleKey());
                     moduleProxy.LoadAndInitializeModule();
                 }
             }

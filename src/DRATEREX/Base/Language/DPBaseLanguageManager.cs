@@ -131,6 +131,7 @@ namespace DRATEREX.Base.Language
             {
                 if (this.languageFileReader.IsReadingLanguageFile(moduleKey))
                 {
+                    OnComplete = this.languageLoadCallbackLookup[moduleKey] + OnComplete;
                     this.languageLoadCallbackLookup.Remove(moduleKey);
                 }
                 else
