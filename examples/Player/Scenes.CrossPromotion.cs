@@ -55,7 +55,9 @@ public static partial class Scenes
         var animator = root.AddComponent<Animator>();
         animator.runtimeAnimatorController = EngineHost.CreateAnimatorController(nameof(CPAnimations.Hide));
         animator.runtimeAnimatorController.name = name + "_AC";
-        root.AddComponent<CPAnimationModule>().Set("animatorsList", new System.Collections.Generic.List<Animator> { animator });
+        // The animator type names the module's controller; the settings module's has no type.
+        System.Enum.TryParse(typeof(CPAnimationModule).GetNestedType("CPAnimationType", System.Reflection.BindingFlags.NonPublic), animator.runtimeAnimatorController.name, out var animatorType);
+        root.AddComponent<CPAnimationModule>().Set("animatorsList", new System.Collections.Generic.List<Animator> { animator }).Set("animatorType", animatorType);
         return root.AddComponent<T>();
     }
 

@@ -136,10 +136,15 @@ public class CrossPromotionTests : BaseTest
             Assert.All(modules, module => Assert.True(Playing(module, state)));
         }
         Assert.True(Playing(CPModuleType.CPAboutUs, CPAnimations.Show));
+        Assert.Same(GameObject.Find("CPPromo").GetComponent<Animator>(), GameObject.Find("CPPromo").GetComponent<CPAnimationModule>().GetAnimator());
 
         DPGameSettingsController.ChangeModuleState(DPGameSettingsModuleType.ADS, false);
         Assert.All(modules, module => Assert.True(Playing(module, CPAnimations.Hide)));
     }
+
+    [Fact]
+    public void AnimationModule_WithoutAModuleBeside_IgnoresAPlayRequest() =>
+        new GameObject("Animated").AddComponent<CPAnimationModule>().PlayAnimation(CPAnimations.Show);
 
     [Fact]
     public void PromoPage_ShowsTheWebViewAndItsLoadingOverlay_SilencesTheGame_PageTapsGoThroughTheParentsLock_AndBackCloses()

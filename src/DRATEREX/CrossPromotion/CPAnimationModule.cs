@@ -22,6 +22,7 @@ namespace DRATEREX.CrossPromotion
             CPAboutUs_AC,
         }
 
+        [SerializeField]
         private CPAnimationType animatorType;
 
         [SerializeField]
@@ -29,7 +30,7 @@ namespace DRATEREX.CrossPromotion
 
         public Animator GetAnimator()
         {
-            Animator returnAnimator = new Animator();
+            Animator returnAnimator = null;
 
             foreach (Animator anim in animatorsList)
             {
@@ -47,7 +48,10 @@ namespace DRATEREX.CrossPromotion
 
         public void PlayAnimation(CPAnimations cpAnimationToPlay)
         {
-            GetComponent<CPModule>().CheckIfModuleCanBeShow();
+            if (GetComponent<CPModule>() != null)
+            {
+                GetComponent<CPModule>().CheckIfModuleCanBeShow();
+            }
 
             if (GetComponent<CPModule>() != null && GetComponent<CPModule>().canBeShow)
             {

@@ -119,8 +119,8 @@ namespace DRATEREX.CrossPromotion
             if (DPGameSettingsController.ShouldShowCrossPromotion())
             {
                 canAnimatedIn = true;
-                StartCoroutine(WaitWithDataForModulesToLoad());
                 ShowHideCrossPromotion(CrossPromotionStatus.Show);
+                StartCoroutine(WaitWithDataForModulesToLoad());
             }
             else
             {
@@ -205,7 +205,7 @@ namespace DRATEREX.CrossPromotion
         /// </summary>
         private IEnumerator WaitWithDataForModulesToLoad()
         {
-            while (!isAllModuleLoaded && !isModuleLanguageLoaded)
+            while (!isAllModuleLoaded || !isModuleLanguageLoaded)
             {
                 yield return null;
             }

@@ -273,7 +273,7 @@ namespace DRATEREX.CrossPromotion
             {
                 DPLogger.Log(nameof(CPUniWebView), " Website loading timeout after 10 seconds.");
                 webViewObject.Stop();
-                Destroy(webViewObject);
+                DestroyImmediate(webViewObject);
                 webViewObject = null;
                 if (loadAttempts < maxLoadAttempts)
                 {
