@@ -123,11 +123,10 @@ namespace CrossPromotion.Data
 
                     // File.Create replaces an existing file, so caching the same URL twice
                     // overwrites the earlier bytes.
-                    FileStream stream = File.Create(filepath);
-                    stream.Write(imageBytes, 0, imageBytes.Length);
-
-                    stream.Close();
-                    stream.Dispose();
+                    using (FileStream stream = File.Create(filepath))
+                    {
+                        stream.Write(imageBytes, 0, imageBytes.Length);
+                    }
 
                     successful = true;
 

@@ -3,7 +3,7 @@
  * about-us panels, while Escape closes them. Link buttons open websites whose addresses start as
  * defaults set in Initialize and are replaced by backend data once the panels are closed. In
  * pandaNetwork overlay mode no data manager is used, no links are set and opening goes to the
- * settings screen instead of the panels. Each tap also logs an analytics event.
+ * settings screen instead of the panels. Each tap that opens a page also logs an analytics event.
  */
 using UnityEngine;
 using System.Collections;
@@ -85,7 +85,7 @@ namespace DRATEREX.CrossPromotion
         /// </summary>
         public void OpenWebsitePrivacyPolicy()
         {
-            if (CPHelper.SingleInputCheck())
+            if (CPHelper.SingleInputCheck() && !string.IsNullOrEmpty(privacyPolicyURL))
             {
                 Application.OpenURL(privacyPolicyURL);
                 DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPAboutUsPagePrivacyPolicyTap);
@@ -97,7 +97,7 @@ namespace DRATEREX.CrossPromotion
         /// </summary>
         public void OpenWebsiteSupport()
         {
-            if (CPHelper.SingleInputCheck())
+            if (CPHelper.SingleInputCheck() && !string.IsNullOrEmpty(supportURL))
             {
                 Application.OpenURL(supportURL);
                 DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPAboutUsPageSupportTap);
@@ -109,7 +109,7 @@ namespace DRATEREX.CrossPromotion
         /// </summary>
         public void OpenWebsiteNewsletter()
         {
-            if (CPHelper.SingleInputCheck())
+            if (CPHelper.SingleInputCheck() && !string.IsNullOrEmpty(newsletterURL))
             {
                 Application.OpenURL(newsletterURL);
                 DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPAboutUsPageNewsletterTap);
@@ -121,7 +121,7 @@ namespace DRATEREX.CrossPromotion
         /// </summary>
         public void OpenWebsiteRateUs()
         {
-            if (CPHelper.SingleInputCheck())
+            if (CPHelper.SingleInputCheck() && !string.IsNullOrEmpty(rateUsUrl))
             {
                 Application.OpenURL(rateUsUrl);
                 DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPAboutUsPageRateUsTap);

@@ -37,6 +37,11 @@ namespace DRATEREX.CrossPromotion
             CheckGameSettingsCrossPromotionStatus();
         }
 
+        private void OnDestroy()
+        {
+            DPGameSettingsController.OnSettingsDataChangedWithType -= OnSettingsDataChanged;
+        }
+
         private void CheckGameSettingsCrossPromotionStatus()
         {
             if (CPDataManager.Data != null)

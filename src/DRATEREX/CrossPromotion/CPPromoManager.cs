@@ -43,6 +43,11 @@ namespace DRATEREX.CrossPromotion
             CheckGameSettingsCrossPromotionStatus();
         }
 
+        private void OnDestroy()
+        {
+            DPGameSettingsController.OnSettingsDataChangedWithType -= OnSettingsDataChanged;
+        }
+
         private void CheckGameSettingsCrossPromotionStatus()
         {
             if (DPGameSettingsController.ShouldShowCrossPromotion())

@@ -419,6 +419,7 @@ namespace DRATEREX.Base.Tween
                 duration = duration,
                 magnitude = magnitude,
                 axis = axis,
+                easeType = easeType,
                 onMotionFinished = onMotionFinished,
                 motionSpace = DPTweenMotionSpace.LOCAL,
                 transformType = DPTweenMotionTransformType.RECT,

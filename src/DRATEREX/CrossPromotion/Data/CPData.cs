@@ -28,7 +28,7 @@ namespace DRATEREX.CrossPromotion.Data {
 
             // step 2: deserialize the data
             object deserialized = null;
-            _serializer.TryDeserialize(data, type, ref deserialized);
+            _serializer.TryDeserialize(data, type, ref deserialized).AssertSuccessWithoutWarnings();
 
             return deserialized;
         }
