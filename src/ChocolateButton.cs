@@ -132,7 +132,7 @@ public class ChocolateButton : MonoBehaviour
 
     public void MakeGrey(Texture inactiveTexture)
     {
-        renderer.DOKill();
+        renderer.material.DOKill();
         renderer.material.DOFloat(1, blend, 0.5f)
         .OnComplete(() =>
         {

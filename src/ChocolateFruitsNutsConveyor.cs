@@ -64,9 +64,9 @@ public class ChocolateFruitsNutsConveyor : MonoBehaviour
     {
         if (!isBusy)
         {
-            MoveBack(currentFruitNut);
             if(currentFruitNut)
             {
+                MoveBack(currentFruitNut);
                 MoveNextFruitNut();
             }
             ChocolateSounds.Play("FruitNutLever");
@@ -93,7 +93,7 @@ public class ChocolateFruitsNutsConveyor : MonoBehaviour
             Collider[] colliders = currentFruitNut.GetComponentsInChildren<Collider>();
             foreach (Collider col in colliders)
             {
-                if (col && col.gameObject.layer == customisationLayer.value)
+                if (col && (customisationLayer.value & (1 << col.gameObject.layer)) != 0)
                 {
                     col.enabled = true;
                 }
@@ -118,7 +118,7 @@ public class ChocolateFruitsNutsConveyor : MonoBehaviour
         Collider[] colliders = fruitNutToMove.GetComponentsInChildren<Collider>();
         foreach (Collider col in colliders)
         {
-            if (col && col.gameObject.layer == customisationLayer.value)
+            if (col && (customisationLayer.value & (1 << col.gameObject.layer)) != 0)
             {
                 col.enabled = false;
             }

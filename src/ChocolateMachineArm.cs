@@ -87,13 +87,10 @@ public class ChocolateMachineArm : MonoBehaviour
 
     private void OnDestroy()
     {
-        if (state != ChocolateMachineArmState.Disabled)
+        head.GetComponent<DPRaycastReceiver>().OnTouch -= OnTouch;
+        if (DPTouchEventSender.Instance != null)
         {
-            head.GetComponent<DPRaycastReceiver>().OnTouch -= OnTouch;
-            if (DPTouchEventSender.Instance != null)
-            {
-                DPTouchEventSender.Instance.OnTouchUp -= OnTouchReleaseAnywhere;
-            }
+            DPTouchEventSender.Instance.OnTouchUp -= OnTouchReleaseAnywhere;
         }
     }
 

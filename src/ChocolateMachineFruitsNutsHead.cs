@@ -96,6 +96,7 @@ public class ChocolateMachineFruitsNutsHead : ChocolateMachineHead
         chocolateCustomizationHolder.AddFruitNut(position, fruitNut, 0.1f);
         machineArm.PutSplash(position);
         fruitNut = null;
+        isReady = false;
         MoveBack();
         ChocolateSounds.Play("FruitNutDrop");
     }

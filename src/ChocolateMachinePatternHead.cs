@@ -118,9 +118,9 @@ public class ChocolateMachinePatternHead : ChocolateMachineHead
             Sequence rollSequence = DOTween.Sequence();
             rollSequence.SetDelay(workTime / 6f);
             rollSequence.Append(mainVisual.DOLocalRotate(mainVisual.localRotation.eulerAngles + Vector3.right * 90f, workTime / 10f));
-            rollSequence.Append(mainVisual.DOLocalRotate(mainVisual.localRotation.eulerAngles + Vector3.right * 90f, workTime / 10f));
-            rollSequence.Append(mainVisual.DOLocalRotate(mainVisual.localRotation.eulerAngles + Vector3.right * 90f, workTime / 10f));
-            rollSequence.Append(mainVisual.DOLocalRotate(mainVisual.localRotation.eulerAngles + Vector3.right * 90f, workTime / 10f));
+            rollSequence.Append(mainVisual.DOLocalRotate(mainVisual.localRotation.eulerAngles + Vector3.right * 180f, workTime / 10f));
+            rollSequence.Append(mainVisual.DOLocalRotate(mainVisual.localRotation.eulerAngles + Vector3.right * 270f, workTime / 10f));
+            rollSequence.Append(mainVisual.DOLocalRotate(mainVisual.localRotation.eulerAngles + Vector3.right * 360f, workTime / 10f));
             seq.Play();
             rollSequence.Play();
         }

@@ -43,10 +43,9 @@ public class ChocolateUtilsContainerShape : ChocolateUtilsContainer {
             return;
         }
 
-        MoveBack(currentShape);
-
         if (currentShape)
         {
+            MoveBack(currentShape);
             MoveNextShape();
         }
 

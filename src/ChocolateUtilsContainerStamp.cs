@@ -48,7 +48,7 @@ public class ChocolateUtilsContainerStamp : ChocolateUtilsContainer {
         }
         stampPicker.SetStamp(currentStamp);
 
-        DOTween.To(() => currentAngle, x => currentAngle = x, (int)currentStamp * angleBetweenStamps, 0.3f).OnUpdate(delegate() {
+        DOTween.To(() => currentAngle, x => currentAngle = x, (int)currentStamp * angleBetweenStamps, 0.3f).SetTarget(gear.transform).OnUpdate(delegate() {
             gear.transform.rotation = Quaternion.Euler(Vector3.right * currentAngle);
         });
 
@@ -89,6 +89,7 @@ public class ChocolateUtilsContainerStamp : ChocolateUtilsContainer {
         stampRing.DOKill();
         stampRing.localScale = Vector3.one;
         gear.transform.DOKill();
+        currentAngle = 0;
         ChocolateSounds.Play("TurningStampPattern");
     }
 
@@ -116,7 +117,7 @@ public class ChocolateUtilsContainerStamp : ChocolateUtilsContainer {
 
     void OnDragEnd(){
         ChocolateSounds.Stop("TurningStampPattern");
-        DOTween.To(() => currentAngle, x => currentAngle = x, 0, 0.2f).OnUpdate(delegate() {
+        DOTween.To(() => currentAngle, x => currentAngle = x, 0, 0.2f).SetTarget(gear.transform).OnUpdate(delegate() {
             stampRing.localRotation = Quaternion.Euler(Vector3.right * ((currentAngle*2)+50) );
             gear.transform.localRotation = Quaternion.Euler(Vector3.right * (currentAngle));
         });

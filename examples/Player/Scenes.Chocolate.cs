@@ -236,7 +236,7 @@ public static partial class Scenes
                 return holder.AddComponent<ChocolateFruitNutHolder>();
             }).ToArray());
         }).ToArray();
-        fruitConveyor.Set("lever", fruitLever).Set("moveSpeed", 0.5f).Set("fruitNutUtils", fruitUtils).Set("customisationLayer", (LayerMask)ChocolateLayer)
+        fruitConveyor.Set("lever", fruitLever).Set("moveSpeed", 0.5f).Set("fruitNutUtils", fruitUtils).Set("customisationLayer", (LayerMask)(1 << ChocolateLayer))
             .Set("waitingPoint", ChocolatePoint("Waiting", fruitConveyor.transform, new Vector3(5f, 3f, -8f)))
             .Set("waitingToMiddle", ChocolatePoint("WaitingToMiddle", fruitConveyor.transform, new Vector3(5f, 3f, -4f)))
             .Set("middlePoint", ChocolatePoint("Middle", fruitConveyor.transform, toolPoint))

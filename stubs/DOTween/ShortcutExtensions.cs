@@ -134,6 +134,12 @@ namespace DG.Tweening
         #endregion
 
         #region Material
+        /// <summary>Kills the live tweens on this material (completing them first if asked); returns how many.</summary>
+        public static int DOKill(this Material target, bool complete = false)
+        {
+            return DOTween.ForTarget(target, true, complete);
+        }
+
         public static Tweener DOColor(this Material target, Color endValue, float duration)
         {
             Color from = Color.white;

@@ -60,12 +60,11 @@ namespace DG.Tweening
             return Matches(target, obj);
         }
 
-        /// <summary>A renderer also stands for its material (the game tweens renderer.material and kills through the renderer).</summary>
+        /// <summary>As in DOTween, a kill reaches the tweens whose target is that very object (a renderer's kill does not reach its material's tweens).</summary>
         internal static bool Matches(object tweenTarget, object obj)
         {
             if (tweenTarget == null || obj == null) return false;
-            if (ReferenceEquals(tweenTarget, obj)) return true;
-            return tweenTarget is Material m && obj is Renderer r && r != null && ReferenceEquals(r.sharedMaterial, m);
+            return ReferenceEquals(tweenTarget, obj);
         }
     }
 

@@ -23,6 +23,13 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>Sets the target that a kill on that object reaches.</summary>
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            t.target = target;
+            return t;
+        }
+
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
         {
             t.onStart = action;

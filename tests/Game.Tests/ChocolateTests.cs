@@ -78,6 +78,19 @@ public class ChocolateTests : EngineTest
     }
 
     [Fact]
+    public void Button_DeactivatedWhileBlinking_StaysGreyWithItsInactiveTexture()
+    {
+        var button = new GameObject("Button", typeof(DPRaycastReceiver), typeof(MeshRenderer)).AddComponent<ChocolateButton>()
+            .Set("colourChangeTime", 1f).Set("textureToReplace", new Texture2D(2, 2));
+        var inactive = new Texture2D(2, 2);
+        button.StartBlinking();
+        EngineHost.Run(0.2f);
+        button.Deactivate(inactive);
+        EngineHost.Run(1.5f);
+        Assert.Same(inactive, button.GetComponent<MeshRenderer>().material.mainTexture);
+    }
+
+    [Fact]
     public void Conveyor_ABeltDrivesTheChocolatesOnIt_UntilTheyLeaveIt()
     {
         Load();
@@ -223,6 +236,21 @@ public class ChocolateTests : EngineTest
     }
 
     [Fact]
+    public void Stamp_TheStampGivenBackToTheMouldStaysUntilTheGearIsTurnedFarEnough()
+    {
+        Load();
+        Table(out ChocolateMachineStampHead head);
+        var stamps = Object.FindObjectOfType<ChocolateUtilsContainerStamp>();
+        DragHead((ToolPoint, 0.5f));
+        Release();
+        EngineHost.Run(1f);
+        Assert.Equal(ChocolateStamp.Flower, head.GetCurrentStamp());
+        Assert.Equal(ChocolateStamp.Smile, stamps.GetStamp());
+        TurnDial("StampGear", 1);
+        Assert.Equal(ChocolateStamp.Smile, stamps.GetStamp());
+    }
+
+    [Fact]
     public void Decorate_Shape_PullingTheLeverBringsTheNextMould_WhichTheHeadPressesIntoANewShape()
     {
         Load();
@@ -240,6 +268,28 @@ public class ChocolateTests : EngineTest
         Assert.Equal(shape.ToString(), chocolate.GetComponentInChildren<MeshFilter>().mesh.name);
         Assert.Equal(shape.ToString(), chocolate.GetComponentInChildren<MeshCollider>().sharedMesh.name);
         Assert.Equal((Color32)(shape == ChocolateShape.Heart ? Color.red : Color.cyan), Pixel(chocolate));
+    }
+
+    [Fact]
+    public void Levers_PulledBeforeTheirToolsCameIn_DoNothing()
+    {
+        Load();
+        Find<ChocolateLever>("ShapeLever").OnLeverPulled();
+        Find<ChocolateLever>("FruitNutLever").OnLeverPulled();
+        Assert.DoesNotContain(Log, line => line.Contains("Exception"));
+    }
+
+    [Fact]
+    public void FruitsNuts_TheLeverSendsTheTrayBackWithItsFruitsNutsUntouchable_AndTheNextTrayIsTouchable()
+    {
+        Load();
+        Table(out ChocolateMachineFruitsNutsHead head);
+        var trays = Object.FindObjectsOfType<ChocolateUtilFruitsNuts>();
+        var middle = trays.OrderBy(u => Vector3.Distance(u.transform.position, ToolPoint)).First();
+        TurnDial("FruitNutLever", 3);
+        EngineHost.Run(1f);
+        Assert.All(middle.GetComponentsInChildren<Collider>(), c => Assert.False(c.enabled));
+        Assert.All(trays.Single(u => u != middle).GetComponentsInChildren<Collider>(), c => Assert.True(c.enabled));
     }
 
     [Fact]
@@ -276,6 +326,14 @@ public class ChocolateTests : EngineTest
         Assert.Equal(1, chocolate.GetNumberOfFruitsNuts());
         Assert.Same(chocolate.MyTransform, fruitNut.parent);
         Assert.Null(head.GetFruitNut());
+
+        var arm = Find<ChocolateMachineArm>("Arm");
+        Assert.True(EngineHost.RunUntil(() => arm.GetState() == ChocolateMachineArmState.Idle, 2f));
+        DragHead((chocolate.MyTransform.position, 0.5f));
+        Release();
+        Assert.True(EngineHost.RunUntil(() => arm.GetState() == ChocolateMachineArmState.Idle, 2f));
+        Assert.Equal(1, chocolate.GetNumberOfFruitsNuts());
+        Assert.DoesNotContain(Log, line => line.Contains("Exception"));
     }
 
     /// <summary>Runs, sending the conveyor's checkers the trigger messages that the engine would send for the chocolate's box.</summary>
