@@ -40,7 +40,7 @@ public class ChewinggumColourHolder : MonoBehaviour
         if (newGum && !DOTween.IsTweening(bone))
         {
             Sequence sequence = DOTween.Sequence();
-            sequence.Append(bone.DOMove(boneStartPosition + bone.transform.forward * movement, 0.2f).OnComplete(() => AddColour(newGum)));
+            sequence.Append(bone.DOMove(boneStartPosition + bone.transform.forward * movement, 0.2f));
             sequence.Append(bone.DOMove(boneStartPosition, 0.2f)
                 .OnComplete(()=> bone.transform.position = boneStartPosition));
             sequence.Play();

@@ -117,7 +117,7 @@ public class ChewinggumMachineSizer : ChewinggumMachine
 		if(IsBusy() && !fingerID.HasValue)
 		{
 			currentDistance = (rayHit.touch.touchPosition - centerPosition).magnitude;
-			float objectScale = currentDistance/maxDistance;
+			float objectScale = (currentDistance-minDistance)/(maxDistance-minDistance);
 			objectScale = Mathf.Clamp01(objectScale);
 			objectScale = (objectScale*(maxScale-minScale))+minScale;
 			float difference = Mathf.Abs(objectScale - candyInside.MyTransform.localScale.x);

@@ -228,7 +228,7 @@ public class ChewinggumShooter : MonoBehaviour
                     fromTranform.y = 0;
                     var angle = Vector3.Angle(fromTranform, aim);
 
-                    var sign = Mathf.Sign(Vector3.Dot(Vector3.one, Vector3.Cross(fromTranform, aim)));
+                    var sign = Mathf.Sign(Vector3.Dot(Vector3.up, Vector3.Cross(fromTranform, aim)));
 
                     float finalAngle = Mathf.Clamp(angle * sign, -maxAngle, maxAngle);
 

@@ -34,7 +34,7 @@ public class ChewinggumShooterLED : MonoBehaviour
         if (!working)
         {
             working = true;
-            transform.DOKill();
+            LED.DOKill();
             LED.DOColor(workingColor, "_TintColor", 0.3f);
         }
     }
@@ -44,7 +44,7 @@ public class ChewinggumShooterLED : MonoBehaviour
         if (working)
         {
             working = false;
-            transform.DOKill();
+            LED.DOKill();
             LED.DOColor(normalColor, "_TintColor", 0.3f);
         }
     }

@@ -137,6 +137,16 @@ public class ChewinggumTests : EngineTest
     }
 
     [Fact]
+    public void Aim_PullingBackToTheLeftTurnsTheShooterRight_AlsoWhenTheTableLiesLowerThanIt()
+    {
+        GameObject.Find("Table").transform.position = Vector3.down;
+        var shooter = At("Shooter");
+        Touch(TouchPhase.Began, shooter);
+        Touch(TouchPhase.Moved, shooter + new Vector3(-0.8f, 0, -2), 10);
+        Assert.True(Find<ChewinggumShooter>("Shooter").transform.forward.x > 0.3f);
+    }
+
+    [Fact]
     public void PlayTheTable_GravityFlippersBumpersAndRailsPushAndGuideTheGum()
     {
         var gum = DropGum();
