@@ -15,7 +15,7 @@ public class DPColliderSurfaceController : MonoBehaviour {
 
 	protected GameObject pointedObject;
 	GameObject lastPointedObject;
-	bool colliding = false;
+	int colliding = 0;
 
 	Vector3 lastPointFound;
 	DPDragOnColliders dragScript;
@@ -38,15 +38,15 @@ public class DPColliderSurfaceController : MonoBehaviour {
 
 	void OnCollisionEnterHandler(GameObject collidedObject)
 	{
-		colliding = true;
+		colliding++;
 	}
 	void OnCollisionExitHandler(GameObject collidedObject)
 	{
-		colliding = false;
+		colliding--;
 	}
 	public bool InSurface()
 	{
-		return colliding;
+		return colliding > 0;
 	}
 
 	public Vector3 RaycastTouchPointOnColliders(Vector3 pointX, Camera cam, GameObject go)

@@ -157,6 +157,8 @@ public abstract class DPDrag : MonoBehaviour {
             isDragDisabled = true;
             if(currentTouch != null)
             {
+                raycastCamera = null;
+                GetComponent<Rigidbody>().useGravity |= gravityWasActive;
                 currentTouch = null;
             }
         }

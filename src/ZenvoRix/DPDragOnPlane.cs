@@ -119,7 +119,10 @@ namespace ZenvoRix
             {
                 base.OnDestroy();
 
-                this.planeController.DisassociateDraggedObjectFromSurface(this);
+                if(this.planeController != null)
+                {
+                    this.planeController.DisassociateDraggedObjectFromSurface(this);
+                }
             }
         }
 
@@ -195,7 +198,10 @@ namespace ZenvoRix
         /// </summary>
         protected override void ApplySpecificBehaviourOnUpdateWhenNotDragged()
         {
-            this.isInSurface = this.planeController.InSurface(this.transform.position, this);
+            if(this.planeController != null)
+            {
+                this.isInSurface = this.planeController.InSurface(this.transform.position, this);
+            }
 
             // No target is given here; the lerper alone decides any motion while no touch holds
             // the object.
@@ -209,11 +215,14 @@ namespace ZenvoRix
         {
             // The FixedUpdate path repeats the raycast instead of reusing the Update result, so
             // the physics-step move targets the touch as it stands at that step.
-            this.isInSurface = this.planeController.InSurface(this.transform.position, this);
+            if(this.planeController != null)
+            {
+                this.isInSurface = this.planeController.InSurface(this.transform.position, this);
 
-            Vector3 newPos = this.GetTargetPositionOnSurface();
+                Vector3 newPos = this.GetTargetPositionOnSurface();
 
-            this.dragObjectLerper.MoveOnFixedUpdateWhenDragged(newPos);
+                this.dragObjectLerper.MoveOnFixedUpdateWhenDragged(newPos);
+            }
         }
 
         /// <summary>
@@ -311,6 +320,8 @@ namespace ZenvoRix
             // after Awake.
             this.dragObjectLerper.constantSpeed = constantSpeed;
             this.dragObjectLerper.dragAverageFramesWindow = dragAverageFramesWindow;
+            this.dragObjectLerper.maxSpeedOnRelease = maxSpeedOnRelease;
+            this.dragObjectLerper.reduceSpeedAfterReleaseFactor = reduceSpeedAfterReleaseFactor;
             this.dragObjectLerper.speedToSurface = speedToSurface;
             this.dragObjectLerper.stopMovementWhenClamping = stopMovementWhenClamping;
 

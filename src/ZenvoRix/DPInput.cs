@@ -51,7 +51,18 @@ public class DPInput {
 	}
 	static void UpdateInputInfo()
 	{
-		GetTouchesOnIOSAndAndroid();
+		if(Application.isEditor)
+		{
+			GetTouchesOnEditor();
+		}
+		else if(Application.isMobilePlatform)
+		{
+			GetTouchesOnIOSAndAndroid();
+		}
+		else
+		{
+			GetTouchesOnWindows();
+		}
 	}
 	static void GetTouchesOnEditor()
 	{

@@ -111,7 +111,7 @@ namespace ZenvoRix
 			
 			Ray ray = new Ray( pointX - plane.forward , plane.forward );
 
-			if( planeInfo.collisionPlane.Raycast( ray , out distance ) )
+			if( planeInfo.collisionPlane.Raycast( ray , out distance ) || distance < 0 )
 			{
 				return ray.GetPoint( distance );
 			}

@@ -178,6 +178,71 @@ public class TouchDragTests : TouchTest
     }
 
     [Fact]
+    public void DragOnPlane_SetUpWithNoSpeedOnRelease_StopsWhereItIsLetGo()
+    {
+        DPDragOnPlane drag = null;
+        Scene(() =>
+        {
+            drag = Make<DPDragOnPlane>("Candy", Vector3.zero, typeof(BoxCollider));
+            drag.planeController = Plane(4, 4);
+        });
+        drag.SetupDragOnPlane(drag.planeController, maxSpeedOnRelease: 0f);
+        Touch(TouchPhase.Began, Vector3.zero);
+        Touch(TouchPhase.Moved, new Vector3(1, 1, 0), frames: 3);
+        Touch(TouchPhase.Ended, new Vector3(1, 1, 0));
+        var released = drag.transform.position;
+        EngineHost.Step(10);
+        Near(released, drag.transform.position);
+    }
+
+    [Fact]
+    public void DragOnPlane_WithoutAPlaneTheObjectStaysPut_IdleDraggedAndDestroyed()
+    {
+        DPDragOnPlane drag = null;
+        Scene(() => drag = Make<DPDragOnPlane>("Candy", Vector3.zero, typeof(BoxCollider)));
+        Touch(TouchPhase.Began, Vector3.zero);
+        Touch(TouchPhase.Moved, new Vector3(1, 0, 0), frames: 3);
+        Touch(TouchPhase.Ended, new Vector3(1, 0, 0));
+        Near(Vector3.zero, drag.transform.position);
+        UnityEngine.Object.Destroy(drag.gameObject);
+        EngineHost.Step();
+        Assert.DoesNotContain(Log, line => line.Contains("Exception"));
+    }
+
+    [Fact]
+    public void PlaneController_APointInFrontOfThePlaneIsProjectedOntoIt()
+    {
+        DPDragOnPlane drag = null;
+        Scene(() =>
+        {
+            drag = Make<DPDragOnPlane>("Candy", Vector3.zero, typeof(BoxCollider));
+            drag.planeController = Plane(4, 4);
+        });
+        Near(new Vector3(1, 1, 0), drag.planeController.RaycastPointOnSurface(new Vector3(1, 1, 3), drag));
+    }
+
+    [Fact]
+    public void Mouse_OnADesktopTheLeftButtonDragsLikeAFinger()
+    {
+        Application.platform = RuntimePlatform.WindowsPlayer;
+        DPDragOnPlane drag = null;
+        Scene(() =>
+        {
+            drag = Make<DPDragOnPlane>("Candy", Vector3.zero, typeof(BoxCollider));
+            drag.planeController = Plane(4, 4);
+        });
+        Watch(drag);
+        EngineHost.SetMouse(ScreenOf(Vector3.zero), true);
+        EngineHost.Step();
+        EngineHost.SetMouse(ScreenOf(new Vector3(1, 1, 0)), true);
+        EngineHost.Step(30);
+        Near(new Vector3(1, 1, 0), drag.transform.position);
+        EngineHost.SetMouse(ScreenOf(new Vector3(1, 1, 0)), false);
+        EngineHost.Step();
+        Assert.Equal(new[] { "start", "stop" }, events);
+    }
+
+    [Fact]
     public void Drag_ASecondFingerDoesNotTakeIt_AndScriptOrDisableEndIt()
     {
         DPDragOnPlane drag = null;
@@ -200,6 +265,7 @@ public class TouchDragTests : TouchTest
         Assert.Equal(new[] { "start", "stop by script", "start" }, events);
         Near(Vector3.zero, drag.transform.position);
         Assert.False(drag.userDragging);
+        Assert.True(drag.GetComponent<Rigidbody>().useGravity);
     }
 
     [Fact]
@@ -225,6 +291,10 @@ public class TouchDragTests : TouchTest
 
         drag.gameObject.SendMessage("OnTriggerEnter", drag.GetComponent<Collider>());
         Touch(TouchPhase.Moved, new Vector3(-1.5f, 1, -0.5f), frames: 2);
+        Assert.True(drag.isInSurface);
+        drag.gameObject.SendMessage("OnTriggerEnter", drag.GetComponent<Collider>()); // a second surface, left again
+        drag.gameObject.SendMessage("OnTriggerExit", drag.GetComponent<Collider>());
+        Touch(TouchPhase.Moved, new Vector3(-1.5f, 1, -0.5f));
         Assert.True(drag.isInSurface);
         Assert.InRange(drag.transform.position.x, -2.3f, -1.6f);
         Touch(TouchPhase.Moved, new Vector3(2, 0, -1.5f), frames: 2);
