@@ -72,6 +72,7 @@ public class CameraInResultScreen : MonoBehaviour {
 	}
 
 	void CameraReachTable () {
+		CancelInvoke ("CameraReachTable");
 		if (OnCameraReachTable != null) {
 			OnCameraReachTable ();
 		}

@@ -75,8 +75,8 @@ public class CandyFactoryAnimal : MonoBehaviour {
 	private void EatCandyFinish () {
 		MyCollider.enabled = true;
 		isEatingStart = false;
-		effectHelper.ChangeTongueTexture ();
 		if (effectHelper != null) {
+			effectHelper.ChangeTongueTexture ();
 			effectHelper.ChangeHeadTexture ();
 		}
 		if (headHelper.GetRemainingCandy () != null) {

@@ -206,7 +206,7 @@ public class CandyInResultScreen : MonoBehaviour {
 
 
     private void HandleHallowenCandyReleaseInBasket() {
-        if (DPRemoteSettings.IsHalloweenEventEnabled) {
+        if (DPRemoteSettings.IsHalloweenEventEnabled && this.animal == null) {
             Transform basket = DoRaycastingToBasket();
             if (basket != null) {
                 CandyFactoryAnimal animal = basket.GetComponentInParent<CandyFactoryAnimal>();

@@ -83,6 +83,7 @@ public class ResultScreenScene : GameScene
     {
         if (candies.Contains(candy))
         {
+            if (candies.IndexOf(candy) < candyIndex) candyIndex--;
             candies.Remove(candy);
         }
 

@@ -102,6 +102,18 @@ public class ResultTests : ResultTestKit
     }
 
     [Fact]
+    public void SetTheTable_CandiesOnTheTableBeforeTheSevenSeconds_TheCameraReachesItOnce()
+    {
+        var candies = FromMachine(false, ("wine gum", TasteType.Sweet, Red), ("wine gum", TasteType.Sweet, Red), ("wine gum", TasteType.Sweet, Red));
+        EngineHost.Run(1f);
+        int reached = 0;
+        Object.FindObjectOfType<CameraInResultScreen>().OnCameraReachTable += () => reached++;
+        foreach (var candy in candies) candy.transform.position = Scenes.ResultTablePoint; // they fell onto the table
+        EngineHost.Run(8f);
+        Assert.Equal(1, reached);
+    }
+
+    [Fact]
     public void SetTheTable_NoCandyCame_TheTestCandiesAreServed()
     {
         SceneManager.LoadScene(nameof(SceneType.resultscreen));
@@ -186,6 +198,27 @@ public class ResultTests : ResultTestKit
     }
 
     [Fact]
+    public void Halloween_CandyLetGoOverAnAnimalInFrontOfItsBasket_IsEatenOnly()
+    {
+        var candies = FromMachine(true, ("wine gum", TasteType.Spicy, Red), ("wine gum", TasteType.Spicy, Red), ("wine gum", TasteType.Spicy, Red));
+        EngineHost.Run(6.5f);
+        Tap(Object.FindObjectOfType<ResultSceneBackgroundMgr>().transform.position);
+        EngineHost.Run(2.5f + ToTable);
+        FallOff(candies.Skip(1));
+        var animal = Animals.First();
+        var basket = animal.transform.Find("Basket");
+        animal.GetComponent<BoxCollider>().size = new Vector3(5f, 5f, 1f); // the animal's body stands around its basket
+        int eaten = 0;
+        candies[0].GetComponent<CandyInResultScreen>().OnCandyEaten += c => eaten++;
+        Drag(Scenes.ResultTablePoint, basket.position);
+        Assert.True(animal.IsEating);
+        Assert.NotEqual(basket.parent, candies[0].transform.parent); // it does not fly to the basket as well
+        EngineHost.Run(2f);
+        Assert.True(candies[0] == null);
+        Assert.Equal(1, eaten);
+    }
+
+    [Fact]
     public void TapCharacters_AnimalsAndPandaReact_HeadsFollowTheFinger()
     {
         FromMachine(false, ("wine gum", TasteType.Sweet, Red), ("wine gum", TasteType.Sweet, Red), ("wine gum", TasteType.Sweet, Red));
@@ -265,5 +298,15 @@ public class ResultTests : ResultTestKit
         Assert.InRange(arrived[3] - arrived[0], 0.7f, 1f); // the fourth waits for the first point to be free again
         Assert.Equal(3, candies.Take(3).Select(c => c.transform.position).Distinct().Count()); // a used point is busy
         Assert.Equal(candies[0].transform.position, candies[3].transform.position);
+    }
+
+    [Fact]
+    public void EntryPoints_APlacedCandyFallsOffWhileOthersWait_EveryWaitingCandyIsStillPlaced()
+    {
+        var candies = FromMachine(false, Enumerable.Repeat(("wine gum", TasteType.Sweet, Red), 5).ToArray());
+        Assert.True(EngineHost.RunUntil(() => candies[2].transform.position.y == 12f, 3f));
+        FallOff(candies.Take(1));
+        EngineHost.Run(2f);
+        Assert.All(candies.Skip(1), c => Assert.False(c.MyRigidbody.isKinematic));
     }
 }
