@@ -153,6 +153,12 @@ public class ColorBottle : MonoBehaviour {
     RaycastHit hit;
     if (bottleReleaseOnPoolDetector.enabled && bottleReleaseOnPoolDetector.Raycast(ray, out hit, 200f)) {
       StopFlowParticles();
+      if (isRotated) {
+        isRotated = false;
+        if (OnColorOut != null) {
+          OnColorOut(color, this);
+        }
+      }
       rigidbody.useGravity = true;
       rigidbody.isKinematic = false;
       drag.Disable();

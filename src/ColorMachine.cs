@@ -100,14 +100,14 @@ public class ColorMachine : CustomMachine {
   }
 
 
-  public void MoveInScreen() {
+  public override void MoveInScreen() {
     thisTransform.DOMove(moveInScreenPosition.position, 0.8f).SetEase(Ease.OutExpo).OnComplete(() => {
       base.MoveInScreen();
     });
   }
 
 
-  public void MoveOutOfScreen() {
+  public override void MoveOutOfScreen() {
     for (int i = 0; i < colorBottles.Length; i++) {
       colorBottles[i].GetComponent<ZenvoRix.DPDragOnPlane>().enabled = false;
     }

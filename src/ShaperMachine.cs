@@ -112,6 +112,8 @@ public class ShaperMachine : CustomMachine {
 			() => {
 				thisTransform.position = standByPoint.position;
 				usedWinegum.winegumPutInPot -= HandlewinegumPutInPot;
+				usedWinegum.winegumDragStart -= HandlewinegumDragStart;
+				usedWinegum.winegumPutBackToShaper -= HandlewinegumPutBackToShaper;
 				pot.Reset();
 				base.MoveOutOfScreen();
 				isMachineOut = false;

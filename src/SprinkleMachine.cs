@@ -129,7 +129,7 @@ public class SprinkleMachine:CustomMachine
 
 
 	//the machine appear, the start point is standByPoint
-	public void MoveInScreen(){
+	public override void MoveInScreen(){
 
 		thisTransform.DOMove (moveInScreenPoint.position, 2f).SetEase(Ease.OutExpo).OnComplete( () => {
 			base.MoveInScreen();

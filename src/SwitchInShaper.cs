@@ -87,7 +87,7 @@ public class SwitchInShaper : MonoBehaviour
             {
                 if (onVolumeChange != null)
                 {
-                    onVolumeChange(MyTransform.rotation.y);
+                    onVolumeChange(dragRotate.GetCurrentAngle() / 270);
                 }
             });
     }

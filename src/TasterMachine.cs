@@ -93,7 +93,7 @@ public class TasterMachine : CustomMachine
         });
     }
 
-    public void MoveOutOfScreen()
+    public override void MoveOutOfScreen()
     {
         if (floatControll != null)
         {

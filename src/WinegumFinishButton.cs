@@ -90,6 +90,7 @@ public class WinegumFinishButton : MonoBehaviour
 
     public void Enable()
     {
+        isEnabled = true;
         MyCollider.enabled = true;
     }
 

@@ -199,6 +199,18 @@ public class WinegumTests : TouchTest
     }
 
     [Fact]
+    public void Colour_ABottleLetGoOverThePoolWhilePouring_FallsIn_AndItsColourStopsFlowing()
+    {
+        IntoFirstMachine(HandSelector.HandType.Right);
+        var bottle = PourColour(2f);
+        int stopped = 0;
+        bottle.OnColorOut += (c, b) => stopped++;
+        Touch(TouchPhase.Ended, Find<Transform>("PoolDetector").position);
+        Assert.False(bottle.GetComponent<Rigidbody>().isKinematic);
+        Assert.Equal(1, stopped); // the machine stops pushing the gum
+    }
+
+    [Fact]
     public void Sprinkle_PluggingTheMachineIn_AndPouringTheTubeOverTheGum_SprinklesIt()
     {
         var gum = IntoFirstMachine(HandSelector.HandType.Right, coloured: true);
@@ -290,6 +302,35 @@ public class WinegumTests : TouchTest
         Tap(Transfer(TransferButton.ButtonType.Shaper));
         Assert.True(Until(() => gum.transform.parent != null && gum.transform.parent.GetComponent<SlotOnBoard>() != null));
         Assert.False(In(taster) || In(shaper));
+    }
+
+    [Fact]
+    public void MachineCycle_MachinesMovedThroughTheirBaseMachine_SlideAsThemselves()
+    {
+        IntoFirstMachine(HandSelector.HandType.Right, coloured: true);
+        CustomMachine colour = Find<ColorMachine>(), sprinkle = Find<SprinkleMachine>();
+        colour.MoveOutOfScreen();
+        sprinkle.MoveInScreen();
+        Assert.True(Until(() => In(sprinkle) && colour.transform.position == Find<Transform>("ColorMachineStandBy").position));
+
+        IntoFirstMachine(HandSelector.HandType.Left);
+        CustomMachine taster = Find<TasterMachine>();
+        taster.MoveOutOfScreen();
+        Assert.True(Until(() => taster.transform.position == Find<Transform>("TasterMachineStandBy").position));
+    }
+
+    [Fact]
+    public void Shape_TheFlameKnobTurnedBack_TellsItsListenersTheVolumeOfItsAngle()
+    {
+        Open();
+        var knob = Find<SwitchInShaper>();
+        var volumes = new System.Collections.Generic.List<float>();
+        knob.onVolumeChange += volumes.Add;
+        knob.transform.rotation = Quaternion.Euler(0f, 90f, 0f); // a knob that stands turned
+        knob.Reset();
+        EngineHost.Run(1.2f);
+        Assert.NotEmpty(volumes);
+        Assert.All(volumes, v => Assert.Equal(0f, v)); // its angle since the reset is 0
     }
 
     [Fact]
