@@ -132,7 +132,8 @@ public class AudioVolumeControl : MonoBehaviour
 	{
 		if( duration == 0 )
 		{
-			fadeVolume = 1 ;
+			fading = false;
+			SetRelativeVolume( 1 );
 		}
 		else
 		{
@@ -149,7 +150,12 @@ public class AudioVolumeControl : MonoBehaviour
 	{
 		if( duration == 0 )
 		{
-			fadeVolume = 0;
+			fading = false;
+			SetRelativeVolume( 0 );
+			if( destroyAfter == true )
+			{
+				Destroy( gameObject );
+			}
 		}
 		else
 		{

@@ -30,7 +30,8 @@ public class AutoFitScreen : MonoBehaviour
         }
         else
         {
-            camera = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<Camera>();
+            GameObject mainCamera = GameObject.FindGameObjectWithTag("MainCamera");
+            camera = mainCamera != null ? mainCamera.GetComponent<Camera>() : null;
         }
             
 

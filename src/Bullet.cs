@@ -115,6 +115,10 @@ public class Bullet : MonoBehaviour
         
         startScale = MyTransform.localScale;
     }
+    private void OnDestroy()
+    {
+        bullets.Remove(this);
+    }
     private void Start()
     {
         // Runs after Awake has registered the object, so pool members begin inactive.

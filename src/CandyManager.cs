@@ -41,7 +41,7 @@ public class CandyManager
         {
             float distance = (candy.MyTransform.position - position).sqrMagnitude;
 
-            if (distance < minDistance)
+            if (distance < minDistance && candy.gameObject.activeSelf)
             {
                 closestCandy = candy;
                 minDistance = distance;

@@ -1,7 +1,8 @@
 /*
  * Pulls candies into a swirling descent. Candy objects entering the trigger lose Unity gravity and
- * join a list. Each frame every listed candy gets a swirl force plus a replacement gravity along
- * the pivot's down axis, and leaving the trigger drops it from the list.
+ * join a list. Each physics step every listed candy gets a swirl force plus a replacement gravity
+ * along the pivot's down axis, and leaving the trigger drops it from the list and gives its gravity
+ * back.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -25,11 +26,12 @@ public class Drain : MonoBehaviour
     {
         if (other.name == "Candy(Clone)")
         {
+            other.GetComponent<Rigidbody>().useGravity = true;
             candiesInMachine.Remove(other.gameObject);
         }
     }
 
-    private void Update()
+    private void FixedUpdate()
     {
         if (candiesInMachine.Count == 0)
         {

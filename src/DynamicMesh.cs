@@ -235,5 +235,6 @@ public class DynamicMesh : MonoBehaviour
             }
         }
         filter.mesh.vertices = newVertices;
+        filter.mesh.RecalculateBounds();
     }
 }

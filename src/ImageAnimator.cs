@@ -93,6 +93,7 @@ public class ImageAnimator : MonoBehaviour
             yield return new WaitForSeconds(timeInterval);
         }
 
+        isPlaying = false;
         AnimationDone(currentClip.ClipName);
     }
 

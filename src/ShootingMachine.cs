@@ -128,9 +128,9 @@ public class ShootingMachine : MonoBehaviour
                 isShooting = true;
             }
             Vector3 targetRotation = Quaternion.LookRotation(direction).eulerAngles;
-            // Each frame the lerp covers a fraction Time.deltaTime * rotationSpeed of the
-            // remaining angle: at 60 fps and speed 5 that is about 0.083.
-            Vector3 currentRotation = Vector3.Lerp(MyTransform.rotation.eulerAngles, targetRotation, Time.deltaTime * rotationSpeed);
+            // Each frame the slerp covers a fraction Time.deltaTime * rotationSpeed of the
+            // remaining angle, the short way round: at 60 fps and speed 5 that is about 0.083.
+            Vector3 currentRotation = Quaternion.Slerp(MyTransform.rotation, Quaternion.Euler(targetRotation), Time.deltaTime * rotationSpeed).eulerAngles;
 
             MyTransform.rotation = Quaternion.Euler(currentRotation);
         }

@@ -49,6 +49,7 @@ public class Spider : MonoBehaviour
 
     void OnTapped(DPRaycastHit touch)
     {
+        CancelInvoke("HideSpider");
         HideSpider();
     }
 

@@ -37,8 +37,7 @@ public class SplashTarget : MonoBehaviour
 
     /// <summary>
     /// Compares squared distances, which rank targets the same as true distances without square
-    /// roots; on a tie the earlier target wins. Null comes back only when no target has ever run
-    /// Awake.
+    /// roots; on a tie the earlier target wins. Null comes back when no target is left.
     /// </summary>
     public static SplashTarget GetClosest(Vector3 position)
     {
@@ -46,7 +45,7 @@ public class SplashTarget : MonoBehaviour
         {
             float bestSqrMagintude = float.MaxValue;
             float sqrMagnitude;
-            SplashTarget closestTarget = splashTargets[0];
+            SplashTarget closestTarget = null;
             foreach (SplashTarget target in splashTargets)
             {
                 sqrMagnitude = (target.MyTransform.position - position).sqrMagnitude;
@@ -70,6 +69,11 @@ public class SplashTarget : MonoBehaviour
         splashTargets.Add(this);
         // renderer.material gives this target its own material instance, cached once.
         material = renderer.material;
+    }
+
+    private void OnDestroy()
+    {
+        splashTargets.Remove(this);
     }
 
     private void OnEnable()

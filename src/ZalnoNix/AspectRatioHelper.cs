@@ -73,7 +73,8 @@ namespace ZalnoNix {
 					Camera camera = GetComponent<Camera>();
 					
 					if (camera == null) {
-						throw new System.Exception("You need to attach this script to an object with a camera component !");
+						Debug.LogError("You need to attach this script to an object with a camera component !");
+						continue;
 					}
 					
 					data.Add(new AspectRatioData(x, y, s, camera));

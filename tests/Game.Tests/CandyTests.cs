@@ -38,6 +38,7 @@ public class CandyTests : TouchTest
         Assert.Equal(2, CandyManager.GetNumberOfActiveCandies());
         Assert.Equal(new[] { first, second }, CandyManager.GetAllActiveCandies());
         Assert.Same(second, CandyManager.GetClosestCandy(new Vector3(5.2f, 0, 0)));
+        Assert.Same(second, CandyManager.GetClosestCandy(candies[2].transform.position)); // not the hidden one there
         Assert.Equal(TasteType.Sweet, first.GetTaste());
 
         first.SetTaste(TasteType.Sour);

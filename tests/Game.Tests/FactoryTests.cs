@@ -203,6 +203,7 @@ public class FactoryTests : FactoryTest
         Assert.True(EngineHost.RunUntil(() => spider.GetComponent<SoundPlayer>().IsSoundPlaying("S_SpiderAppear"), 8f));
         EngineHost.Run(2f);
         Tap(spider.transform.position);
+        Assert.False(spider.GetComponent<Spider>().IsInvoking("HideSpider")); // a tap hides it now, not again later
         Assert.Equal("Tap0", spider.GetComponent<SpriteRenderer>().sprite.name);
         Assert.True(spider.GetComponent<SoundPlayer>().IsSoundPlaying("S_SpiderSqueek"));
         EngineHost.Run(3f);

@@ -149,6 +149,26 @@ public class RestTests : TouchTest
     }
 
     [Fact]
+    public void PaintTurret_InTheSceneLoadedAgain_ItsNewBulletsAndTargetAreUsed()
+    {
+        TurretScene(2);
+        bullets.Clear(); target = null;
+        TurretScene(2);
+        Assert.Same(target, SplashTarget.GetClosest(target.transform.position));
+        Assert.Same(bullets[0], Bullet.Spawn(Vector3.zero, Quaternion.identity, BulletColour.Red));
+    }
+
+    [Fact]
+    public void PaintTurret_FacingJustLeftOfATargetJustRightOfIt_TurnsTheShortWay()
+    {
+        TurretScene(2, new Vector3(-2 + 1.5f * Mathf.Sin(10 * Mathf.Deg2Rad), 0, 1.5f * Mathf.Cos(10 * Mathf.Deg2Rad)));
+        turret.transform.rotation = Quaternion.Euler(0, 350, 0);
+        Touch(TouchPhase.Began, new Vector3(-2, 0, 0));
+        Touch(TouchPhase.Moved, new Vector3(-2, 0, 0), frames: 3);
+        Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(turret.transform.eulerAngles.y, 0)), 0f, 10f);
+    }
+
+    [Fact]
     public void BulletSpawner_AClickFiresARedBulletTowardWhatTheMouseRayHits_EachColourHasItsTexture_AndAFullPoolGivesNone()
     {
         BulletSpawner spawner = null;
@@ -203,6 +223,7 @@ public class RestTests : TouchTest
         EngineHost.Step();
         Assert.Equal(new Vector3(1.5f, 1.5f, 1), side.filter.mesh.vertices[0]);
         Assert.Equal(new Vector3(1.5f, 1.5f, 1), top.filter.mesh.vertices[3]);
+        Assert.Equal(new Vector3(1.5f, 1.5f, 1), side.filter.mesh.bounds.max); // the bounds follow, so the mesh is not culled
     }
 
     [Fact]
@@ -264,6 +285,7 @@ public class RestTests : TouchTest
         drain.SendMessage("OnTriggerExit", candy.GetComponent<Collider>());
         EngineHost.Step();
         Assert.Empty(drain.candiesInMachine);
+        Assert.True(candy.useGravity);
         Assert.Equal(Vector3.zero, candies[1].GetAccumulatedForce());
     }
 }

@@ -155,4 +155,19 @@ public class SoundTests : EngineTest
             AudioVolumeControl.SetSoundVolume(1f);
         }
     }
+
+    [Fact]
+    public void AVolumeControlFadedOutAtOnce_IsSilentAndGone()
+    {
+        var go = new GameObject("Effect");
+        var source = go.AddComponent<AudioSource>();
+        var control = go.AddComponent<AudioVolumeControl>();
+        EngineHost.Step();
+        control.FadeOut(1f);
+        EngineHost.Run(0.2f);
+        control.FadeOut(0f, true);
+        Assert.Equal(0f, source.volume);
+        EngineHost.Step();
+        Assert.True(go == null);
+    }
 }
