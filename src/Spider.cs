@@ -61,6 +61,7 @@ public class Spider : MonoBehaviour
 
         raycastReceiver.OnTouch -= OnTapped;
 
+        transform.DOKill();
         transform.DOLocalMoveZ(0, 3f).OnComplete(ShowSpiderAfterWait);
     }
 

@@ -220,6 +220,19 @@ public class FactoryTests : FactoryTest
     }
 
     [Fact]
+    public void Halloween_TheSpiderTappedWhileItWalksIn_HidesWithoutIdlingAfterwards()
+    {
+        DPRemoteSettings.IsHalloweenEventEnabled = true;
+        Start();
+        var spider = GameObject.Find("Spider");
+        Assert.True(EngineHost.RunUntil(() => spider.GetComponent<SoundPlayer>().IsSoundPlaying("S_SpiderAppear"), 8f));
+        Tap(spider.transform.position);
+        EngineHost.Run(3.1f); // past the end of its walk in, and hidden
+        Assert.False(spider.GetComponent<Spider>().IsInvoking("HideSpider"));
+        Assert.Equal(0f, spider.transform.localPosition.z, 3);
+    }
+
+    [Fact]
     public void DebugButtons_WithTheDebugConsoleOn_SwitchTheLocksOffAndOn_AndToggleTheHalloweenFlag()
     {
         Start();
