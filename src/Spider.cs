@@ -49,6 +49,7 @@ public class Spider : MonoBehaviour
 
     void OnTapped(DPRaycastHit touch)
     {
+        CancelInvoke("HideSpider");
         HideSpider();
     }
 
@@ -60,6 +61,7 @@ public class Spider : MonoBehaviour
 
         raycastReceiver.OnTouch -= OnTapped;
 
+        transform.DOKill();
         transform.DOLocalMoveZ(0, 3f).OnComplete(ShowSpiderAfterWait);
     }
 

@@ -203,6 +203,7 @@ public class FactoryTests : FactoryTest
         Assert.True(EngineHost.RunUntil(() => spider.GetComponent<SoundPlayer>().IsSoundPlaying("S_SpiderAppear"), 8f));
         EngineHost.Run(2f);
         Tap(spider.transform.position);
+        Assert.False(spider.GetComponent<Spider>().IsInvoking("HideSpider")); // a tap hides it now, not again later
         Assert.Equal("Tap0", spider.GetComponent<SpriteRenderer>().sprite.name);
         Assert.True(spider.GetComponent<SoundPlayer>().IsSoundPlaying("S_SpiderSqueek"));
         EngineHost.Run(3f);
@@ -216,6 +217,19 @@ public class FactoryTests : FactoryTest
             strikes[i] = Time.time;
         }
         Assert.Equal(10f, strikes[1] - strikes[0], 1);
+    }
+
+    [Fact]
+    public void Halloween_TheSpiderTappedWhileItWalksIn_HidesWithoutIdlingAfterwards()
+    {
+        DPRemoteSettings.IsHalloweenEventEnabled = true;
+        Start();
+        var spider = GameObject.Find("Spider");
+        Assert.True(EngineHost.RunUntil(() => spider.GetComponent<SoundPlayer>().IsSoundPlaying("S_SpiderAppear"), 8f));
+        Tap(spider.transform.position);
+        EngineHost.Run(3.1f); // past the end of its walk in, and hidden
+        Assert.False(spider.GetComponent<Spider>().IsInvoking("HideSpider"));
+        Assert.Equal(0f, spider.transform.localPosition.z, 3);
     }
 
     [Fact]
