@@ -53,7 +53,7 @@ public class ChewinggumColourHolder : MonoBehaviour
             }
             Destroy(gameObject, 7f);
 
-            newGum.AddColour(colour);
+            AddColour(newGum);
             ChewinggumSounds.Play("ImpactColourDye");
         }
     }

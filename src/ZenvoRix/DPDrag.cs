@@ -158,7 +158,10 @@ public abstract class DPDrag : MonoBehaviour {
             if(currentTouch != null)
             {
                 raycastCamera = null;
-                GetComponent<Rigidbody>().useGravity |= gravityWasActive;
+                if(gravityWasActive)
+                {
+                    GetComponent<Rigidbody>().useGravity = true;
+                }
                 currentTouch = null;
             }
         }
