@@ -6,7 +6,7 @@ namespace DRATEREX.Base.EventAggregator
     /// Main <see cref="DPBaseEventBase{TPayload}"/>, allowing subscribtion and publishing based on types
     /// </summary>
     /// <typeparam name="TPayload"> The type of the argument the events uses </typeparam>
-    public abstract class DPBaseEventBase<TPayload>
+    public abstract partial class DPBaseEventBase<TPayload>
     {
         private List<EventAction> _subscriptions = new List<EventAction>();
 

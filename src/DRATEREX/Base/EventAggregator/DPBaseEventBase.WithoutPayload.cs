@@ -4,7 +4,7 @@ using UnityEngine.Events;
 
 namespace DRATEREX.Base.EventAggregator
 {
-    public abstract class DPBaseEventBase
+    public abstract partial class DPBaseEventBase
     {
         public delegate void EventAction();
 
