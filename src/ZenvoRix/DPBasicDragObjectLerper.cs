@@ -156,11 +156,11 @@ namespace ZenvoRix {
 		{
 			draggingScript.transform.position = draggingScript.transform.position + lastProgress ;
 				
-			lastProgress = lastProgress *= 0.5f + 0.5f* ( 1 - reduceSpeedAfterReleaseFactor ) ;
+			lastProgress *= 0.5f + 0.5f* ( 1 - reduceSpeedAfterReleaseFactor ) ;
 		}
 
 
-		public void OnEndDrag( DPTouch touchScreenPos )
+		public void OnEndDrag( DPTouch releasedTouch )
 		{
 			float averageProgress = 0;
 			

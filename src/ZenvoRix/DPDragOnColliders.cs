@@ -46,9 +46,9 @@ public class DPDragOnColliders : DPDrag {
 	{
 		dragObjectLerper.MoveOnFixedUpdateWhenNotDragged();
     }
-    protected override void ApplySpecificBehaviourOnReleased(DPTouch touchScreenPos)
+    protected override void ApplySpecificBehaviourOnReleased(DPTouch releasedTouch)
 	{
-		dragObjectLerper.OnEndDrag(touchScreenPos);
+		dragObjectLerper.OnEndDrag(releasedTouch);
     }
     protected override void ApplyClamping()
 	{

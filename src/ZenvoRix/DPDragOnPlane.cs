@@ -144,9 +144,7 @@ namespace ZenvoRix
             }
             // The plane controller converts the adjusted screen point into the world-space target,
             // given the raycast camera and this component.
-            Vector3 newPos = this.planeController.RaycastTouchPointOnSurface(touchPos, this.raycastCamera, this);
-
-            return newPos;
+            return this.planeController.RaycastTouchPointOnSurface(touchPos, this.raycastCamera, this);
         }
 
         /// <summary>
@@ -234,11 +232,11 @@ namespace ZenvoRix
             this.dragObjectLerper.MoveOnFixedUpdateWhenNotDragged();
         }
 
-        protected override void ApplySpecificBehaviourOnReleased(DPTouch touchScreenPos)
+        protected override void ApplySpecificBehaviourOnReleased(DPTouch releasedTouch)
         {
             // The touch at release goes to the lerper, which owns all behaviour after the drag
             // ends.
-            this.dragObjectLerper.OnEndDrag(touchScreenPos);
+            this.dragObjectLerper.OnEndDrag(releasedTouch);
         }
 
         protected override void ApplyClamping()
