@@ -185,7 +185,7 @@ public abstract class DPDrag : MonoBehaviour {
 
 	private Vector3 CalculateInitialOffset()
 	{
-		Vector2 pointA = (Vector2)raycastCamera.WorldToScreenPoint(transform.position);
+		Vector2 pointA = raycastCamera.WorldToScreenPoint(transform.position);
 		Vector2 pointB = currentTouch.touchPosition;
 		
 		return pointB - pointA;

@@ -135,7 +135,7 @@ public class DPInput {
 				{
 					touchOverUI = EventSystem.current.IsPointerOverGameObject(actualTouch.fingerId);
 				}
-				touchList.Add(new DPTouch(actualTouch.fingerId, (TouchPhase) actualTouch.phase, actualTouch.position, actualTouch.deltaPosition, actualTouch.deltaTime, touchOverUI, false));
+				touchList.Add(new DPTouch(actualTouch.fingerId, actualTouch.phase, actualTouch.position, actualTouch.deltaPosition, actualTouch.deltaTime, touchOverUI, false));
 			}
 		}
 	}
