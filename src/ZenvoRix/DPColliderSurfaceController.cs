@@ -24,15 +24,15 @@ public class DPColliderSurfaceController : MonoBehaviour {
 	{
 		this.dragScript = dragScript;
 
-		foreach(GameObject c in collidersToConsider)
+		foreach(GameObject surface in collidersToConsider)
 		{
-			DPCollisionNotifier cn = c.GetComponent<DPCollisionNotifier>();
-			if(cn == null)
+			DPCollisionNotifier notifier = surface.GetComponent<DPCollisionNotifier>();
+			if(notifier == null)
 			{
-				cn = c.AddComponent<DPCollisionNotifier>();
+				notifier = surface.AddComponent<DPCollisionNotifier>();
 			}
-			cn.OnCollisionEnter += OnCollisionEnterHandler;
-			cn.OnCollisionExit += OnCollisionExitHandler;
+			notifier.OnCollisionEnter += OnCollisionEnterHandler;
+			notifier.OnCollisionExit += OnCollisionExitHandler;
 		}
 	}
 
@@ -49,15 +49,15 @@ public class DPColliderSurfaceController : MonoBehaviour {
 		return colliding > 0;
 	}
 
-	public Vector3 RaycastTouchPointOnColliders(Vector3 pointX, Camera cam, GameObject go)
+	public Vector3 RaycastTouchPointOnColliders(Vector3 touchScreenPoint, Camera cam, GameObject go)
 	{
 		CheckPointedObjectChanged();
 
-		Ray rayX = cam.ScreenPointToRay(pointX);
+		Ray touchRay = cam.ScreenPointToRay(touchScreenPoint);
 		
 		int mask = useMask == false ? cam.cullingMask : colliderLayerMask;
 
-		return ExecuteRaycast(rayX, mask);
+		return ExecuteRaycast(touchRay, mask);
 	}
 
 	Vector3 ExecuteRaycast(Ray ray, LayerMask mask)

@@ -4,7 +4,7 @@ namespace ZenvoRix
 {
     public class DPRaycastReceiver : MonoBehaviour
     {
-        public delegate void TouchHandler (DPRaycastHit touch);
+        public delegate void TouchHandler (DPRaycastHit hit);
 
         public event TouchHandler OnTouch;          // Called when the pointer was placed on the collider
         public event TouchHandler OnRelease;        // Called when the pointer was released, the pointer may be outside the collider
@@ -19,35 +19,35 @@ namespace ZenvoRix
         {
             DPRaycaster.Initialize();
         }
-        public void OnReceiverTouch (DPRaycastHit touch)
+        public void OnReceiverTouch (DPRaycastHit hit)
         {
             if (OnTouch != null)
             {
-                OnTouch(touch);
+                OnTouch(hit);
             }
         }
 
-        public void OnReceiverRelease (DPRaycastHit touch)
+        public void OnReceiverRelease (DPRaycastHit hit)
         {
             if (OnRelease != null)
             {
-                OnRelease(touch);
+                OnRelease(hit);
             }
         }
 
-        public void OnReceiverTouchAndRelease (DPRaycastHit touch)
+        public void OnReceiverTouchAndRelease (DPRaycastHit hit)
         {
             if (OnTouchAndRelease != null)
             {
-                OnTouchAndRelease(touch);
+                OnTouchAndRelease(hit);
             }
         }
 
-        public void OnReceiverTouching (DPRaycastHit touch)
+        public void OnReceiverTouching (DPRaycastHit hit)
         {
             if (OnTouching != null)
             {
-                OnTouching(touch);
+                OnTouching(hit);
             }
         }
     }
