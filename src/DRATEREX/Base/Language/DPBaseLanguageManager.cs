@@ -118,9 +118,9 @@ namespace DRATEREX.Base.Language
         {
             LogMessage("Loading language files for module with key " + moduleKey);
 
-            bool containsModuleKey = IsLanguageLocalizable();
+            bool isLocalizable = IsLanguageLocalizable();
 
-            if (this.IsModuleLanguageLoaded(moduleKey) || !containsModuleKey)
+            if (this.IsModuleLanguageLoaded(moduleKey) || !isLocalizable)
             {
                 if (OnComplete != null)
                 {
@@ -142,7 +142,7 @@ namespace DRATEREX.Base.Language
                 this.languageLoadCallbackLookup.Add(moduleKey, OnComplete);
             }
 
-            return containsModuleKey;
+            return isLocalizable;
         }
 
         private void HandleOnLoadModuleLanguageComplete(string moduleKey, Dictionary<string, string>[] languageDictionary)
