@@ -20,14 +20,14 @@ namespace DRATEREX.Base
 
         public static List<T> CreateInstance<T>(List<Type> types)
         {
-            List<T> implentedTypes = new List<T>();
+            List<T> instances = new List<T>();
             for (int i = 0; i < types.Count; i++)
             {
                 // Each type needs a parameterless constructor; otherwise, or if the instance does
                 // not convert to T, this call throws.
-                implentedTypes.Add((T)Activator.CreateInstance(types[i]));
+                instances.Add((T)Activator.CreateInstance(types[i]));
             }
-            return implentedTypes;
+            return instances;
         }
 
         public static List<Type> GetInterfaceImplementers(Type interfaceType)

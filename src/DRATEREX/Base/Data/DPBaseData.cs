@@ -6,7 +6,7 @@ namespace DRATEREX.Base.Data
 {
     public class DPBaseData
     {
-        private fsData fsDatat;
+        private fsData runtimeData;
 
         private TextAsset jsonDataFile;
         private string fullSerializerJson;
@@ -23,8 +23,8 @@ namespace DRATEREX.Base.Data
             if (jsonDataFile != null)
             {
                 fullSerializerJson = jsonDataFile.text;
-                fsDatat = fsJsonParser.Parse(fullSerializerJson);
-                allRuntimeDataDictionary = fsDatat.AsDictionary;
+                runtimeData = fsJsonParser.Parse(fullSerializerJson);
+                allRuntimeDataDictionary = runtimeData.AsDictionary;
 
                 fsData runtimeCoreDataAsFsData = null;
                 allRuntimeDataDictionary.TryGetValue("runtimeCoreData", out runtimeCoreDataAsFsData);
