@@ -14,7 +14,7 @@ namespace DRATEREX.Base.GameSettings
 	public class DPGameSettingsController : MonoBehaviour
 	{
 		public static UnityAction OnSettingsGameResetProgress;
-		public static UnityAction<DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType> OnSettingsDataChangedWithType;
+		public static UnityAction<DPGameSettingsModuleType> OnSettingsDataChangedWithType;
 		public static UnityAction OnSettingsDataChanged;
 		
 		static bool customToggleDefaultState;
@@ -26,14 +26,14 @@ namespace DRATEREX.Base.GameSettings
             }
         }
 
-		public static bool GetModuleStatus(DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType type)
+		public static bool GetModuleStatus(DPGameSettingsModuleType type)
 		{
-			return DRATEREX.Base.GameSettings.Core.DPGameSettings.Instance.GetModuleState(type);
+			return DPGameSettings.Instance.GetModuleState(type);
 		}
 
 		public static void MuteAll(bool permanent)
 		{
-			DRATEREX.Base.GameSettings.Core.DPGameSettings.Instance.MuteAllSounds(permanent);
+			DPGameSettings.Instance.MuteAllSounds(permanent);
 			RaiseOnSettingsDataChanged();
 			// Muting raises the general event once, then the typed event for music and again for
 			// sound effects, since both changed.
@@ -56,7 +56,7 @@ namespace DRATEREX.Base.GameSettings
         /// </summary>
         public static void ChangeModuleState (DPGameSettingsModuleType type, bool state)
 		{
-			DRATEREX.Base.GameSettings.Core.DPGameSettings.Instance.ChangeModuleState(type, state,true);
+			DPGameSettings.Instance.ChangeModuleState(type, state,true);
 			RaiseOnSettingsDataChanged(type);
 		}
 
@@ -67,7 +67,7 @@ namespace DRATEREX.Base.GameSettings
 
         public static bool ShouldShowCrossPromotion()
         {
-            return DRATEREX.Base.GameSettings.Core.DPGameSettings.Instance.SavedSettings.adsEnabled;
+            return DPGameSettings.Instance.SavedSettings.adsEnabled;
 
         }
 
@@ -79,7 +79,7 @@ namespace DRATEREX.Base.GameSettings
 				OnSettingsGameResetProgress.Invoke();
 			}
 
-			DRATEREX.Base.GameSettings.Core.DPGameSettings.Instance.ResetGameProgress ();
+			DPGameSettings.Instance.ResetGameProgress ();
 		}
 
 

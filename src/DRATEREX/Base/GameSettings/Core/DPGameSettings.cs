@@ -23,7 +23,7 @@ namespace DRATEREX.Base.GameSettings.Core
         /// The constructor replaces this initial value with the stored data, so the field always
         /// ends up holding what LoadLocalSavedSettings returned.
         /// </summary>
-        private DRATEREX.Base.GameSettings.Core.DPGameSettingsData savedSettings = new DRATEREX.Base.GameSettings.Core.DPGameSettingsData();
+        private DPGameSettingsData savedSettings = new DPGameSettingsData();
         public string customToggleTitle = "Custom title not set";
 
 
@@ -48,7 +48,7 @@ namespace DRATEREX.Base.GameSettings.Core
             }
         }
 
-        public DRATEREX.Base.GameSettings.Core.DPGameSettingsData SavedSettings
+        public DPGameSettingsData SavedSettings
         {
             get { return savedSettings; }
         }
@@ -98,20 +98,19 @@ namespace DRATEREX.Base.GameSettings.Core
 
         public void ResetToDefault()
         {
-            DRATEREX.Base.GameSettings.Core.DPGameSettingsData data = DRATEREX.Base.GameSettings.Core.DPGameSettingsDataManager.LoadLocalSavedSettings();
-            savedSettings = data;
+            savedSettings = DPGameSettingsDataManager.LoadLocalSavedSettings();
             ApplySoundSettings();
         }
 
-        public bool GetModuleState(DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType type)
+        public bool GetModuleState(DPGameSettingsModuleType type)
         {
-            DRATEREX.Base.GameSettings.Core.DPGameSettingsData data = DRATEREX.Base.GameSettings.Core.DPGameSettingsDataManager.LoadLocalSavedSettings();
+            DPGameSettingsData data = DPGameSettingsDataManager.LoadLocalSavedSettings();
             switch (type)
             {
-                case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.ADS: return savedSettings.adsEnabled;
-                case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.MUSIC: return savedSettings.musicEnabled;
-                case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.SFX: return savedSettings.sfxEnabled;
-				case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.CUSTOM: return savedSettings.customEnabled;
+                case DPGameSettingsModuleType.ADS: return savedSettings.adsEnabled;
+                case DPGameSettingsModuleType.MUSIC: return savedSettings.musicEnabled;
+                case DPGameSettingsModuleType.SFX: return savedSettings.sfxEnabled;
+				case DPGameSettingsModuleType.CUSTOM: return savedSettings.customEnabled;
                 default: DPLogger.LogError(typeof(DPGameSettings).Name, this + " - Type is not used as boolean: " + type.ToString()); return false;
             }
         }
@@ -121,15 +120,15 @@ namespace DRATEREX.Base.GameSettings.Core
         /// Without permament the change stays in memory and is stored only if a later save writes
         /// it.
         /// </summary>
-        public void ChangeModuleState(DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType type, bool state, bool permament)
+        public void ChangeModuleState(DPGameSettingsModuleType type, bool state, bool permament)
         {
 
             switch (type)
             {
-                case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.MUSIC: savedSettings.musicEnabled = state; break;
-                case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.SFX: savedSettings.sfxEnabled = state; break;
-                case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.ADS: savedSettings.adsEnabled = state; break;
-				case DRATEREX.Base.GameSettings.Core.DPGameSettingsModuleType.CUSTOM: savedSettings.customEnabled = state; break;
+                case DPGameSettingsModuleType.MUSIC: savedSettings.musicEnabled = state; break;
+                case DPGameSettingsModuleType.SFX: savedSettings.sfxEnabled = state; break;
+                case DPGameSettingsModuleType.ADS: savedSettings.adsEnabled = state; break;
+				case DPGameSettingsModuleType.CUSTOM: savedSettings.customEnabled = state; break;
             }
             ApplySoundSettings();
             if (permament)
@@ -161,7 +160,7 @@ namespace DRATEREX.Base.GameSettings.Core
 
         private void SaveSettings()
         {
-            DRATEREX.Base.GameSettings.Core.DPGameSettingsDataManager.SaveGameSettings(savedSettings);
+            DPGameSettingsDataManager.SaveGameSettings(savedSettings);
         }
     }
 }

@@ -33,7 +33,7 @@ namespace DRATEREX.Base.GameSettings.Core
         /// Copies every field one by one, so a new setting field must be added here as well as in
         /// the default constructor.
         /// </summary>
-        public DPGameSettingsData(DRATEREX.Base.GameSettings.Core.DPGameSettingsData dataToCopyFrom)
+        public DPGameSettingsData(DPGameSettingsData dataToCopyFrom)
         {
             sfxEnabled = dataToCopyFrom.sfxEnabled;
             musicEnabled = dataToCopyFrom.musicEnabled;

@@ -20,17 +20,17 @@ namespace DRATEREX.Base.GameSettings.Core
             
         }
 
-		public static DRATEREX.Base.GameSettings.Core.DPGameSettingsData LoadLocalSavedSettings ()
+		public static DPGameSettingsData LoadLocalSavedSettings ()
 		{
 
 			if (PlayerPrefs.HasKey (settingsKey))
 			{
 				string jsonString = PlayerPrefs.GetString (settingsKey);
-                return JsonUtility.FromJson<DRATEREX.Base.GameSettings.Core.DPGameSettingsData> (jsonString);
+                return JsonUtility.FromJson<DPGameSettingsData> (jsonString);
 			}
 			else
 			{
-                DRATEREX.Base.GameSettings.Core.DPGameSettingsData data = new DRATEREX.Base.GameSettings.Core.DPGameSettingsData();
+                DPGameSettingsData data = new DPGameSettingsData();
                 // With no stored data, the custom option starts from the state last given to
                 // SetupCustomToggle, or false if that has not run.
                 data.customEnabled = DPGameSettingsController.CustomToggleDefaultState;
