@@ -15,18 +15,18 @@ namespace ZalnoNix {
 		public Vector3 rt;
 		public float aspectratio;
 		public string name;
-		public AspectRatioData (int width, int height, string s, Camera camera) {
+		public AspectRatioData (int width, int height, string resolution, Camera camera) {
 			// Scales the rectangle to the full screen height and centers it: for a 1920x1080
-			// screen and an entry of 1024x768, s1 is 1.40625, so the corners span x from 240 to
+			// screen and an entry of 1024x768, scale is 1.40625, so the corners span x from 240 to
 			// 1680 and y from 0 to 1080.
-			float s1 = (float)Screen.height / (float)height;
+			float scale = (float)Screen.height / (float)height;
 			
-			lb = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width / 2 - width * s1 / 2, Screen.height / 2 - height * s1 / 2, camera.nearClipPlane));
-			rb = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width / 2 + width * s1 / 2, Screen.height / 2 - height * s1 / 2, camera.nearClipPlane));
-			lt = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width / 2 - width * s1 / 2, Screen.height / 2 + height * s1 / 2, camera.nearClipPlane));
-			rt = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width / 2 + width * s1 / 2, Screen.height / 2 + height * s1 / 2, camera.nearClipPlane));
+			lb = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width / 2 - width * scale / 2, Screen.height / 2 - height * scale / 2, camera.nearClipPlane));
+			rb = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width / 2 + width * scale / 2, Screen.height / 2 - height * scale / 2, camera.nearClipPlane));
+			lt = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width / 2 - width * scale / 2, Screen.height / 2 + height * scale / 2, camera.nearClipPlane));
+			rt = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width / 2 + width * scale / 2, Screen.height / 2 + height * scale / 2, camera.nearClipPlane));
 			aspectratio = (float) width / (float) height;
-			name = s;
+			name = resolution;
 		}
 	}
 	
@@ -46,28 +46,23 @@ namespace ZalnoNix {
 		private void ReadData() {
 			data.Clear();
 			
-			foreach (string s in Resolutions) {
+			foreach (string resolution in Resolutions) {
 				// An entry with neither separator ends the whole read, so later entries are not
 				// added this frame.
-				if (!s.Contains("x") && !s.Contains(":")) {
+				if (!resolution.Contains("x") && !resolution.Contains(":")) {
 					return;
 				}
 				
-				string[] strings = s.Split(sep);	
+				string[] parts = resolution.Split(sep);	
 				
 				// A missing second part or a non-numeric part throws, and the catch skips only
 				// that entry.
 				try {
-					string ss0 = strings[0];
-					string ss1 = strings[1];
-					
-					int x = int.Parse(ss0);
-					int y = int.Parse(ss1);
-					float aspect = (float) x / (float) y;
-					Color c;
+					int width = int.Parse(parts[0]);
+					int height = int.Parse(parts[1]);
+					float aspect = (float) width / (float) height;
 					if (!aspects.ContainsKey(aspect)) {
-						c = new Color(Random.value, Random.value, Random.value);
-						aspects.Add(aspect, c);
+						aspects.Add(aspect, new Color(Random.value, Random.value, Random.value));
 					}
 					
 					Camera camera = GetComponent<Camera>();
@@ -77,7 +72,7 @@ namespace ZalnoNix {
 						continue;
 					}
 					
-					data.Add(new AspectRatioData(x, y, s, camera));
+					data.Add(new AspectRatioData(width, height, resolution, camera));
 				} catch (System.Exception) {}
 			}
 		}
