@@ -23,18 +23,18 @@ namespace ZalnoNix
 			
 			// Determine current screen aspect ratio (w/h)
 			float screenWidth = Screen.width;
-			float hw0 = screenWidth / 2f; // grid coordinates
+			float halfScreenWidth = screenWidth / 2f; // grid coordinates
 			float center = screenWidth / 2f;
-			float offset = screenWidth / Screen.height;
+			float screenAspect = screenWidth / Screen.height;
 			
 			// Old screen aspect ratio (w/h)
-			float hw1 = oldScreenWidth / oldScreenHeight;
+			float oldScreenAspect = oldScreenWidth / oldScreenHeight;
 			
-			float offsetRatio = offset/hw1;
+			float offsetRatio = screenAspect/oldScreenAspect;
 			// This is the half-width of the reference band at the current height: for 1920x1080
 			// with 1024x768, offsetRatio is 1.333 and this value is 720, so the band spans screen
 			// x 240 to 1680.
-			float ScreenOffsetPos = hw0 / offsetRatio;
+			float ScreenOffsetPos = halfScreenWidth / offsetRatio;
 			//Depth of this object along the direction the camera is facing.
 			float focalDepth = Vector3.Dot(transform.position - cameraToAlignTo.transform.position, screenForward);
 			
@@ -53,8 +53,8 @@ namespace ZalnoNix
 			float spaceScale = sceneSeparationWidth / screenSpaceSeparationWidth;
 			
 			//The same measurement across the full width of the current screen
-			Vector3 fullLeftPos = new Vector3(center - hw0, 0f, 0f);
-			Vector3 fullRightPos = new Vector3(center + hw0, 0f, 0f);
+			Vector3 fullLeftPos = new Vector3(center - halfScreenWidth, 0f, 0f);
+			Vector3 fullRightPos = new Vector3(center + halfScreenWidth, 0f, 0f);
 			Vector3 cameraFullLeftPos = cameraToAlignTo.ScreenToWorldPoint(new Vector3(fullLeftPos.x, fullLeftPos.y, focalDepth));
 			Vector3 cameraFullRightPos = cameraToAlignTo.ScreenToWorldPoint(new Vector3(fullRightPos.x, fullRightPos.y, focalDepth));
 			float fullSeparationWidth = Vector3.Dot(cameraFullRightPos - cameraFullLeftPos, screenRight);
