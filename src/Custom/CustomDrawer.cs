@@ -66,13 +66,11 @@ namespace Custom
             texelPosition = new Vector2();
             RaycastHit hit;
 
-            Material mat = material; 
-
             if (collider.Raycast(ray, out hit, float.MaxValue))
             {
                 texelPosition = new Vector3(hit.textureCoord.x, hit.textureCoord.y);
-                texelPosition.x = texelPosition.x * mat.mainTexture.width;
-                texelPosition.y = texelPosition.y * mat.mainTexture.height;
+                texelPosition.x = texelPosition.x * material.mainTexture.width;
+                texelPosition.y = texelPosition.y * material.mainTexture.height;
                 return true;
             }
             else
