@@ -41,14 +41,14 @@ namespace DRATEREX.Base.GameSettings
 			RaiseOnSettingsDataChanged(DPGameSettingsModuleType.SFX);
 		}
 
-		public static void DisableUIPanel(string UIPaneltype)
+		public static void DisableUIPanel(string uiPanelName)
 		{
-			DPGameSettings.Instance.RemoveCPSettingsUIPanel(UIPaneltype);
+			DPGameSettings.Instance.RemoveCPSettingsUIPanel(uiPanelName);
 		}
 
-		public static void EnableUIPanel( string UIPaneltype)
+		public static void EnableUIPanel( string uiPanelName)
 		{
-			DPGameSettings.Instance.AddCPSettingsUIPanel(UIPaneltype);
+			DPGameSettings.Instance.AddCPSettingsUIPanel(uiPanelName);
 		}
 
         /// <summary>

@@ -9,12 +9,12 @@ namespace DRATEREX.Base.ModulesDataServicers
 {
     public class DPModulesDataPerser
     {
-        public static string GetModuleData(string data, string servicesKeysData)
+        public static string GetModuleData(string data, string moduleDataKey)
         {
             string moduleData = string.Empty;
             fsData parsedData = fsJsonParser.Parse(data);
             fsData moduleDataFs;
-            parsedData.AsDictionary.TryGetValue(servicesKeysData, out moduleDataFs);
+            parsedData.AsDictionary.TryGetValue(moduleDataKey, out moduleDataFs);
             if (moduleDataFs != null)
             {
                 // Turns the nested value back into JSON text.
