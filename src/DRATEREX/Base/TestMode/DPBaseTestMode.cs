@@ -88,7 +88,7 @@ namespace DRATEREX.Base.TestMode
         private DPBaseTestModeControls LoadControls()
         {
             DPBaseTestModeControls prefab = Resources.Load<DPBaseTestModeControls>(typeof(DPBaseTestModeControls).Name);
-            DPBaseTestModeControls clone = Instantiate(prefab) as DPBaseTestModeControls;
+            DPBaseTestModeControls clone = Instantiate(prefab);
             clone.name = typeof(DPBaseTestModeControls).Name;
             clone.GetComponent<RectTransform>().SetParent(transform, false);
             return clone;
