@@ -120,13 +120,13 @@ namespace ZenvoRix
 
 		}	
 		
-		public Vector3 RaycastTouchPointOnSurface( Vector3 pointX , Camera cam, DPDrag draggedObject)
+		public Vector3 RaycastTouchPointOnSurface( Vector3 touchScreenPoint , Camera cam, DPDrag draggedObject)
 		{
 			PlaneInfo planeInfo = GetPlaneInfoForDraggedObject( draggedObject );
 			
 			float distance;
 			
-			Ray ray = cam.ScreenPointToRay( pointX );
+			Ray ray = cam.ScreenPointToRay( touchScreenPoint );
 
 			if( planeInfo.collisionPlane.Raycast( ray , out distance ) )
 			{
