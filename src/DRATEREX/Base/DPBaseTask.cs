@@ -9,9 +9,9 @@ namespace DRATEREX.Base
         public delegate void FinishedHandler(bool manual);
         public event FinishedHandler Finished;
 
-        public DPBaseTask(IEnumerator c, bool autoStart = true)
+        public DPBaseTask(IEnumerator coroutine, bool autoStart = true)
         {
-            task = DPBaseTaskManager.CreateTask(c);
+            task = DPBaseTaskManager.CreateTask(coroutine);
             task.Finished += new DPBaseTaskManager.DPBaseTaskState.FinishedHandler(TaskFinished);
             if(autoStart)
             {

@@ -26,8 +26,8 @@ namespace DRATEREX.Base {
             private bool paused;
             private bool stopped;
 
-            public DPBaseTaskState(IEnumerator c) {
-                coroutine = c;
+            public DPBaseTaskState(IEnumerator coroutine) {
+                this.coroutine = coroutine;
             }
 
             public bool Running {
