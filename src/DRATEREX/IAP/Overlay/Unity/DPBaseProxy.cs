@@ -32,7 +32,7 @@ namespace DRATEREX.IAP.Overlay.Unity
 
 		public void SetBackendVersionRequested()
 		{
-			DPBase.Instance.RuntimeCoreData.iapInformationData.apiVersion = (1).ToString();
+			DPBase.Instance.RuntimeCoreData.iapInformationData.apiVersion = IAP.BackendVersion.ToString();
 		}
 		
 		public void DoModuleInitialized()

@@ -113,7 +113,7 @@ namespace DRATEREX.IAP.Overlay.Unity
         {
             var version = IAPSerializer.GetBackendVersion(jsonData);
             // Only version 1 counts as current, and SaveToCache stamps that same value.
-            var isUpToDate = version == 1;
+            var isUpToDate = version == IAP.BackendVersion;
 
             return !isUpToDate;
         }
@@ -122,7 +122,7 @@ namespace DRATEREX.IAP.Overlay.Unity
         {
             // Stamps the version IsOutdatedVersion expects, changing the caller's object before
             // the write.
-            data.BackendVersion = 1;
+            data.BackendVersion = IAP.BackendVersion;
             _saveCachePromise = new ThreadPromise(() => SaveToCacheAction(data));
 
             return _saveCachePromise;
