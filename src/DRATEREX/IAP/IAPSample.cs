@@ -76,8 +76,8 @@ namespace DRATEREX.IAP
             var buttonWidth = BUTTON_WIDTH * widthRatio;
             var buttonHeight = BUTTON_HEIGHT * heightRatio;
 
-            var yPos = _rectID * (buttonWidth + 10);
-            var rect = new Rect(yPos, 0, buttonWidth, buttonHeight);
+            var xPos = _rectID * (buttonWidth + 10);
+            var rect = new Rect(xPos, 0, buttonWidth, buttonHeight);
             _rectID++;
 
             return rect;

@@ -152,13 +152,13 @@ namespace DRATEREX.IAP.Overlay
 
             foreach (BackendItemData item in data.BackendItemDatas)
             {
-                foreach (AccessPointConfig accessPointID in item.AccessPointConfigs)
+                foreach (AccessPointConfig accessPointConfig in item.AccessPointConfigs)
                 {
                     // Stops at the first access point without an image for each item, so each item
                     // adds at most one message; the messages are joined with no separator.
-                    if (string.IsNullOrEmpty(accessPointID.ImagePath))
+                    if (string.IsNullOrEmpty(accessPointConfig.ImagePath))
                     {
-                        errors += "Image of " + item.ID + " is missing in access point " + accessPointID.ID;
+                        errors += "Image of " + item.ID + " is missing in access point " + accessPointConfig.ID;
                         valid = false;
                         break;
                     }

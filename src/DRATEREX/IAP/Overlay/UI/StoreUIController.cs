@@ -151,9 +151,9 @@ namespace DRATEREX.IAP.Overlay.UI
 			_ui.ShowMessagePopup(message);
 		}
 
-		private void PlayVideo(IUIItem itemSize, string videoPath)
+		private void PlayVideo(IUIItem item, string videoPath)
 		{
-			LogPlayVideoAnalyticEvent(itemSize);
+			LogPlayVideoAnalyticEvent(item);
 			_ui.PlayVideo(videoPath);
 		}
 

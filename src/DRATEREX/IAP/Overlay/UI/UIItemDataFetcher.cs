@@ -46,13 +46,13 @@ namespace DRATEREX.IAP.Overlay.UI
         /// A null access point config means the item is not offered at this access point and is
         /// left out.
         /// </summary>
-        private static List<BackendItemData> GetItemsToConsider(BackendItemData[] itemsData, string accessPointConfig)
+        private static List<BackendItemData> GetItemsToConsider(BackendItemData[] itemsData, string accessPointID)
         {
             var list = new List<BackendItemData>();
             
             foreach (var backendItemData in itemsData)
             {
-                var accessPointData = backendItemData.GetAccessPointConfig(accessPointConfig);
+                var accessPointData = backendItemData.GetAccessPointConfig(accessPointID);
                 if (accessPointData != null)
                 {
                     list.Add(backendItemData);

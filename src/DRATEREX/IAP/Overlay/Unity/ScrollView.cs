@@ -123,9 +123,9 @@ namespace DRATEREX.IAP.Overlay.Unity
         {
             _screenRatio = new Vector2(_canvasScaler.referenceResolution.x / Screen.width,
                 _canvasScaler.referenceResolution.y / Screen.height);
-            var viewportWidth = _canvasScaler.referenceResolution.x / _canvasScaler.referenceResolution.y;
+            var referenceRatio = _canvasScaler.referenceResolution.x / _canvasScaler.referenceResolution.y;
             var screenRatio = (float)Screen.width / Screen.height;
-            var ratio = screenRatio / viewportWidth;
+            var ratio = screenRatio / referenceRatio;
 
             // Only a match of 0 or 1 is handled; any other value logs an error and leaves the
             // factors as they were.

@@ -30,14 +30,14 @@ namespace DRATEREX.IAP.Overlay.Unity
 
         public IPromise<IAPViews> LoadUI()
         {
-            // Not started here; LoadUICoroutine starts it once the language module is ready.
+            // Not started here; OnModuleLanguageLoaded starts it once the language module is ready.
             _promise = new UnityPromise<IAPViews>(LoadSceneEnumerator(), false);
-            DPBaseLanguageManager.Instance.LoadModuleLanguage("DPIAP", LoadUICoroutine);
+            DPBaseLanguageManager.Instance.LoadModuleLanguage("DPIAP", OnModuleLanguageLoaded);
 
             return _promise;
         }
 
-        private void LoadUICoroutine()
+        private void OnModuleLanguageLoaded()
         {
             _promise.Start();
         }

@@ -226,14 +226,14 @@ namespace DRATEREX.IAP.Overlay.Unity
 
             if (UnityIAPUIHelper.IsLandscape())
             {
-                var itemHeight = ItemSize == ItemSize.Small ? startingPlacement.y - _placement.y * (UnityIAPUIHelper.GapBetweenItems + UnityIAPUIHelper.SmallItemSizeLandscape).y : startingPlacement.y;
-                var itemWidth = startingPlacement.x + _placement.x * (UnityIAPUIHelper.GapBetweenItems + UnityIAPUIHelper.LargeItemSizeLandscape).x;
-                _rectTransform.anchoredPosition = new Vector2(itemWidth, itemHeight);
+                var itemY = ItemSize == ItemSize.Small ? startingPlacement.y - _placement.y * (UnityIAPUIHelper.GapBetweenItems + UnityIAPUIHelper.SmallItemSizeLandscape).y : startingPlacement.y;
+                var itemX = startingPlacement.x + _placement.x * (UnityIAPUIHelper.GapBetweenItems + UnityIAPUIHelper.LargeItemSizeLandscape).x;
+                _rectTransform.anchoredPosition = new Vector2(itemX, itemY);
             }
             else
             {
-                var itemHeight = startingPlacement.y - _placement.y * (UnityIAPUIHelper.GapBetweenItems + UnityIAPUIHelper.SmallItemSizePortrait).y;
-                _rectTransform.anchoredPosition = new Vector2(startingPlacement.x, itemHeight);
+                var itemY = startingPlacement.y - _placement.y * (UnityIAPUIHelper.GapBetweenItems + UnityIAPUIHelper.SmallItemSizePortrait).y;
+                _rectTransform.anchoredPosition = new Vector2(startingPlacement.x, itemY);
             }
         }
     }
