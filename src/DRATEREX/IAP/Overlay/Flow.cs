@@ -49,11 +49,11 @@ namespace DRATEREX.IAP.Overlay
         {
             IAP.Logger.Log("Loading IAP Scene");
             _uiLoader.LoadUI()
-                .Then(x =>
+                .Then(views =>
                 {
-                    _client.DoUILoaded(x, platform);
+                    _client.DoUILoaded(views, platform);
                 })
-                .Then(x =>
+                .Then(views =>
                 {
                     if (_dataLoader.HasDataCached)
                     {
@@ -123,10 +123,10 @@ namespace DRATEREX.IAP.Overlay
             // forceRefresh is false on the first call and true on every retry from
             // DoLoadingBackendDataFailed.
             _dataLoader.LoadFromInternet(_client.DPBaseProxy, forceRefresh)
-                .Then(x =>
+                .Then(result =>
                 {
                     // CannotConnect takes the same retry path as an exception from the load.
-                    if (x.LoadingError == LoadingError.CannotConnect)
+                    if (result.LoadingError == LoadingError.CannotConnect)
                     {
                         DoLoadingBackendDataFailed(new Exception("Connexion probably timed out."));
                     }
@@ -134,7 +134,7 @@ namespace DRATEREX.IAP.Overlay
                     {
                         IAP.Logger.Log("Succeed to connect to the server.");
 
-                        var isDataValid = DataSynchronizer.CheckDataIntegrity(x.BackendData, out string errors);
+                        var isDataValid = DataSynchronizer.CheckDataIntegrity(result.BackendData, out string errors);
 
                         // Invalid data throws here, so it is never synchronized, reported or
                         // cached.
@@ -145,10 +145,10 @@ namespace DRATEREX.IAP.Overlay
                         
                         // Merges the store's latest ownership and prices before the client sees
                         // the data, so owned items and bundles are already marked.
-                        DataSynchronizer.SynchronizeData(_iapBaseConnector.GetMostUpdatedData(), x.BackendData);
-                        _client.DoBackendDataDownloaded(x.BackendData);
+                        DataSynchronizer.SynchronizeData(_iapBaseConnector.GetMostUpdatedData(), result.BackendData);
+                        _client.DoBackendDataDownloaded(result.BackendData);
 
-                        _iapBackendData = x.BackendData;
+                        _iapBackendData = result.BackendData;
                         _iapBackendData.BackendVersion = IAP.BackendVersion;
                         // Store setup starts once the downloaded data has been cached, or its caching has failed.
                         _dataLoader.SaveToCache(_iapBackendData)

@@ -111,11 +111,11 @@ namespace DRATEREX.IAP.Overlay.UI
                     if (_loadingFromDiskImages.Add(client.ImageURL))
                     {
                         _spriteLoader.LoadSpriteFromDisk(client.ImageURL).Then(
-                                x => HandleOnImageLoadedFromDisk(x)
+                                imageData => HandleOnImageLoadedFromDisk(imageData)
                             ).Catch(
-                                x =>
+                                e =>
                                 {
-                                    IAP.Logger.Log("Loading sprite from disk failed with following error : " + x.Message + "\n" + x.StackTrace);
+                                    IAP.Logger.Log("Loading sprite from disk failed with following error : " + e.Message + "\n" + e.StackTrace);
                                     _loadingFromDiskImages.Remove(client.ImageURL);
                                     // A failed disk load is retried as a web load, which downloads
                                     // the image again after TimeBeforeReload seconds.
@@ -132,9 +132,9 @@ namespace DRATEREX.IAP.Overlay.UI
                         _spriteLoader.LoadSpriteFromWeb(client.ImageURL).Then(
                             () => HandleOnImageLoadedFromWeb(client)
                         ).Catch(
-                            x =>
+                            e =>
                             {
-                                IAP.Logger.Log("Loading sprite from web failed with following error : " + x.Message + "\n" + x.StackTrace);
+                                IAP.Logger.Log("Loading sprite from web failed with following error : " + e.Message + "\n" + e.StackTrace);
                                 // Each failure schedules another attempt; no attempt count is
                                 // kept.
                                 _timer.WaitSeconds(TimeBeforeReload, () => RetryLoadImageFor(client, source));
