@@ -138,10 +138,8 @@ public class CandyFactoryIAPManager : MonoBehaviour
 
     private FactorySelectTruckPath[] FindTruckPaths()
     {
-        string objectName = "TruckPaths";
-        GameObject pathGameObject = GameObject.Find(objectName);
-        FactorySelectTruckPath[] paths = pathGameObject.GetComponentsInChildren<FactorySelectTruckPath>();
-        return paths;
+        GameObject pathGameObject = GameObject.Find("TruckPaths");
+        return pathGameObject.GetComponentsInChildren<FactorySelectTruckPath>();
     }
 
     void ConnectPathToSceneType(FactorySelectTruckPath[] paths)

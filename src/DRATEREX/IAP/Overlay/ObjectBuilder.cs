@@ -85,10 +85,9 @@ namespace DRATEREX.IAP.Overlay
         /// </summary>
         public Flow BuildFlowCtrl(IFlowClient client)
         {
-            var flowCtrl = new Flow(AssemblyUtility.InstanciateUILoader(),
+            return new Flow(AssemblyUtility.InstanciateUILoader(),
                 AssemblyUtility.InstantiateIAPDataLoader(), GetIAPBaseConnector(), 
                 GetTimer(), client);
-            return flowCtrl;
         }
 
         public StarterUIController BuildStarterUIController(IStarterUI starterUI, Action onOpenShop)
@@ -142,17 +141,14 @@ namespace DRATEREX.IAP.Overlay
                 : new ItemImageLoader(AssemblyUtility.InstantiateSpriteLoader(), GetTimer());
 
 
-            var imageLoader = new ImageLoaderFlow(itemImageLoader, GetTimer());
-            return imageLoader;
+            return new ImageLoaderFlow(itemImageLoader, GetTimer());
         }
 
         private IAPLock BuildIAPLock()
         {
-            var iapLock = IsMock
+            return IsMock
                 ? new IAPLock(MockedLocker)
                 : new IAPLock(AssemblyUtility.InstantiateLocker());
-
-            return iapLock;
         }
 
         /// <summary>

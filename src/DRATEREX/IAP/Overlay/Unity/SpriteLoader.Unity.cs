@@ -55,7 +55,7 @@ namespace DRATEREX.IAP.Overlay.Unity
 
             if (sprite != null && sprite.texture != null)
             {
-                UnityEngine.Object.Destroy(((Sprite)imageContent).texture);
+                UnityEngine.Object.Destroy(sprite.texture);
             }
         }
 
@@ -118,10 +118,9 @@ namespace DRATEREX.IAP.Overlay.Unity
             texture.LoadImage(bytes);
 
             // Covers the whole texture, with the pivot at its centre.
-            Sprite spriteFromCache = Sprite.Create(texture,
+            return Sprite.Create(texture,
                 new Rect(0, 0, texture.width, texture.height),
                 new Vector2(0.5f, 0.5f));
-            return spriteFromCache;
         }
 
         private static string GetURLLastSegment(string url)

@@ -91,9 +91,7 @@ namespace DRATEREX.IAP.Overlay.Unity
 
         private Scene GetIAPScene()
         {
-            var iapScene = SceneManager.GetSceneByName(IAPSceneId);
-
-            return iapScene;
+            return SceneManager.GetSceneByName(IAPSceneId);
         }
     }
 
