@@ -41,7 +41,7 @@ namespace DRATEREX.IAP.Overlay.Unity
 			
 			DPBaseEventAggregator.GetEvent<OnIAPReceiveDataEvent>().Subscribe(HandleOnDataFetched);
 			DPBaseEventAggregator.GetEvent<OnDataFetchFailureEvent>().Subscribe(HandleOnFetchFailed);
-			DPBaseEventAggregator.GetEvent<OnModuleInitializedEvent>().Publish("DPIAP");
+			DPBaseEventAggregator.GetEvent<OnModuleInitializedEvent>().Publish(IAP.IAPModuleKey);
 		}
 
 		public void SetABTesting(ABTesting abTesting)

@@ -21,7 +21,7 @@ namespace DRATEREX.IAP.Overlay.Unity
         {
 	        if (_iapInitialized)
 	        {
-		        DPBaseEventAggregator.GetEvent<OnModuleInitializedEvent>().Publish("DPIAP");
+		        DPBaseEventAggregator.GetEvent<OnModuleInitializedEvent>().Publish(IAP.IAPModuleKey);
 		        return;
 	        }
 	        
@@ -36,7 +36,7 @@ namespace DRATEREX.IAP.Overlay.Unity
 
         public string GetModuleKey()
         {
-            return "DPIAP";
+            return IAP.IAPModuleKey;
         }
 
         /// <summary>

@@ -36,7 +36,7 @@ namespace DRATEREX.IAP.Overlay.Unity
                 // is pending.
                 if (!_loadingModule)
                 {
-                    DPBaseLanguageManager.Instance.LoadModuleLanguage("DPIAP", HandleOnModuleLanguageLoaded);
+                    DPBaseLanguageManager.Instance.LoadModuleLanguage(IAP.IAPModuleKey, HandleOnModuleLanguageLoaded);
                     _loadingModule = true;
                 }
             }
@@ -59,7 +59,7 @@ namespace DRATEREX.IAP.Overlay.Unity
 
         private static void ResolvePromise(IPendingPromise<string> promise, string englishText)
         {
-            promise.Resolve(DPBaseLanguageManager.Instance.GetModuleLocalizedText("DPIAP", englishText, false));
+            promise.Resolve(DPBaseLanguageManager.Instance.GetModuleLocalizedText(IAP.IAPModuleKey, englishText, false));
         }
     }
 }

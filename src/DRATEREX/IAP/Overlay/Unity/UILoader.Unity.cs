@@ -32,7 +32,7 @@ namespace DRATEREX.IAP.Overlay.Unity
         {
             // Not started here; OnModuleLanguageLoaded starts it once the language module is ready.
             _promise = new UnityPromise<IAPViews>(LoadSceneEnumerator(), false);
-            DPBaseLanguageManager.Instance.LoadModuleLanguage("DPIAP", OnModuleLanguageLoaded);
+            DPBaseLanguageManager.Instance.LoadModuleLanguage(IAP.IAPModuleKey, OnModuleLanguageLoaded);
 
             return _promise;
         }
