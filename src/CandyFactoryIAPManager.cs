@@ -14,7 +14,7 @@ public class CandyFactoryIAPManager : MonoBehaviour
 
     FactorySelectButton[] factorySelectButtons;
 
-    string remoteSettings = "Toggle RemoteSettings";
+    string remoteSettingsButtonText = "Toggle RemoteSettings";
 
     void OnGUI()
     {
@@ -30,11 +30,11 @@ public class CandyFactoryIAPManager : MonoBehaviour
                 EnableIAPLocks_Test();
             }
 
-            if (GUI.Button(new Rect(0, 300, 140, 45), remoteSettings))
+            if (GUI.Button(new Rect(0, 300, 140, 45), remoteSettingsButtonText))
             {
                 var remoteSettingsIsTrueAtBeginning = DPRemoteSettings.IsHalloweenEventEnabled;
                 DPRemoteSettings.IsHalloweenEventEnabled = !remoteSettingsIsTrueAtBeginning;
-                remoteSettings = !DPRemoteSettings.IsHalloweenEventEnabled ? "Remotsettings will disable" : "Remotsettings will enable";
+                remoteSettingsButtonText = !DPRemoteSettings.IsHalloweenEventEnabled ? "Remotsettings will disable" : "Remotsettings will enable";
             }
         }
     }
