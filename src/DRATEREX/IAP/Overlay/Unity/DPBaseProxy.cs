@@ -32,7 +32,7 @@ namespace DRATEREX.IAP.Overlay.Unity
 
 		public void SetBackendVersionRequested()
 		{
-			DPBase.Instance.RuntimeCoreData.iapInformationData.apiVersion = (1).ToString();
+			DPBase.Instance.RuntimeCoreData.iapInformationData.apiVersion = IAP.BackendVersion.ToString();
 		}
 		
 		public void DoModuleInitialized()
@@ -41,7 +41,7 @@ namespace DRATEREX.IAP.Overlay.Unity
 			
 			DPBaseEventAggregator.GetEvent<OnIAPReceiveDataEvent>().Subscribe(HandleOnDataFetched);
 			DPBaseEventAggregator.GetEvent<OnDataFetchFailureEvent>().Subscribe(HandleOnFetchFailed);
-			DPBaseEventAggregator.GetEvent<OnModuleInitializedEvent>().Publish("DPIAP");
+			DPBaseEventAggregator.GetEvent<OnModuleInitializedEvent>().Publish(IAP.IAPModuleKey);
 		}
 
 		public void SetABTesting(ABTesting abTesting)
