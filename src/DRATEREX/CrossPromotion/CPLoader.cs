@@ -14,8 +14,8 @@ namespace DRATEREX.CrossPromotion
     {
         private bool isCPSceneLoading = false;
         private bool isCPSceneloaded = false;
-        private static bool setIsModuleOnScreen = false;
-        public static bool SetIsModuleOnScreen { set { setIsModuleOnScreen = value; } }
+        private static bool isModuleOnScreen = false;
+        public static bool SetIsModuleOnScreen { set { isModuleOnScreen = value; } }
 
         public string GetModuleKey()
         {
@@ -24,7 +24,7 @@ namespace DRATEREX.CrossPromotion
         
         public bool IsModuleOnScreen()
         {
-            return setIsModuleOnScreen;
+            return isModuleOnScreen;
         }
 
         public void LoadAndInitializeModule()
@@ -35,18 +35,18 @@ namespace DRATEREX.CrossPromotion
             {
                 if (!SceneManager.GetSceneByName("CPMain").isLoaded)
                 {
-                    DPBaseTask t = new DPBaseTask(CheckIfModuleSceneIsLoaded (), true);
+                    new DPBaseTask(CheckIfModuleSceneIsLoaded (), true);
                 }
             }
         }
 
         private IEnumerator CheckIfModuleSceneIsLoaded()
         {
-            var async = SceneManager.LoadSceneAsync("CPMain", LoadSceneMode.Additive);
+            var loading = SceneManager.LoadSceneAsync("CPMain", LoadSceneMode.Additive);
             // Set after the load is requested and cleared when the operation reports done.
             isCPSceneLoading = true;
 
-            while (!async.isDone)
+            while (!loading.isDone)
             {
                 yield return null;
             }
