@@ -17,12 +17,12 @@ public class DPGenericMessagePopUp : MonoBehaviour {
         if (Instance == null) {
             var container = new GameObject("DPGenericMessagePopUp");
             Instance = container.AddComponent<DPGenericMessagePopUp>();
-            GameObject DPGenericMessagePopUpRef =
+            GameObject popUpPrefab =
                 Resources.Load("DPGenericMessagePopUp") as GameObject;
-            var temo =
-                Instantiate(DPGenericMessagePopUpRef, Vector3.zero, default(Quaternion),
+            var popUp =
+                Instantiate(popUpPrefab, Vector3.zero, default(Quaternion),
                     Instance.transform);
-            Instance.genericMessagePopUpUI = temo.GetComponent<DPGenericMessagePopUpUI>();
+            Instance.genericMessagePopUpUI = popUp.GetComponent<DPGenericMessagePopUpUI>();
             // The texts are set only while building, so a Show while one is open keeps the first
             // message.
             Instance.genericMessagePopUpUI.messageText.text = messageText;

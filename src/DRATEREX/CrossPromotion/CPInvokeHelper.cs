@@ -53,8 +53,8 @@ namespace DRATEREX.CrossPromotion
                 // replaced too, which drops any old handles.
                 if (_instance == null)
                 {
-                    var instText = new GameObject("CPInvokeHelper");
-                    _instance = instText.AddComponent<CPInvokeHelper>();
+                    var hostObject = new GameObject("CPInvokeHelper");
+                    _instance = hostObject.AddComponent<CPInvokeHelper>();
                     invokes = new List<IEnumerator>();
                 }
 

@@ -116,12 +116,12 @@ namespace DRATEREX.CrossPromotion
 
         #region private methods
 
-        private void OnMessageBuy(UniWebView webView, object Url)
+        private void OnMessageBuy(UniWebView webView, object url)
         {
             // The lock hands this dictionary back to the callback, which is how the tapped link
             // reaches ParentsLockTapCallback.
             Dictionary<string, object> customArgument = new Dictionary<string, object>();
-            customArgument.Add("url", Url);
+            customArgument.Add("url", url);
             DPParentsLockManager.Show(ParentsLockTapCallback, true, false, customArgument);
             // Fades the web view out over 0.3 seconds so it does not cover the lock; every branch
             // of the callback shows it again.
@@ -141,11 +141,11 @@ namespace DRATEREX.CrossPromotion
                 object link;
                 customArguments.TryGetValue("url", out link);
                 var url = link as string;
-                string[] newurl = url.Split(new string[] {"Url="}, StringSplitOptions.None);
+                string[] urlParts = url.Split(new string[] {"Url="}, StringSplitOptions.None);
                 if (link != null)
                 {
                     ShowWebView(0f);
-                    Application.OpenURL(newurl[1]);
+                    Application.OpenURL(urlParts[1]);
                 }
                 else
                 {
