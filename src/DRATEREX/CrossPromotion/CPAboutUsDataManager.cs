@@ -80,10 +80,9 @@ namespace DRATEREX.CrossPromotion
         /// </summary>
         public Color32 SetColor(Color32 colorToSet)
         {
-            Color32 colors = new Color32();
-            colors = colorToSet;
-            colors.a = 255;
-            return colors;
+            Color32 color = colorToSet;
+            color.a = 255;
+            return color;
         }
 
         /// <summary>

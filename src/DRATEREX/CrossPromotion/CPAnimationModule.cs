@@ -30,20 +30,17 @@ namespace DRATEREX.CrossPromotion
 
         public Animator GetAnimator()
         {
-            Animator returnAnimator = null;
-
             foreach (Animator anim in animatorsList)
             {
                 // The match ignores case against the enum name, so a controller named cppromo_ac
                 // is found when animatorType is CPPromo_AC.
                 if (anim.runtimeAnimatorController.name.ToLower() == animatorType.ToString().ToLower())
                 {
-                     returnAnimator = anim;
-                     return returnAnimator;
+                     return anim;
                 }
             }
 
-            return returnAnimator;
+            return null;
         }
 
         public void PlayAnimation(CPAnimations cpAnimationToPlay)

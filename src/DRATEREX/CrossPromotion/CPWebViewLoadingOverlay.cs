@@ -54,7 +54,7 @@ namespace DRATEREX.CrossPromotion
             {
                 GameObject prefab = Resources.Load("CPWebViewLoadingOverlay") as GameObject;
 
-                GameObject overlayObject = Instantiate(prefab) as GameObject;
+                GameObject overlayObject = Instantiate(prefab);
                 overlayObject.name = typeof(CPWebViewLoadingOverlay).Name;
 
                 instance = overlayObject.GetComponent<CPWebViewLoadingOverlay>();
