@@ -48,7 +48,7 @@ namespace DRATEREX.CrossPromotion
             {
                 foreach (string module in CPDataManager.Data.crosspromotionModules)
                 {
-                    if (module == "newsModule")
+                    if (module == CPModulesBackEndNames.NewsModule)
                     {
                         if (DPGameSettingsController.ShouldShowCrossPromotion())
                         {
@@ -78,7 +78,7 @@ namespace DRATEREX.CrossPromotion
 
         public void OnClosePopUpMessage()
         {
-            DPAnalytics.LogEventFlurry("NewsPopup_Closed");
+            DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPNewsPagePopupClosed);
         }
 
         public override void InitializeBackendDataToUI()
@@ -93,7 +93,7 @@ namespace DRATEREX.CrossPromotion
             {
                 foreach (string module in CPDataManager.Data.crosspromotionModules)
                 {
-                    if (module == "newsModule")
+                    if (module == CPModulesBackEndNames.NewsModule)
                     {
                         if (CPSettingsManager.ShouldShowCrossPromotion())
                         {
@@ -111,7 +111,7 @@ namespace DRATEREX.CrossPromotion
                 CPLoader.SetIsModuleOnScreen = true;
                 base.OnOpenModule();
                 cpUniWebNewsView.OnButtonClicked();
-                DPAnalytics.LogEventFlurry("NewsPage_Enter");
+                DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPNewsPageEnter);
             }
         }
 

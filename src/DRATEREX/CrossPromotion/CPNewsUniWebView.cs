@@ -32,10 +32,9 @@ namespace DRATEREX.CrossPromotion
             base.OnMessageReceived(webView, message);
             if (message.path == "NewsPageVideoTap")
             {
-                string eventName = "NewsPage_VideoTap";
                 Dictionary<string, string> parameters = new Dictionary<string, string>();
                 parameters.Add("TileID", message.args["TileID"]);
-                DPAnalytics.LogEventFlurry(eventName, parameters);
+                DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPNewsPageVideoTap, parameters);
             }
         }
     }

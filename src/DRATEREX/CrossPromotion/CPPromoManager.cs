@@ -78,7 +78,7 @@ namespace DRATEREX.CrossPromotion
             {
                 foreach (string s in CPDataManager.Data.crosspromotionModules)
                 {
-                    if (s == "promotionModule" && CPSettingsManager.ShouldShowCrossPromotion())
+                    if (s == CPModulesBackEndNames.PromotionModule && CPSettingsManager.ShouldShowCrossPromotion())
                     {
                         canBeShow = true;
                     }

@@ -64,7 +64,7 @@ namespace DRATEREX.CrossPromotion
                 // The indexer throws if the page omits BundleIdentifier or SliderID, so the page
                 // must send both in the query; the normal-tap branches likewise need TileID and
                 // CategoryID.
-                DPAnalytics.LogEventFlurry("CrossPromo_FeatureBuyTap", new Dictionary<string, string>
+                DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPPromoPageFeatureBuyTap, new Dictionary<string, string>
                 {
                     {"BundleIdentifier", message.args["BundleIdentifier"]},
                     {"SliderID", message.args["SliderID"]}
@@ -73,7 +73,7 @@ namespace DRATEREX.CrossPromotion
             else if (message.path == "CrossPromoNormalBuyTap")
             {
                 OnMessageBuy(webView, message.rawMessage);
-                DPAnalytics.LogEventFlurry("CrossPromo_NormalBuyTap", new Dictionary<string, string>
+                DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPPromoPageNormalBuyTap, new Dictionary<string, string>
                 {
                     {"BundleIdentifier", message.args["BundleIdentifier"]},
                     {"TileID", message.args["TileID"]},
@@ -82,7 +82,7 @@ namespace DRATEREX.CrossPromotion
             }
             else if (message.path == "CrossPromoFeatureVideoTap")
             {
-                DPAnalytics.LogEventFlurry("CrossPromo_FeatureVideoTap", new Dictionary<string, string>
+                DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPPromoPageFeatureVideoTap, new Dictionary<string, string>
                 {
                     {"BundleIdentifier", message.args["BundleIdentifier"]},
                     {"SliderID", message.args["SliderID"]}
@@ -90,7 +90,7 @@ namespace DRATEREX.CrossPromotion
             }
             else if (message.path == "CrossPromoNormalVideoTap")
             {
-                DPAnalytics.LogEventFlurry("CrossPromo_NormalVideoTap", new Dictionary<string, string>
+                DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPPromoPageNormalVideoTap, new Dictionary<string, string>
                 {
                     {"BundleIdentifier", message.args["BundleIdentifier"]},
                     {"TileID", message.args["TileID"]},

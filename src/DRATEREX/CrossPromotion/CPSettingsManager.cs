@@ -36,7 +36,7 @@ namespace DRATEREX.CrossPromotion
         
         public static void ShowSettings()
         {
-            DPAnalytics.LogEventFlurry("Settings_Enter");
+            DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPSettingsPageEnter);
             CPSettingsUIManager.ShowWindow(GetInstance().OnSettingModuleHasChanged, GetInstance().OnResetProgressConfirmed);
         }
         
@@ -72,17 +72,16 @@ namespace DRATEREX.CrossPromotion
         {
             if(type == DPGameSettingsModuleType.ADS)
             {
-                string flurryKey = "Settings_PromoTap";
                 Dictionary<string, string> flurryData = new Dictionary<string, string>();
                 flurryData.Add("OnOffStatus", Convert.ToInt32(DPGameSettings.Instance.SavedSettings.adsEnabled).ToString());
-                DPAnalytics.LogEventFlurry(flurryKey, flurryData);
+                DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPSettingsPagePromoSwitch, flurryData);
             }
             DPGameSettingsController.ChangeModuleState(type, newState);
         }
         
         private void OnResetProgressConfirmed()
         {
-            DPAnalytics.LogEventFlurry("Settings_ResetData");
+            DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPSettingsPageResetData);
             DPGameSettingsController.ResetGameProgress();
         }
     }
