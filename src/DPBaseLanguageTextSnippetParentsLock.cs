@@ -2,6 +2,7 @@
  * Points the translating label base at the "DPBase" module table, so its lookups use that table.
  */
 using UnityEngine;
+using DRATEREX.Base;
 using DRATEREX.Base.Language;
 
 /// <summary>
@@ -12,6 +13,6 @@ public class DPBaseLanguageTextSnippetParentsLock : DPBaseLanguageTextSnippet
 {
     protected override string GetModuleKey()
     {
-        return "DPBase";
+        return DPBaseModuleKeys.DPBase;
     }
 }

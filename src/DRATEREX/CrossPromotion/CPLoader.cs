@@ -19,7 +19,7 @@ namespace DRATEREX.CrossPromotion
 
         public string GetModuleKey()
         {
-            return "DPCrosspromotion";
+            return DPBaseModuleKeys.DPCrosspromotion;
         }
         
         public bool IsModuleOnScreen()

@@ -135,7 +135,7 @@ namespace DRATEREX.CrossPromotion
         public void Initialize()
         {
             // Module scenes are loaded only from this callback, after the language data is in.
-            DPBaseLanguageManager.Instance.LoadModuleLanguage("DPCrosspromotion", OnLoadModuleLanguageComplete);
+            DPBaseLanguageManager.Instance.LoadModuleLanguage(DPBaseModuleKeys.DPCrosspromotion, OnLoadModuleLanguageComplete);
             DPBase.Instance.RuntimeCoreData.crossPromotionInformationData.version = CPModuleVersion.moduleVersion;
             DPBase.Instance.RuntimeCoreData.crossPromotionInformationData.apiVersion = CPModuleVersion.apiVersion;
 
@@ -181,7 +181,7 @@ namespace DRATEREX.CrossPromotion
             // Set only after registration, so CPAnimationManager sees a complete list once it
             // stops waiting.
             isAllModuleLoaded = true;
-            DPBaseEventAggregator.GetEvent<OnModuleInitializedEvent>().Publish("DPCrosspromotion");
+            DPBaseEventAggregator.GetEvent<OnModuleInitializedEvent>().Publish(DPBaseModuleKeys.DPCrosspromotion);
         }
 
         private void OnLoadModuleLanguageComplete()

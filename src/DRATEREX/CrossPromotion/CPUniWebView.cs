@@ -289,8 +289,8 @@ namespace DRATEREX.CrossPromotion
                     if (onClickOpenRequested && CPWebViewLoadingOverlay.Instance.IsVisible)
                     {
                         onClickOpenRequested = false;
-                        string infoMsg = DPBaseLanguageManager.Instance.GetModuleLocalizedText("DPCrosspromotion", "We had an issue connecting to the internet, please check your connection and try again.");
-                        string okText = DPBaseLanguageManager.Instance.GetModuleLocalizedText("DPCrosspromotion", "OK");
+                        string infoMsg = DPBaseLanguageManager.Instance.GetModuleLocalizedText(DPBaseModuleKeys.DPCrosspromotion, "We had an issue connecting to the internet, please check your connection and try again.");
+                        string okText = DPBaseLanguageManager.Instance.GetModuleLocalizedText(DPBaseModuleKeys.DPCrosspromotion, "OK");
                         DPGenericMessagePopUp.Show(infoMsg, okText);
                     }
                 }
@@ -316,8 +316,8 @@ namespace DRATEREX.CrossPromotion
             else
             {
                 DPLogger.Log(nameof(CPUniWebView), string.Format(" Something wrong in webview {1} loading: {0}. ", errorMessage, urlAddress));
-                string infoMsg = DPBaseLanguageManager.Instance.GetModuleLocalizedText("DPCrosspromotion", "We had an issue connecting to the internet, please check your connection and try again.");
-                string okText = DPBaseLanguageManager.Instance.GetModuleLocalizedText("DPCrosspromotion", "OK");
+                string infoMsg = DPBaseLanguageManager.Instance.GetModuleLocalizedText(DPBaseModuleKeys.DPCrosspromotion, "We had an issue connecting to the internet, please check your connection and try again.");
+                string okText = DPBaseLanguageManager.Instance.GetModuleLocalizedText(DPBaseModuleKeys.DPCrosspromotion, "OK");
                 if (onClickOpenRequested)
                 {
 

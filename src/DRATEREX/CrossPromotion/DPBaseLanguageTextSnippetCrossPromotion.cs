@@ -2,6 +2,7 @@
  * Text snippet under the DPCrosspromotion key that runs the base localization start only in some
  * cases.
  */
+using DRATEREX.Base;
 using DRATEREX.Base.Language;
 
 namespace DRATEREX.CrossPromotion
@@ -27,7 +28,7 @@ namespace DRATEREX.CrossPromotion
 
         protected override string GetModuleKey()
         {
-            return "DPCrosspromotion";
+            return DPBaseModuleKeys.DPCrosspromotion;
         }
     }
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DRATEREX.Base;
 using DRATEREX.Base.GameSettings;
 using DRATEREX.Base.GameSettings.Core;
 using DRATEREX.Base.Language;
@@ -68,10 +69,10 @@ namespace DRATEREX.CrossPromotion.Settings.UI
         /// </summary>
         private void GetLocalizationForButtons()
         {
-            localizedOnText = DPBaseLanguageManager.Instance.GetModuleLocalizedText("DPCrosspromotion", "On", false);
-            localizedOffText = DPBaseLanguageManager.Instance.GetModuleLocalizedText("DPCrosspromotion", "Off", false);
-            localizedYesText = DPBaseLanguageManager.Instance.GetModuleLocalizedText("DPCrosspromotion", "Yes", false);
-            localizedNoText = DPBaseLanguageManager.Instance.GetModuleLocalizedText("DPCrosspromotion", "No", false);
+            localizedOnText = DPBaseLanguageManager.Instance.GetModuleLocalizedText(DPBaseModuleKeys.DPCrosspromotion, "On", false);
+            localizedOffText = DPBaseLanguageManager.Instance.GetModuleLocalizedText(DPBaseModuleKeys.DPCrosspromotion, "Off", false);
+            localizedYesText = DPBaseLanguageManager.Instance.GetModuleLocalizedText(DPBaseModuleKeys.DPCrosspromotion, "Yes", false);
+            localizedNoText = DPBaseLanguageManager.Instance.GetModuleLocalizedText(DPBaseModuleKeys.DPCrosspromotion, "No", false);
         }
 
        
