@@ -7,7 +7,7 @@ namespace DRATEREX.CrossPromotion
     using UnityEngine;
 
     /// <summary>
-    ///     This class manages a centralized loading overlay for <see cref="CPWebView" />. The overlay
+    ///     This class manages a centralized loading overlay for <see cref="CPUniWebView" />. The overlay
     ///     is created on demand and destroyed when no
     ///     longer needed.
     /// </summary>
