@@ -64,7 +64,7 @@ namespace DRATEREX.CrossPromotion
                 // The indexer throws if the page omits BundleIdentifier or SliderID, so the page
                 // must send both in the query; the normal-tap branches likewise need TileID and
                 // CategoryID.
-                DPAnalytics.LogEventFlurry("CrossPromo_FeatureBuyTap", new Dictionary<string, string>
+                DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPPromoPageFeatureBuyTap, new Dictionary<string, string>
                 {
                     {"BundleIdentifier", message.args["BundleIdentifier"]},
                     {"SliderID", message.args["SliderID"]}
@@ -73,7 +73,7 @@ namespace DRATEREX.CrossPromotion
             else if (message.path == "CrossPromoNormalBuyTap")
             {
                 OnMessageBuy(webView, message.rawMessage);
-                DPAnalytics.LogEventFlurry("CrossPromo_NormalBuyTap", new Dictionary<string, string>
+                DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPPromoPageNormalBuyTap, new Dictionary<string, string>
                 {
                     {"BundleIdentifier", message.args["BundleIdentifier"]},
                     {"TileID", message.args["TileID"]},
@@ -82,7 +82,7 @@ namespace DRATEREX.CrossPromotion
             }
             else if (message.path == "CrossPromoFeatureVideoTap")
             {
-                DPAnalytics.LogEventFlurry("CrossPromo_FeatureVideoTap", new Dictionary<string, string>
+                DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPPromoPageFeatureVideoTap, new Dictionary<string, string>
                 {
                     {"BundleIdentifier", message.args["BundleIdentifier"]},
                     {"SliderID", message.args["SliderID"]}
@@ -90,7 +90,7 @@ namespace DRATEREX.CrossPromotion
             }
             else if (message.path == "CrossPromoNormalVideoTap")
             {
-                DPAnalytics.LogEventFlurry("CrossPromo_NormalVideoTap", new Dictionary<string, string>
+                DPAnalytics.LogEventFlurry(CPAnalyticsEvents.CPPromoPageNormalVideoTap, new Dictionary<string, string>
                 {
                     {"BundleIdentifier", message.args["BundleIdentifier"]},
                     {"TileID", message.args["TileID"]},
@@ -116,12 +116,12 @@ namespace DRATEREX.CrossPromotion
 
         #region private methods
 
-        private void OnMessageBuy(UniWebView webView, object Url)
+        private void OnMessageBuy(UniWebView webView, object url)
         {
             // The lock hands this dictionary back to the callback, which is how the tapped link
             // reaches ParentsLockTapCallback.
             Dictionary<string, object> customArgument = new Dictionary<string, object>();
-            customArgument.Add("url", Url);
+            customArgument.Add("url", url);
             DPParentsLockManager.Show(ParentsLockTapCallback, true, false, customArgument);
             // Fades the web view out over 0.3 seconds so it does not cover the lock; every branch
             // of the callback shows it again.
@@ -141,11 +141,11 @@ namespace DRATEREX.CrossPromotion
                 object link;
                 customArguments.TryGetValue("url", out link);
                 var url = link as string;
-                string[] newurl = url.Split(new string[] {"Url="}, StringSplitOptions.None);
+                string[] urlParts = url.Split(new string[] {"Url="}, StringSplitOptions.None);
                 if (link != null)
                 {
                     ShowWebView(0f);
-                    Application.OpenURL(newurl[1]);
+                    Application.OpenURL(urlParts[1]);
                 }
                 else
                 {
