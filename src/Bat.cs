@@ -30,7 +30,7 @@ public class Bat : MonoBehaviour
             }
         }
         lastAnimId = rand;
-        pathAniamtion.Play(animations[rand].name.ToString(), PlayMode.StopAll);
+        pathAniamtion.Play(animations[rand].name, PlayMode.StopAll);
         soundPlayer.Play("S_BatSqueek");
         float time = UnityEngine.Random.Range(8f, 16f);
         Invoke("PlayRandomAnimation", time);

@@ -102,7 +102,7 @@ public class CandyPrepare : MonoBehaviour {
         if (collider != null) {
             DestroyImmediate(collider);
         }
-        if ((candy as Chewinggum) != null || candy.gameObject.name.ToString().ToLower().Contains("chewing")) {
+        if ((candy as Chewinggum) != null || candy.gameObject.name.ToLower().Contains("chewing")) {
             SphereCollider sc = candy.gameObject.AddComponent<SphereCollider>();
             sc.radius = 0.45f;
             sc.material = physicMaterialInPipe;

@@ -44,7 +44,7 @@ public class ChangeColorGradually : MonoBehaviour
             {
                 if (timeLine < 1f)
                 {
-                    timeLine += Time.deltaTime / (float)timeDuration;
+                    timeLine += Time.deltaTime / timeDuration;
 
                     render.material.SetColor(colorPara, Color.Lerp(currentColor, aimColor, timeLine));
                 }
