@@ -105,8 +105,7 @@ public class AudioVolumeControl : MonoBehaviour
 			AudioSource audio = this.GetComponent<AudioSource>();
 			if( audio != null )
 			{
-				float volume = v * fadeVolume * maxVolume;
-				audio.volume = volume;
+				audio.volume = v * fadeVolume * maxVolume;
 			}
 		}
 	}
@@ -138,9 +137,7 @@ public class AudioVolumeControl : MonoBehaviour
 		else
 		{
 			fadeVolume = 0;
-			float v = 1 - fadeVolume;
-			float time = duration;
-			fadeSpeed = v / time;
+			fadeSpeed = (1 - fadeVolume) / duration;
 			fadeTarget = 1;
 			fading = true;
 		}
@@ -161,9 +158,7 @@ public class AudioVolumeControl : MonoBehaviour
 		{
 			destroyAfterFade = destroyAfter;
 			
-			float v = fadeVolume;
-			float time = duration;
-			fadeSpeed = -v / time;
+			fadeSpeed = -fadeVolume / duration;
 			fadeTarget = 0;
 			fading = true;
 		}

@@ -117,9 +117,7 @@ public class CandyFactoryAnimal : MonoBehaviour {
 	}
 
 	private bool IsPlaying (string name) {
-		bool result = false;
-		result = animator.GetCurrentAnimatorStateInfo (0).IsName (name);
-		return result;
+		return animator.GetCurrentAnimatorStateInfo (0).IsName (name);
 	}
 
 	private void PlayTouchedAni (DPRaycastHit hit) {

@@ -249,8 +249,7 @@ public class CandyInResultScreen : MonoBehaviour {
     private ParticleSystem GetFlyBasketParticle(Transform basket) {
         string flyBasketEffectName = "force field";
         Transform child = basket.Find(flyBasketEffectName);
-        ParticleSystem ps = child.GetComponent<ParticleSystem>();
-        return ps;
+        return child.GetComponent<ParticleSystem>();
     }
 
     private void OnFlyToBasketComplete(Transform basket, CandyFactoryAnimal animal) {

@@ -8,9 +8,7 @@ public class HalloweenStuffController : MonoBehaviour
     {
         for (int i = 0; i < halloweenStuff.Length; i++)
         {
-            bool enabled = DPRemoteSettings.IsHalloweenEventEnabled;
-
-            halloweenStuff[i].SetActive(enabled);
+            halloweenStuff[i].SetActive(DPRemoteSettings.IsHalloweenEventEnabled);
         }
     }
 }

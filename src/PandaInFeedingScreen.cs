@@ -65,9 +65,7 @@ public class PandaInFeedingScreen : MonoBehaviour
 
 	private bool IsPlaying (string name)
 	{
-		bool result = false;
-		result = animator.GetCurrentAnimatorStateInfo (0).IsName (name);
-		return result;
+		return animator.GetCurrentAnimatorStateInfo (0).IsName (name);
 	}
 
 	public void PlayWelcomeAni ()

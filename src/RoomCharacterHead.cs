@@ -242,8 +242,7 @@ public class RoomCharacterHead : MonoBehaviour
 
 	private bool AssertRotationsEqual(Quaternion firstRotation, Quaternion secondRotation)
 	{
-		bool equals = Quaternion.Angle(firstRotation, secondRotation) < accAngle;
-		return equals;
+		return Quaternion.Angle(firstRotation, secondRotation) < accAngle;
 	}
 
 	private bool AssertAnimatorPresent()

@@ -27,7 +27,6 @@ public class TasteIngredient : MonoBehaviour {
 	// Use this for initialization
 
 	void Awake(){
-		Vector3 mouse = Input.mousePosition;
 		drag = GetComponent<ZenvoRix.DPDragOnPlane> ();
 		if (drag != null) {
 			drag.OnDragStart += HandleOnDragStart;
