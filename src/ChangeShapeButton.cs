@@ -79,9 +79,9 @@ public class ChangeShapeButton : MonoBehaviour {
 		shapers.ChangeToModel(buttonModels[currentButtonModelNum].name);
 	}
 
-	public void SetIsCandyInShaper(bool flag)
+	public void SetIsCandyInShaper(bool isInShaper)
 	{
-		isCandyInShaper = flag;
+		isCandyInShaper = isInShaper;
 	}
 
 	public void Enable()

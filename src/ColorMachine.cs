@@ -128,8 +128,8 @@ public class ColorMachine : CustomMachine {
       isTransferButtonEnabled = false;
       targetWaterColor = new Color(0f, 0f, 0f, 0f);
 
-      foreach (var b in colorBottles) {
-        b.Reset();
+      foreach (var bottle in colorBottles) {
+        bottle.Reset();
       }
     });
   }

@@ -37,9 +37,9 @@ public class GetWinegumController : MonoBehaviour
         basket.MyTransform.DOLocalMoveX(basketMoveOutPoint.localPosition.x, 2)
             .OnComplete(() => 
         {
-            foreach (Candy w in winegumList)
+            foreach (Candy winegum in winegumList)
             {
-               CandyManager.AddCustomisedCandy(w);
+               CandyManager.AddCustomisedCandy(winegum);
             }
                SceneLoader.LoadScene(SceneType.resultscreen);
         });        
@@ -49,10 +49,10 @@ public class GetWinegumController : MonoBehaviour
     {
         DisableSelectedByHand(winegum);
         Destroy(winegum.GetComponent<ZenvoRix.DPDragOnPlane>());
-        ZenvoRix.DPRaycastReceiver rayt = winegum.GetComponent<ZenvoRix.DPRaycastReceiver>();
-        if (rayt != null)
+        ZenvoRix.DPRaycastReceiver raycastReceiver = winegum.GetComponent<ZenvoRix.DPRaycastReceiver>();
+        if (raycastReceiver != null)
         {
-            Destroy(rayt);
+            Destroy(raycastReceiver);
         }
         ChangeColorGradually changeGradually = winegum.GetComponent<ChangeColorGradually>();
         if (changeGradually!=null)
@@ -65,10 +65,10 @@ public class GetWinegumController : MonoBehaviour
             Destroy(surfaceController);
         }
 
-        FloatInColorMachine floatin = winegum.GetComponent<FloatInColorMachine>();
-        if (floatin!=null)
+        FloatInColorMachine floatInColorMachine = winegum.GetComponent<FloatInColorMachine>();
+        if (floatInColorMachine!=null)
         {
-            Destroy(floatin);
+            Destroy(floatInColorMachine);
         }
 
         winegumList.Add(winegum);

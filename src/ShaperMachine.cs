@@ -63,16 +63,16 @@ public class ShaperMachine : CustomMachine {
 	
 	void FixedUpdate(){
 		if(isMeltStart && sprinkles.Count > 0){
-			Vector3 s = pot.Liquid.MyTransform.localScale;
-			if(s.magnitude > 0.98f){
+			Vector3 liquidScale = pot.Liquid.MyTransform.localScale;
+			if(liquidScale.magnitude > 0.98f){
 				GameObject sprinkle = sprinkles[UnityEngine.Random.Range(0, sprinkles.Count)];
 				if(sprinkle.transform.parent != pot.Liquid.MyTransform){
 					sprinkle.transform.parent = pot.Liquid.MyTransform;
-					Bounds b = pot.Liquid.GetBounds();
+					Bounds liquidBounds = pot.Liquid.GetBounds();
 					Vector3 pos = Vector3.zero;
-					pos.y += b.size.y;
-					pos.x += UnityEngine.Random.Range(-b.size.x + 0.3f, b.size.x - 0.3f);
-					pos.z += UnityEngine.Random.Range(-b.size.z + 0.3f, b.size.z - 0.3f);
+					pos.y += liquidBounds.size.y;
+					pos.x += UnityEngine.Random.Range(-liquidBounds.size.x + 0.3f, liquidBounds.size.x - 0.3f);
+					pos.z += UnityEngine.Random.Range(-liquidBounds.size.z + 0.3f, liquidBounds.size.z - 0.3f);
 					sprinkle.transform.localPosition = pos;
 					sprinkle.transform.DOBlendableScaleBy(Vector3.zero, 1.5f);
 				}

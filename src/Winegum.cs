@@ -80,38 +80,38 @@ public class Winegum : Candy
 
                         if (sprinkleToUse.pooledObject.name != point.GetVisual().name)//check if the sprinkle is the same as the current
                         {
-                            GameObject currentSpringkle = point.GetVisual();
-                            currentSpringkle.SetActive(false);
-                            sprinkles.Remove(currentSpringkle);
+                            GameObject currentSprinkle = point.GetVisual();
+                            currentSprinkle.SetActive(false);
+                            sprinkles.Remove(currentSprinkle);
 
-                            GameObject obj = sprinkleToUse.GetPooledObject();
-                            obj.SetActive(true);
-                            sprinkles.Add(obj);
-                            point.SetVisual(obj);
+                            GameObject newSprinkle = sprinkleToUse.GetPooledObject();
+                            newSprinkle.SetActive(true);
+                            sprinkles.Add(newSprinkle);
+                            point.SetVisual(newSprinkle);
 
-                            obj.transform.parent        = point.transform;
-                            obj.transform.localRotation = Quaternion.identity;
-                            obj.transform.localPosition = Vector3.zero;
+                            newSprinkle.transform.parent        = point.transform;
+                            newSprinkle.transform.localRotation = Quaternion.identity;
+                            newSprinkle.transform.localPosition = Vector3.zero;
 
-                            obj.transform.localScale = Vector3.zero;
-                            obj.transform.DOScale(Vector3.one, 0.2f);
+                            newSprinkle.transform.localScale = Vector3.zero;
+                            newSprinkle.transform.DOScale(Vector3.one, 0.2f);
                         }
                     }
                     else
                     {
-                        GameObject obj = sprinkleToUse.GetPooledObject();
-                        obj.SetActive(true);
-                        sprinkles.Add(obj);
+                        GameObject newSprinkle = sprinkleToUse.GetPooledObject();
+                        newSprinkle.SetActive(true);
+                        sprinkles.Add(newSprinkle);
                         
                         point.SetPointState(SprinklePoint.State.Full);
-                        point.SetVisual(obj);
+                        point.SetVisual(newSprinkle);
 
-                        obj.transform.parent        = point.transform;
-                        obj.transform.localRotation = Quaternion.identity;
-                        obj.transform.localPosition = Vector3.zero;
+                        newSprinkle.transform.parent        = point.transform;
+                        newSprinkle.transform.localRotation = Quaternion.identity;
+                        newSprinkle.transform.localPosition = Vector3.zero;
 
-                        obj.transform.localScale = Vector3.zero;
-                        obj.transform.DOScale(Vector3.one, 0.2f);
+                        newSprinkle.transform.localScale = Vector3.zero;
+                        newSprinkle.transform.DOScale(Vector3.one, 0.2f);
                     }
                     
                     
@@ -252,9 +252,9 @@ public class Winegum : Candy
         return visual.renderer;
     }
 
-    public void ChangeColliderTrigger (bool flag)
+    public void ChangeColliderTrigger (bool isTrigger)
     {
-        visual.MyCollider.isTrigger = flag;
+        visual.MyCollider.isTrigger = isTrigger;
     }
 
     public Bounds GetBounds ()
@@ -286,25 +286,25 @@ public class Winegum : Candy
 
         MyTransform.position = shaper.transform.position;
 
-        ShapeObject v = visual;
+        ShapeObject newVisual = visual;
 
         for (int i = 0; i < shapes.Length; i++)
         {
             if (shapes[i].name == shaper.name)
             {
-                v = shapes[i].GetPooledObject().GetComponent<ShapeObject>();
+                newVisual = shapes[i].GetPooledObject().GetComponent<ShapeObject>();
             }
         }
 
-        v.gameObject.SetActive(true);
+        newVisual.gameObject.SetActive(true);
 
-        v.MyTransform.parent = MyTransform;
-        v.MyTransform.localScale = Vector3.one;
-        v.MyTransform.localPosition = Vector3.zero;
+        newVisual.MyTransform.parent = MyTransform;
+        newVisual.MyTransform.localScale = Vector3.one;
+        newVisual.MyTransform.localPosition = Vector3.zero;
 
-        v.MyTransform.localRotation = Quaternion.identity;
+        newVisual.MyTransform.localRotation = Quaternion.identity;
 
-        Renderer renderer = v.renderer;
+        Renderer renderer = newVisual.renderer;
 
         SprinklePoint[] points = visual.GetComponentsInChildren<SprinklePoint>();
         
@@ -313,7 +313,7 @@ public class Winegum : Candy
             point.SetPointState(SprinklePoint.State.Empty);
         }
 
-        visual = v;
+        visual = newVisual;
         visual.MyCollider.enabled = true;
 
         renderer.material.SetColor("_Color", currentColor);
@@ -322,19 +322,19 @@ public class Winegum : Candy
 
         sprinklePoints = visual.GetComponentsInChildren<SprinklePoint>();
 
-        int temp = 0;
+        int pointIndex = 0;
         for (int i = 0; i < sprinkles.Count; i++)
         {
-            if (temp < sprinklePoints.Length)
+            if (pointIndex < sprinklePoints.Length)
             {
-                sprinkles[i].transform.parent = sprinklePoints[temp].transform;
+                sprinkles[i].transform.parent = sprinklePoints[pointIndex].transform;
                 sprinkles[i].transform.localRotation = Quaternion.identity;
                 sprinkles[i].transform.localPosition = Vector3.zero;
                 sprinkles[i].transform.localScale    = Vector3.one;
 
-                sprinklePoints[temp].SetVisual(sprinkles[i]);
-                sprinklePoints[temp].SetPointState(SprinklePoint.State.Full);
-                temp++;
+                sprinklePoints[pointIndex].SetVisual(sprinkles[i]);
+                sprinklePoints[pointIndex].SetPointState(SprinklePoint.State.Full);
+                pointIndex++;
             }
             else
             {
