@@ -23,18 +23,18 @@ public class CandyEffectScaleHelper : MonoBehaviour {
 
     public void FindParticlesAndTrails() {
         particles = new Dictionary<ParticleSystem, float>();
-        ParticleSystem[] result = GetComponentsInChildren<ParticleSystem>();
-        foreach (ParticleSystem ps in result) {
+        ParticleSystem[] particleSystems = GetComponentsInChildren<ParticleSystem>();
+        foreach (ParticleSystem ps in particleSystems) {
             particles.Add(ps, ps.startSize);
         }
 
         trails = new Dictionary<TrailRenderer, float[]>();
-        TrailRenderer[] result1 = GetComponentsInChildren<TrailRenderer>();
-        foreach (TrailRenderer ps in result1) {
+        TrailRenderer[] trailRenderers = GetComponentsInChildren<TrailRenderer>();
+        foreach (TrailRenderer trail in trailRenderers) {
             float[] floats = new float[2];
-            floats[0] = ps.startWidth;
-            floats[1] = ps.endWidth;
-            trails.Add(ps, floats);
+            floats[0] = trail.startWidth;
+            floats[1] = trail.endWidth;
+            trails.Add(trail, floats);
         }
     }
 
@@ -44,10 +44,10 @@ public class CandyEffectScaleHelper : MonoBehaviour {
                 ps.startSize = particles[ps] / originalScale.x * currentScale.x;
             }
         }
-        foreach (TrailRenderer ps in trails.Keys) {
-            float[] startAndEnd = trails[ps];
-            ps.startWidth = startAndEnd[0] / originalScale.x * currentScale.x;
-            ps.endWidth = startAndEnd[1] / originalScale.x * currentScale.x;
+        foreach (TrailRenderer trail in trails.Keys) {
+            float[] startAndEnd = trails[trail];
+            trail.startWidth = startAndEnd[0] / originalScale.x * currentScale.x;
+            trail.endWidth = startAndEnd[1] / originalScale.x * currentScale.x;
         }
     }
 }

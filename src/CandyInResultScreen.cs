@@ -82,16 +82,16 @@ public class CandyInResultScreen : MonoBehaviour {
     }
 
     private void HandleOnTouching(DPRaycastHit touch) {
-        CandyFactoryAnimal shouldAnimal = DoRacstingToBody();
+        CandyFactoryAnimal animalUnderCandy = DoRaycastingToBody();
 
-        if (animal != null && animal != shouldAnimal) {
+        if (animal != null && animal != animalUnderCandy) {
             animal.StopHoldCandyAni();
             animal = null;
         }
 
         // this should be last line, to ensure that animal events will be invoked at right order
-        if (shouldAnimal != null) {
-            animal = shouldAnimal;
+        if (animalUnderCandy != null) {
+            animal = animalUnderCandy;
             animal.PlayHoldCandyAni();
         }
     }
@@ -126,14 +126,14 @@ public class CandyInResultScreen : MonoBehaviour {
 
 
 
-    private CandyFactoryAnimal DoRacstingToBody() {
-        CandyFactoryAnimal a = null;
+    private CandyFactoryAnimal DoRaycastingToBody() {
+        CandyFactoryAnimal hitAnimal = null;
         if (drag.currentTouch != null) {
             Ray ray = Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(transform.position));
             RaycastHit hitInfo;
             if (Physics.Raycast(ray, out hitInfo, 20, 1 << LayerMask.NameToLayer("Animal"))) {
-                a = hitInfo.transform.GetComponent<CandyFactoryAnimal>();
-                if (a == null && hitInfo.transform.GetComponent<PandaInFeedingScreen>() != null) {
+                hitAnimal = hitInfo.transform.GetComponent<CandyFactoryAnimal>();
+                if (hitAnimal == null && hitInfo.transform.GetComponent<PandaInFeedingScreen>() != null) {
                     if (OnCandyOnPanda != null) {
                         OnCandyOnPanda(this);
                     }
@@ -141,7 +141,7 @@ public class CandyInResultScreen : MonoBehaviour {
             }
         }
 
-        return a;
+        return hitAnimal;
     }
 
     private Transform DoRaycastingToBasket() {
