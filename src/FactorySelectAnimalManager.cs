@@ -26,9 +26,9 @@ public class FactorySelectAnimalManager : MonoBehaviour {
         for (int i = 0; i < animals.Length; i++){
             Transform point = null;
             if (positionList.Count > 0){
-                int pos = Random.Range(0, positionList.Count);
-                point = positionList[pos];
-                positionList.RemoveAt(pos);
+                int positionIndex = Random.Range(0, positionList.Count);
+                point = positionList[positionIndex];
+                positionList.RemoveAt(positionIndex);
             }
             animals[i].Initialise(point);
         }

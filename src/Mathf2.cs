@@ -29,12 +29,12 @@ public class Mathf2
     /// </summary>
     public static List<int> createNumberList(int amount)
     {
-        var l = new List<int>();
+        var numbers = new List<int>();
         for (int i = 0; i < amount; ++i)
         {
-            l.Add(i);
+            numbers.Add(i);
         }
-        return l;
+        return numbers;
     }
     
     /// <summary>
