@@ -27,7 +27,7 @@ public class OrthoScreenAlign : MonoBehaviour
 		float widthPercentOfScreen = uiWidth / (Screen.width / 2f);
 				
 		float centerScreenX = Screen.width / 2f;
-		float leftScreenX = Screen.width / 2f;
+		float screenMiddleX = Screen.width / 2f;
 		float screenRatio = Screen.height / (float)Screen.width;
 		float newScreenRatio = normalScreenHeight / normalScreenWidth; // should be 0.75
 		float screenRatio2 = screenRatio / newScreenRatio;
@@ -37,19 +37,19 @@ public class OrthoScreenAlign : MonoBehaviour
 		// at screen x 240.
 		float uiGridWidth = centerScreenX * screenRatio2;
 		
-		Vector3 uiWorldPoint = new Vector3( buildLeftUI ? leftScreenX - uiGridWidth : leftScreenX + uiGridWidth, 0f, 0f);
+		Vector3 referenceEdgeScreenPoint = new Vector3( buildLeftUI ? screenMiddleX - uiGridWidth : screenMiddleX + uiGridWidth, 0f, 0f);
 
-		Vector3 rightScreenPoint = cameraToAlignTo.ScreenToWorldPoint (uiWorldPoint);
-		float distance = transform.position.x - rightScreenPoint.x;
+		Vector3 referenceEdgeWorldPoint = cameraToAlignTo.ScreenToWorldPoint (referenceEdgeScreenPoint);
+		float distance = transform.position.x - referenceEdgeWorldPoint.x;
 		
 		// Left resolves to screen x 0 and Right to Screen.width.
-		Vector3 uiGridCoordinate = new Vector3(buildLeftUI ? leftScreenX - centerScreenX : leftScreenX + centerScreenX, 0, 0);
+		Vector3 uiGridCoordinate = new Vector3(buildLeftUI ? screenMiddleX - centerScreenX : screenMiddleX + centerScreenX, 0, 0);
 		Vector3 uiWorldCoord = cameraToAlignTo.ScreenToWorldPoint (uiGridCoordinate);
 		Vector3 pos = transform.position;
 		pos.x = uiWorldCoord.x + distance; // keep offset the same
 		transform.position = pos;
 		
 		GameObject go = GameObject.CreatePrimitive(PrimitiveType.Cube);
-		go.transform.position = rightScreenPoint;
+		go.transform.position = referenceEdgeWorldPoint;
 	}
 }
