@@ -128,7 +128,7 @@ public class Chewinggum : Candy {
         lastGrab = Time.time;
     }
 
-    public float GetLastGrabDistance()
+    public float GetLastGrabTime()
     {
         return lastGrab;
     }

@@ -52,7 +52,7 @@ public class ChewinggumRailPath : MonoBehaviour
             Chewinggum gum = col.GetComponent<Chewinggum>();
             if (gum && !gum.IsBusy())
             {
-                if (Time.time - gum.GetLastGrabDistance() > 2)
+                if (Time.time - gum.GetLastGrabTime() > 2)
                 {
                     return;
                 }
@@ -81,10 +81,10 @@ public class ChewinggumRailPath : MonoBehaviour
     void FollowPath(Chewinggum chewingGum)
     {
         entranceVelocity = gum.MyRigidbody.velocity.magnitude;
-        float speed = pathLength / entranceVelocity;
+        float duration = pathLength / entranceVelocity;
         lastSegment = -1;
 
-        tween = chewingGum.MyTransform.DOPath(waypoints, speed, PathType.Linear).SetEase(Ease.Linear)
+        tween = chewingGum.MyTransform.DOPath(waypoints, duration, PathType.Linear).SetEase(Ease.Linear)
             .OnUpdate(MoveUpdate)
             .OnComplete(OnComplete);
 
