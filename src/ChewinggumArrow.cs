@@ -24,9 +24,9 @@ public class ChewinggumArrow : MonoBehaviour {
 
     }
 
-    private void OnTriggerEnter(Collider collder)
+    private void OnTriggerEnter(Collider col)
     {
-        Candy candy = collder.GetComponent<Candy>();
+        Candy candy = col.GetComponent<Candy>();
 
         if(candy != null && !candy.IsInMachine)
         {

@@ -60,13 +60,13 @@ public class ChewinggumMachineChecker : MonoBehaviour
         gum.MyTransform.DOScale(0, moveTime / 2).OnComplete(
             delegate ()
             {
-                SetGumSmaller(startScale, gum);
+                RespawnGum(startScale, gum);
             });
 
 
     }
 
-    private void SetGumSmaller(Vector3 startScale, Chewinggum gum)
+    private void RespawnGum(Vector3 startScale, Chewinggum gum)
     {
         gum.MyTransform.position = respawnPoint.position;
         gum.MyCollider.enabled = true;

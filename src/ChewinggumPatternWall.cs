@@ -11,13 +11,13 @@ public class ChewinggumPatternWall : MonoBehaviour
 
 	private Vector3 buttonPosition;
 	private Collider mCollider;
-	private ChewinggumMachinePattern pattern;
+	private ChewinggumMachinePattern machine;
 	private float pushingForce;
 	private Chewinggum gum;
 
 	public void Initialise(ChewinggumMachinePattern machine, ChewinggumPatternButton button, float _pushingForce)
 	{
-		pattern = machine;
+		this.machine = machine;
 		buttonPosition = button.transform.position;
 		pushingForce = _pushingForce;
 		mCollider = GetComponent<Collider>();
@@ -42,7 +42,7 @@ public class ChewinggumPatternWall : MonoBehaviour
 		{
 			float magnitude = gum.MyRigidbody.velocity.magnitude;
 			Vector3 velocity;
-			if(pattern.CanBump())
+			if(machine.CanBump())
 			{
 				ChewinggumPatternWall newWall = neighbours[UnityEngine.Random.Range(0, neighbours.Length)];
 				velocity = newWall.transform.position - gum.MyTransform.position;
@@ -54,7 +54,7 @@ public class ChewinggumPatternWall : MonoBehaviour
 			}
 
 			gum.MyRigidbody.velocity = velocity.normalized * 10;
-			gum.AddPattern(pattern.GetSelectedPattern().GetPatternTexture());
+			gum.AddPattern(machine.GetSelectedPattern().GetPatternTexture());
 			pad.DOMove(pad.position + pad.forward * movement, 0.1f).OnComplete(() => pad.DOLocalMove(Vector3.zero, 0.1f));
 			SpawnParticles();
 		}
@@ -66,12 +66,12 @@ public class ChewinggumPatternWall : MonoBehaviour
 		ParticleSystem ps = particles.GetComponent<ParticleSystem>();
 		ps.startColor = particlesColor;
 		ChewinggumSounds.Play("PatternImpact");
-		int id = (int) pattern.GetSelectedPattern().GetPattern();
+		int id = (int) machine.GetSelectedPattern().GetPattern();
 
-		float row = (id%3) * 0.3333333f;
-		float col = 0.5f - (id/3) * 0.5f;
+		float x = (id%3) * 0.3333333f;
+		float y = 0.5f - (id/3) * 0.5f;
 
-		ps.GetComponent<Renderer>().material.mainTextureOffset = Vector2.right * row + Vector2.up * col;
+		ps.GetComponent<Renderer>().material.mainTextureOffset = Vector2.right * x + Vector2.up * y;
 		ps.Play();
 		Destroy(particles, ps.duration);
 	}

@@ -156,10 +156,10 @@ public class ChewinggumShooter : MonoBehaviour
                     if (!gum)
                     {
                         //magnet
-                        Collider[] AllGoods = Physics.OverlapSphere(head.position, distanceToAttract, grabMask.value);
-                        if (AllGoods.Length > 0)
+                        Collider[] collidersInReach = Physics.OverlapSphere(head.position, distanceToAttract, grabMask.value);
+                        if (collidersInReach.Length > 0)
                         {
-                            var gum = AllGoods[0].GetComponent<Chewinggum>();
+                            var gum = collidersInReach[0].GetComponent<Chewinggum>();
 
                             if (!gum.IsBusy())
                             {
@@ -186,10 +186,10 @@ public class ChewinggumShooter : MonoBehaviour
                     if (!gum)
                     {
                         //magnet
-                        Collider[] AllGoods = Physics.OverlapSphere(head.position, distanceToAttract, grabMask.value);
-                        if (AllGoods.Length > 0)
+                        Collider[] collidersInReach = Physics.OverlapSphere(head.position, distanceToAttract, grabMask.value);
+                        if (collidersInReach.Length > 0)
                         {
-                            var gum = AllGoods[0].GetComponent<Chewinggum>();
+                            var gum = collidersInReach[0].GetComponent<Chewinggum>();
 
                             if (!gum.IsBusy())
                             {
