@@ -108,8 +108,7 @@ public class Chewinggum : Candy {
     }
 
     public Color GetColor() {
-        Color col = material.GetColor(mainColour);
-        return col;
+        return material.GetColor(mainColour);
     }
 
     public void SetCustomised() {

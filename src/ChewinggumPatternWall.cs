@@ -40,7 +40,6 @@ public class ChewinggumPatternWall : MonoBehaviour
 		Chewinggum gum = col.gameObject.GetComponent<Chewinggum>();
 		if(gum == this.gum)
 		{
-			float magnitude = gum.MyRigidbody.velocity.magnitude;
 			Vector3 velocity;
 			if(machine.CanBump())
 			{
@@ -62,7 +61,7 @@ public class ChewinggumPatternWall : MonoBehaviour
 
 	public void SpawnParticles()
 	{
-		GameObject particles = (GameObject) Instantiate(this.particles, pad.position, pad.rotation);
+		GameObject particles = Instantiate(this.particles, pad.position, pad.rotation);
 		ParticleSystem ps = particles.GetComponent<ParticleSystem>();
 		ps.startColor = particlesColor;
 		ChewinggumSounds.Play("PatternImpact");

@@ -277,8 +277,7 @@ public class ChewinggumShooter : MonoBehaviour
 
         if (gum)
         {
-            var gumPos = head.position;
-            gum.MyTransform.position = gumPos;
+            gum.MyTransform.position = head.position;
         }
     }
 

@@ -115,7 +115,7 @@ public class ChewinggumTasteHolder : MonoBehaviour {
     }
  
     void SpawnParticles() {
-        GameObject newParts = (GameObject)Instantiate(particles, particles.transform.position, particles.transform.rotation);
+        GameObject newParts = Instantiate(particles, particles.transform.position, particles.transform.rotation);
         newParts.transform.parent = particlesTransform.parent;
         ParticleSystem[] parts = newParts.GetComponentsInChildren<ParticleSystem>();
         foreach (ParticleSystem part in parts) {
