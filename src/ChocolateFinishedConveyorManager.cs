@@ -143,7 +143,7 @@ public class ChocolateFinishedConveyorManager : MonoBehaviour
 			Vector3 position;
 			if (i != 0)
 			{
-				position = firstBucketPoints[counter].position - (float)i * positionDifference;
+				position = firstBucketPoints[counter].position - i * positionDifference;
 			}
 			else
 			{

@@ -13,7 +13,7 @@ public class ChocolateFruitNutHolder : MonoBehaviour
 	private void Awake()
 	{
 		SphereCollider componentInChildren = GetComponentInChildren<SphereCollider>();
-		if ((bool)componentInChildren)
+		if (componentInChildren)
 		{
 			originalFruitNut = componentInChildren.transform;
 			originalFruitNut.gameObject.SetActive(value: false);
@@ -24,7 +24,7 @@ public class ChocolateFruitNutHolder : MonoBehaviour
 	{
 		if (isEmptySlot)
 		{
-			if ((bool)fruitNutToTake)
+			if (fruitNutToTake)
 			{
 				Object.Destroy(fruitNutToTake.gameObject);
 			}
@@ -69,7 +69,7 @@ public class ChocolateFruitNutHolder : MonoBehaviour
 
 	public void MoveFruitNut(float hintHeight, float hintDuration)
 	{
-		if ((bool)fruitNutToTake)
+		if (fruitNutToTake)
 		{
 			Collider hintFruitNut = fruitNutToTake.GetComponent<Collider>();
 			hintFruitNut.enabled = false;

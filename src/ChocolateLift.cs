@@ -31,7 +31,7 @@ public class ChocolateLift : MonoBehaviour
         newChocolate.DisablePhysics();
         newChocolate.MyTransform.parent = transform;
 
-        newChocolate.MyTransform.DOLocalMove(chocolatePoint.localPosition, moveTime, false).OnComplete(new TweenCallback(this.MoveUp));
+        newChocolate.MyTransform.DOLocalMove(chocolatePoint.localPosition, moveTime, false).OnComplete(this.MoveUp);
         workArea.SlideIn(chocolate);
     }
 
@@ -41,7 +41,7 @@ public class ChocolateLift : MonoBehaviour
         this.transform.parent = this.workArea.transform;
         this.chocolate.MyTransform.localPosition = this.chocolatePoint.localPosition;
         this.transform.localPosition = this.upPoint.localPosition;
-        this.transform.DOScale(1, this.moveTime / 2).OnComplete(new TweenCallback(this.OnMovedUp));
+        this.transform.DOScale(1, this.moveTime / 2).OnComplete(this.OnMovedUp);
         ChocolateSounds.Play("ChocolateMoveUp");
     }
 
@@ -58,7 +58,7 @@ public class ChocolateLift : MonoBehaviour
         {
             this.transform.parent = this.parent;
             this.transform.localPosition = this.downPoint.localPosition;
-            transform.DOScale(1, moveTime / 2).OnComplete(new TweenCallback(this.OnMovedDown));
+            transform.DOScale(1, moveTime / 2).OnComplete(this.OnMovedDown);
         });
         ChocolateSounds.Play("ChocolateMoveDown");
     }

@@ -88,8 +88,7 @@ public class ChocolateMachineColouringHead : ChocolateMachineHead
 	protected override void OnDragEnd()
 	{
 		base.OnDragEnd();
-		ParticleSystem[] array = particles;
-		foreach (ParticleSystem particleSystem in array)
+		foreach (ParticleSystem particleSystem in particles)
 		{
 			particleSystem.enableEmission = false;
 		}

@@ -166,7 +166,7 @@ public abstract class ChocolateMachineHead : MonoBehaviour
 	private void DoWork()
 	{
 		Ray ray = default(Ray);
-		if ((bool)customInteractionPoint)
+		if (customInteractionPoint)
 		{
 			ray.origin = customInteractionPoint.position;
 			if (useDirectionOfCustomInteracitonPoint)

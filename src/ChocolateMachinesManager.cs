@@ -31,7 +31,7 @@ public class ChocolateMachinesManager : MonoBehaviour
 	{
 		if (workingArea.IsEnabled())
 		{
-			if ((bool)currentHead)
+			if (currentHead)
 			{
 				if (!currentHead.IsBusy())
 				{
@@ -47,11 +47,11 @@ public class ChocolateMachinesManager : MonoBehaviour
 
 	public void ChangeHead(ChocolateMachineHead newHead = null)
 	{
-		if ((bool)currentHead)
+		if (currentHead)
 		{
 			currentHead.Disable();
 		}
-		if ((bool)newHead)
+		if (newHead)
 		{
 			currentHead = newHead;
 		}
@@ -66,11 +66,11 @@ public class ChocolateMachinesManager : MonoBehaviour
 	private ChocolateMachineHead GetMachineHead()
 	{
 		List<ChocolateMachineHead> list = new List<ChocolateMachineHead>(heads);
-		if ((bool)currentHead)
+		if (currentHead)
 		{
 			list.Remove(currentHead);
 		}
-		if ((bool)lastHead)
+		if (lastHead)
 		{
 			list.Remove(lastHead);
 		}

@@ -107,10 +107,9 @@ public class ChocolatePipe : MonoBehaviour
     {
         Invoke("MoveOutside", animation["path"].length);
         animation.Play("path");
-        foreach (var item in knockSounds)
+        foreach (float knockTime in knockSounds)
         {
-            var sound = (float)item;
-            Invoke("PlayKnockSound", sound);
+            Invoke("PlayKnockSound", knockTime);
         }
     }
 

@@ -11,10 +11,10 @@ public class ChocolateScene : GameScene
     {
         base.Start();
         ChocolateSounds.Play("ChocolateAmbient");
-        mouse.mouseRunStart += new MouseControll.MouseControllEvent(this.HandleMouseMoveStart);
-        mouse.mouseMoveFinished += new MouseControll.MouseControllEvent(this.HandlemouseMoveFinished);
-        mouse.mouseStandIdle += new MouseControll.MouseControllEvent(this.HandleMouseStandIdle);
-        mouse.mouseJumpScared += new MouseControll.MouseControllEvent(this.HandleMouseJumpScared);
+        mouse.mouseRunStart += this.HandleMouseMoveStart;
+        mouse.mouseMoveFinished += this.HandlemouseMoveFinished;
+        mouse.mouseStandIdle += this.HandleMouseStandIdle;
+        mouse.mouseJumpScared += this.HandleMouseJumpScared;
         this.isMouseMoveStart = true;
         this.Invoke("MouseChecker", 15);
         CandyFactoryUI.OnHomeButtonClicked += this.OnHomeButtonClicked;

@@ -52,10 +52,9 @@ public class ChocolateUtil : MonoBehaviour
 			return;
 		}
 		float num;
-		if ((bool)customInteractionPoint)
+		if (customInteractionPoint)
 		{
-			Vector3 vector = head.MyTransform.position - customInteractionPoint.position;
-			num = vector.sqrMagnitude;
+			num = (head.MyTransform.position - customInteractionPoint.position).sqrMagnitude;
 		}
 		else
 		{

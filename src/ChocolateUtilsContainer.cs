@@ -31,8 +31,7 @@ public class ChocolateUtilsContainer : MonoBehaviour
 	{
 		machineArm = _machineArm;
 		machineHead = _machineHead;
-		ChocolateUtil[] array = utils;
-		foreach (ChocolateUtil chocolateUtil in array)
+		foreach (ChocolateUtil chocolateUtil in utils)
 		{
 			chocolateUtil.Initialise(machineArm, machineHead, this);
 		}
@@ -43,8 +42,7 @@ public class ChocolateUtilsContainer : MonoBehaviour
 		base.transform.DOLocalMove(onPoint.localPosition, enableDisableDuration);
 		if (enableUtilsOnStart)
 		{
-			ChocolateUtil[] array = utils;
-			foreach (ChocolateUtil chocolateUtil in array)
+			foreach (ChocolateUtil chocolateUtil in utils)
 			{
 				chocolateUtil.Enable();
 			}
@@ -56,8 +54,7 @@ public class ChocolateUtilsContainer : MonoBehaviour
 	public virtual void Disable()
 	{
 		base.transform.DOLocalMove(offPoint.localPosition, enableDisableDuration);
-		ChocolateUtil[] array = utils;
-		foreach (ChocolateUtil chocolateUtil in array)
+		foreach (ChocolateUtil chocolateUtil in utils)
 		{
 			chocolateUtil.Disable();
 		}

@@ -48,9 +48,7 @@ public class ChocolateWorkingArea : MonoBehaviour
     private void SetUpOnPoint()
     {
         Vector3 position = Camera.main.WorldToViewportPoint(onPoint.position);
-        Vector3 position3 = onPoint.position.CopyChangeX(Camera.main.ViewportToWorldPoint(position.CopyChangeX(screenViewportPosition)).x);
-
-        onPoint.position = position3;
+        onPoint.position = onPoint.position.CopyChangeX(Camera.main.ViewportToWorldPoint(position.CopyChangeX(screenViewportPosition)).x);
     }
 
     private void OnFinishedButtonTouch()
