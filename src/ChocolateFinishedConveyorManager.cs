@@ -182,10 +182,10 @@ public class ChocolateFinishedConveyorManager : MonoBehaviour
 
 	private void GoToResultScreen()
 	{
-		foreach (Candy allCustomisedCandy in CandyManager.GetAllCustomisedCandies())
+		foreach (Candy candy in CandyManager.GetAllCustomisedCandies())
 		{
-			allCustomisedCandy.MyTransform.parent = null;
-			Object.DontDestroyOnLoad(allCustomisedCandy.gameObject);
+			candy.MyTransform.parent = null;
+			Object.DontDestroyOnLoad(candy.gameObject);
 		}
 		SceneLoader.LoadScene(SceneType.resultscreen);
 	}

@@ -12,10 +12,10 @@ public class ChocolateFruitNutHolder : MonoBehaviour
 
 	private void Awake()
 	{
-		SphereCollider componentInChildren = GetComponentInChildren<SphereCollider>();
-		if (componentInChildren)
+		SphereCollider fruitNutCollider = GetComponentInChildren<SphereCollider>();
+		if (fruitNutCollider)
 		{
-			originalFruitNut = componentInChildren.transform;
+			originalFruitNut = fruitNutCollider.transform;
 			originalFruitNut.gameObject.SetActive(value: false);
 		}
 	}
@@ -31,10 +31,10 @@ public class ChocolateFruitNutHolder : MonoBehaviour
 		}
 		else
 		{
-			GameObject gameObject = Object.Instantiate(originalFruitNut.gameObject, originalFruitNut.position, originalFruitNut.rotation);
-			gameObject.transform.parent = originalFruitNut.parent;
-			gameObject.SetActive(value: true);
-			fruitNutToTake = gameObject.transform;
+			GameObject newFruitNut = Object.Instantiate(originalFruitNut.gameObject, originalFruitNut.position, originalFruitNut.rotation);
+			newFruitNut.transform.parent = originalFruitNut.parent;
+			newFruitNut.SetActive(value: true);
+			fruitNutToTake = newFruitNut.transform;
 		}
 	}
 
@@ -71,8 +71,8 @@ public class ChocolateFruitNutHolder : MonoBehaviour
 	{
 		if (fruitNutToTake)
 		{
-			Collider hintFruitNut = fruitNutToTake.GetComponent<Collider>();
-			hintFruitNut.enabled = false;
+			Collider fruitNutCollider = fruitNutToTake.GetComponent<Collider>();
+			fruitNutCollider.enabled = false;
 			Vector3 localPosition = fruitNutToTake.localPosition;
 			Sequence sequence = DOTween.Sequence();
 			for (int i = 0; i < 2; i++)
@@ -82,7 +82,7 @@ public class ChocolateFruitNutHolder : MonoBehaviour
 			}
 			sequence.OnComplete(delegate
 			{
-				hintFruitNut.enabled = true;
+				fruitNutCollider.enabled = true;
 			});
 			sequence.Play();
 		}

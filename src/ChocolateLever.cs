@@ -8,7 +8,7 @@ public class ChocolateLever : MonoBehaviour
 
     [SerializeField]
     private ChocolateDragRotate drag;
-    private float currentRotatiom;
+    private float currentRotation;
 
     [SerializeField]
     private Transform offRotation;
@@ -35,11 +35,11 @@ public class ChocolateLever : MonoBehaviour
 
     private void OnDragging(float angle)
     {
-        currentRotatiom += angle;
-        if(Mathf.Abs(currentRotatiom) > 70f)
+        currentRotation += angle;
+        if(Mathf.Abs(currentRotation) > 70f)
         {
             drag.StopDragging();
-            currentRotatiom = 0f;
+            currentRotation = 0f;
             if (OnLeverPulled != null)
             {
                 OnLeverPulled();
@@ -50,7 +50,7 @@ public class ChocolateLever : MonoBehaviour
 
     private void OnDragStart()
     {
-        currentRotatiom = 0f;
+        currentRotation = 0f;
     }
 
     private void OnDragEnd()

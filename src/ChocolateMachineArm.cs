@@ -37,7 +37,7 @@ public class ChocolateMachineArm : MonoBehaviour
     private Vector2? touchPosition;
     private Vector3 newHeadPosition;
     private Quaternion? newHeadVisualRotation, newWheelRotation;
-    private Vector3 newPosistionOnRails, lastPositionOnRails;
+    private Vector3 newPositionOnRails, lastPositionOnRails;
     private float speedOnRails;
     private Vector3 mousePosition, lastMousePosition;
     private Plane dragPlane;
@@ -157,15 +157,15 @@ public class ChocolateMachineArm : MonoBehaviour
         Ray rayTowardsMouse = new Ray(chocolate.MyTransform.position, relativeRailMousePosition.CopyChangeY(0f).normalized);
         Debug.DrawRay(rayTowardsMouse.origin, rayTowardsMouse.direction * railBounds.size.x, Color.blue, 10f);
 
-        if (Physics.Raycast(rayTowardsMouse, out var hitDistance, railBounds.size.x, boundsMask))
+        if (Physics.Raycast(rayTowardsMouse, out var hit, railBounds.size.x, boundsMask))
         {
-            if(railBounds.Contains(hitDistance.point))
+            if(railBounds.Contains(hit.point))
             {
-                newPosistionOnRails = hitDistance.point.CopyChangeY(transform.position.y);
+                newPositionOnRails = hit.point.CopyChangeY(transform.position.y);
             }
             else
             {
-                newPosistionOnRails = railBounds.ClosestPoint(hitDistance.point);
+                newPositionOnRails = railBounds.ClosestPoint(hit.point);
             }
         }
 
@@ -214,17 +214,17 @@ public void EnteredInteractionRange()
 
         // Rails
         float t = Time.deltaTime * moveOnRailsSpeed * (head.transform.position - transform.position).magnitude;
-        newPosistionOnRails = Vector3.Lerp(transform.position, newPosistionOnRails, t);
+        newPositionOnRails = Vector3.Lerp(transform.position, newPositionOnRails, t);
 
         // body needs to stick to chocolate machine
-        Ray rayTowardsChoc = new Ray(newPosistionOnRails, (newPosistionOnRails - chocolate.MyTransform.position).CopyChangeY(0f).normalized);
+        Ray rayTowardsChoc = new Ray(newPositionOnRails, (newPositionOnRails - chocolate.MyTransform.position).CopyChangeY(0f).normalized);
 
-        if (Physics.Raycast(rayTowardsChoc, out var hitDistance, railBounds.extents.x, boundsMask))
+        if (Physics.Raycast(rayTowardsChoc, out var hit, railBounds.extents.x, boundsMask))
         {
-            newPosistionOnRails = hitDistance.point.CopyChangeY(transform.position.y);
-            if (!railBounds.Contains(newPosistionOnRails))
+            newPositionOnRails = hit.point.CopyChangeY(transform.position.y);
+            if (!railBounds.Contains(newPositionOnRails))
             {
-                newPosistionOnRails = railBounds.ClosestPoint(newPosistionOnRails);
+                newPositionOnRails = railBounds.ClosestPoint(newPositionOnRails);
             }
         }
 
@@ -234,13 +234,13 @@ public void EnteredInteractionRange()
         }
         else
         {
-            speedOnRails = (lastPositionOnRails - newPosistionOnRails).magnitude;
+            speedOnRails = (lastPositionOnRails - newPositionOnRails).magnitude;
         }
-        lastPositionOnRails = newPosistionOnRails;
+        lastPositionOnRails = newPositionOnRails;
         if (armLoopSound >= 0) { ChocolateSounds.SetVolume(armLoopSound, speedOnRails/.1f); }
 
         
-        MyTransform.position = newPosistionOnRails;
+        MyTransform.position = newPositionOnRails;
 
         RotateWheel();
     }

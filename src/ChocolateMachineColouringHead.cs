@@ -16,9 +16,9 @@ public class ChocolateMachineColouringHead : ChocolateMachineHead
 
 	private bool canSnap = true;
 
-	public void SetColor(ChocolateColour newParticles, Color newColor)
+	public void SetColor(ChocolateColour newChocolateColour, Color newColor)
 	{
-		particlesColour = newParticles;
+		particlesColour = newChocolateColour;
 		color = newColor;
 		startedChangingColor = false;
 		isReady = true;

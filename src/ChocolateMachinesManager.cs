@@ -65,16 +65,16 @@ public class ChocolateMachinesManager : MonoBehaviour
 
 	private ChocolateMachineHead GetMachineHead()
 	{
-		List<ChocolateMachineHead> list = new List<ChocolateMachineHead>(heads);
+		List<ChocolateMachineHead> otherHeads = new List<ChocolateMachineHead>(heads);
 		if (currentHead)
 		{
-			list.Remove(currentHead);
+			otherHeads.Remove(currentHead);
 		}
 		if (lastHead)
 		{
-			list.Remove(lastHead);
+			otherHeads.Remove(lastHead);
 		}
 		lastHead = currentHead;
-		return list[Random.Range(0, list.Count)];
+		return otherHeads[Random.Range(0, otherHeads.Count)];
 	}
 }

@@ -26,10 +26,10 @@ public class ChocolateSpawnButton : MonoBehaviour
 
     private void OnTouch(ZenvoRix.DPRaycastHit rayHit)
     {
-        int c = CandyManager.GetAllActiveCandies().Count;
-        if (c < 6 && putOnConveyor.PutCandy() != null)
+        int activeCandies = CandyManager.GetAllActiveCandies().Count;
+        if (activeCandies < 6 && putOnConveyor.PutCandy() != null)
         {
-            if (c == 5) button.Deactivate(inactiveTexture);
+            if (activeCandies == 5) button.Deactivate(inactiveTexture);
         }
     }
 

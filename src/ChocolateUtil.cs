@@ -51,16 +51,16 @@ public class ChocolateUtil : MonoBehaviour
 		{
 			return;
 		}
-		float num;
+		float sqrDistance;
 		if (customInteractionPoint)
 		{
-			num = (head.MyTransform.position - customInteractionPoint.position).sqrMagnitude;
+			sqrDistance = (head.MyTransform.position - customInteractionPoint.position).sqrMagnitude;
 		}
 		else
 		{
-			num = (head.MyTransform.position - MyTransform.position).sqrMagnitude;
+			sqrDistance = (head.MyTransform.position - MyTransform.position).sqrMagnitude;
 		}
-		if (num < interactingDistance * interactingDistance)
+		if (sqrDistance < interactingDistance * interactingDistance)
 		{
 			if (!isMachineInInteractRange)
 			{
@@ -77,7 +77,7 @@ public class ChocolateUtil : MonoBehaviour
 			{
 				MachineExitInteractRange();
 			}
-			if (num < closeDistance * closeDistance)
+			if (sqrDistance < closeDistance * closeDistance)
 			{
 				if (!isMachineInCloseRange)
 				{
@@ -127,11 +127,11 @@ public class ChocolateUtil : MonoBehaviour
 
 	private void OnDrawGizmosSelected()
 	{
-		Vector3 vector = ((!customInteractionPoint) ? MyTransform.position : customInteractionPoint.position);
+		Vector3 centre = ((!customInteractionPoint) ? MyTransform.position : customInteractionPoint.position);
 		Gizmos.color = Color.red;
-		Gizmos.DrawWireSphere(vector, interactingDistance);
+		Gizmos.DrawWireSphere(centre, interactingDistance);
 		Gizmos.color = Color.blue;
-		Gizmos.DrawWireSphere(vector, closeDistance);
+		Gizmos.DrawWireSphere(centre, closeDistance);
 	}
 
 	public virtual void Enable()

@@ -19,22 +19,22 @@ public class ChocolateUtilFruitsNuts : ChocolateUtil
 
     public void RespawnFruitsNuts()
     {
-        foreach(ChocolateFruitNutHolder obj in fruitsNutsInside)
+        foreach(ChocolateFruitNutHolder holder in fruitsNutsInside)
         {
-            if(obj.IsEmpty() || obj.IsEmptySlot())
+            if(holder.IsEmpty() || holder.IsEmptySlot())
             {
-                obj.Respawn();
+                holder.Respawn();
             }
         }
     }
 
     public bool RemoveFruitNut(Transform fruitNut)
     {
-        foreach(ChocolateFruitNutHolder util in fruitsNutsInside)
+        foreach(ChocolateFruitNutHolder holder in fruitsNutsInside)
         {
-            if(util.GetFruitNut() == fruitNut)
+            if(holder.GetFruitNut() == fruitNut)
             {
-                util.RemoveFruitNut();
+                holder.RemoveFruitNut();
                 return true;
             }
         }
@@ -43,11 +43,11 @@ public class ChocolateUtilFruitsNuts : ChocolateUtil
 
     public bool PutInside(Transform fruitNut)
     {
-        foreach (ChocolateFruitNutHolder util in fruitsNutsInside)
+        foreach (ChocolateFruitNutHolder holder in fruitsNutsInside)
         {
-            if(util.IsEmpty())
+            if(holder.IsEmpty())
             {
-                util.Add(fruitNut);
+                holder.Add(fruitNut);
                 return true;
             }
         }
@@ -66,16 +66,16 @@ public class ChocolateUtilFruitsNuts : ChocolateUtil
                 Vector3 machineHeadPosition = fruitsNutHead.MyTransform.position;
                 Transform closestFruitNut = null;
                 float distance = float.MaxValue;
-                foreach(ChocolateFruitNutHolder util in fruitsNutsInside)
+                foreach(ChocolateFruitNutHolder holder in fruitsNutsInside)
                 {
-                    if(!util.IsEmpty())
+                    if(!holder.IsEmpty())
                     {
-                        Transform utilFruitNut = util.GetFruitNut();
-                        float fruitNutDistance = (utilFruitNut.position - machineHeadPosition).sqrMagnitude;
+                        Transform fruitNut = holder.GetFruitNut();
+                        float fruitNutDistance = (fruitNut.position - machineHeadPosition).sqrMagnitude;
                         if (fruitNutDistance < distance)
                         {
                             distance = fruitNutDistance;
-                            closestFruitNut = utilFruitNut;
+                            closestFruitNut = fruitNut;
                         }
                     }
                 }

@@ -45,14 +45,14 @@ public class ChocolateUtilShape : ChocolateUtil {
             shapeHead.SetShape(currentShape, currentMesh, currentTexture);
 
             // Then grab machine stuff to replace current
-            int temp = (int)machineCurrentShape;
-            currentMesh = meshes[temp];
+            int index = (int)machineCurrentShape;
+            currentMesh = meshes[index];
             currentShape = machineCurrentShape;
-            currentTexture = textures[temp];
+            currentTexture = textures[index];
 
             for (int i = 0; i < headShapes.Length; i++)
             {
-                if (i == temp)
+                if (i == index)
                 {
                     headShapes[i].DOScale(1, 0.3f);
                 }

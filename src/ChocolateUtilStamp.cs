@@ -12,10 +12,10 @@ public class ChocolateUtilStamp : ChocolateUtil {
         base.MachineEnteredInteractRange();
 
         ChocolateSounds.Play("StampMold");
-        ChocolateStamp temp = (head as ChocolateMachineStampHead).GetCurrentStamp();
+        ChocolateStamp machineStamp = (head as ChocolateMachineStampHead).GetCurrentStamp();
         (head as ChocolateMachineStampHead).SetStamp(stampType);
 
-        stampType = (container as ChocolateUtilsContainerStamp).SetStamp(temp);
+        stampType = (container as ChocolateUtilsContainerStamp).SetStamp(machineStamp);
     }
     #endregion
 

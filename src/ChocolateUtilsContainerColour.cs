@@ -4,7 +4,7 @@ public class ChocolateUtilsContainerColour : ChocolateUtilsContainer
 {
 	protected override void Hint()
 	{
-		int num = Random.Range(0, utils.Length);
-		(utils[num] as ChocolateUtilColourPicker).ShowHint();
+		int index = Random.Range(0, utils.Length);
+		(utils[index] as ChocolateUtilColourPicker).ShowHint();
 	}
 }

@@ -47,8 +47,8 @@ public class ChocolateWorkingArea : MonoBehaviour
 
     private void SetUpOnPoint()
     {
-        Vector3 position = Camera.main.WorldToViewportPoint(onPoint.position);
-        onPoint.position = onPoint.position.CopyChangeX(Camera.main.ViewportToWorldPoint(position.CopyChangeX(screenViewportPosition)).x);
+        Vector3 viewportPosition = Camera.main.WorldToViewportPoint(onPoint.position);
+        onPoint.position = onPoint.position.CopyChangeX(Camera.main.ViewportToWorldPoint(viewportPosition.CopyChangeX(screenViewportPosition)).x);
     }
 
     private void OnFinishedButtonTouch()
