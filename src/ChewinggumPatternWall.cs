@@ -75,7 +75,7 @@ public class ChewinggumPatternWall : MonoBehaviour
 		Destroy(particles, ps.duration);
 	}
 
-	public ChewinggumPatternWall[] GetNighbours()
+	public ChewinggumPatternWall[] GetNeighbours()
 	{
 		return neighbours;
 	}

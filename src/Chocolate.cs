@@ -89,6 +89,6 @@ public class Chocolate : Candy
 
 	public int GetNumberOfFruitsNuts()
 	{
-		return customizationManager.GetFrutisNuts().Count;
+		return customizationManager.GetFruitsNuts().Count;
 	}
 }

@@ -118,7 +118,7 @@ public class ChocolateCustomizationManager : MonoBehaviour
         SetTexture(shapeTexture);
     }
 
-    public List<Transform> GetFrutisNuts()
+    public List<Transform> GetFruitsNuts()
     {
         return fruitsNuts;
     }
