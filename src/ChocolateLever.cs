@@ -36,7 +36,7 @@ public class ChocolateLever : MonoBehaviour
     private void OnDragging(float angle)
     {
         currentRotation += angle;
-        if(Mathf.Abs(currentRotation) > 70f)
+        if(Mathf.Abs(currentRotation) > angleToEnable)
         {
             drag.StopDragging();
             currentRotation = 0f;
