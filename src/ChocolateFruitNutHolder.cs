@@ -16,7 +16,7 @@ public class ChocolateFruitNutHolder : MonoBehaviour
 		if (fruitNutCollider)
 		{
 			originalFruitNut = fruitNutCollider.transform;
-			originalFruitNut.gameObject.SetActive(value: false);
+			originalFruitNut.gameObject.SetActive(false);
 		}
 	}
 
@@ -33,7 +33,7 @@ public class ChocolateFruitNutHolder : MonoBehaviour
 		{
 			GameObject newFruitNut = Object.Instantiate(originalFruitNut.gameObject, originalFruitNut.position, originalFruitNut.rotation);
 			newFruitNut.transform.parent = originalFruitNut.parent;
-			newFruitNut.SetActive(value: true);
+			newFruitNut.SetActive(true);
 			fruitNutToTake = newFruitNut.transform;
 		}
 	}
@@ -42,7 +42,7 @@ public class ChocolateFruitNutHolder : MonoBehaviour
 	{
 		fruitNutToTake = newFruitNut;
 		newFruitNut.DOScale(1f, 0.2f);
-		newFruitNut.parent = base.transform;
+		newFruitNut.parent = transform;
 		fruitNutToTake.DOLocalMove(Vector3.zero, 0.2f);
 	}
 

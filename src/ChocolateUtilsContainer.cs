@@ -39,7 +39,7 @@ public class ChocolateUtilsContainer : MonoBehaviour
 
 	public virtual void Enable()
 	{
-		base.transform.DOLocalMove(onPoint.localPosition, enableDisableDuration);
+		transform.DOLocalMove(onPoint.localPosition, enableDisableDuration);
 		if (enableUtilsOnStart)
 		{
 			foreach (ChocolateUtil chocolateUtil in utils)
@@ -53,7 +53,7 @@ public class ChocolateUtilsContainer : MonoBehaviour
 
 	public virtual void Disable()
 	{
-		base.transform.DOLocalMove(offPoint.localPosition, enableDisableDuration);
+		transform.DOLocalMove(offPoint.localPosition, enableDisableDuration);
 		foreach (ChocolateUtil chocolateUtil in utils)
 		{
 			chocolateUtil.Disable();
