@@ -224,11 +224,11 @@ public class ChewinggumShooter : MonoBehaviour
             case State.aiming:
                 {
                     var aim = _transform.position - newPos;
-                    var fromTranform = startHeadPos - _transform.position;
-                    fromTranform.y = 0;
-                    var angle = Vector3.Angle(fromTranform, aim);
+                    var fromTransform = startHeadPos - _transform.position;
+                    fromTransform.y = 0;
+                    var angle = Vector3.Angle(fromTransform, aim);
 
-                    var sign = Mathf.Sign(Vector3.Dot(Vector3.up, Vector3.Cross(fromTranform, aim)));
+                    var sign = Mathf.Sign(Vector3.Dot(Vector3.up, Vector3.Cross(fromTransform, aim)));
 
                     float finalAngle = Mathf.Clamp(angle * sign, -maxAngle, maxAngle);
 
@@ -267,7 +267,7 @@ public class ChewinggumShooter : MonoBehaviour
                     }
 
 
-                    var finalDir = (Quaternion.Euler(Vector3.up * finalAngle) * fromTranform).normalized;
+                    var finalDir = (Quaternion.Euler(Vector3.up * finalAngle) * fromTransform).normalized;
                     _transform.rotation = Quaternion.Lerp(_transform.rotation, Quaternion.LookRotation(finalDir), 0.3f);
 
                     forceToApply = _transform.forward * force;
