@@ -108,8 +108,7 @@ public class Chewinggum : Candy {
     }
 
     public Color GetColor() {
-        Color col = material.GetColor(mainColour);
-        return col;
+        return material.GetColor(mainColour);
     }
 
     public void SetCustomised() {
@@ -128,7 +127,7 @@ public class Chewinggum : Candy {
         lastGrab = Time.time;
     }
 
-    public float GetLastGrabDistance()
+    public float GetLastGrabTime()
     {
         return lastGrab;
     }

@@ -12,11 +12,11 @@ public class ChocolateFruitNutHolder : MonoBehaviour
 
 	private void Awake()
 	{
-		SphereCollider componentInChildren = GetComponentInChildren<SphereCollider>();
-		if ((bool)componentInChildren)
+		SphereCollider fruitNutCollider = GetComponentInChildren<SphereCollider>();
+		if (fruitNutCollider)
 		{
-			originalFruitNut = componentInChildren.transform;
-			originalFruitNut.gameObject.SetActive(value: false);
+			originalFruitNut = fruitNutCollider.transform;
+			originalFruitNut.gameObject.SetActive(false);
 		}
 	}
 
@@ -24,17 +24,17 @@ public class ChocolateFruitNutHolder : MonoBehaviour
 	{
 		if (isEmptySlot)
 		{
-			if ((bool)fruitNutToTake)
+			if (fruitNutToTake)
 			{
 				Object.Destroy(fruitNutToTake.gameObject);
 			}
 		}
 		else
 		{
-			GameObject gameObject = Object.Instantiate(originalFruitNut.gameObject, originalFruitNut.position, originalFruitNut.rotation);
-			gameObject.transform.parent = originalFruitNut.parent;
-			gameObject.SetActive(value: true);
-			fruitNutToTake = gameObject.transform;
+			GameObject newFruitNut = Object.Instantiate(originalFruitNut.gameObject, originalFruitNut.position, originalFruitNut.rotation);
+			newFruitNut.transform.parent = originalFruitNut.parent;
+			newFruitNut.SetActive(true);
+			fruitNutToTake = newFruitNut.transform;
 		}
 	}
 
@@ -42,7 +42,7 @@ public class ChocolateFruitNutHolder : MonoBehaviour
 	{
 		fruitNutToTake = newFruitNut;
 		newFruitNut.DOScale(1f, 0.2f);
-		newFruitNut.parent = base.transform;
+		newFruitNut.parent = transform;
 		fruitNutToTake.DOLocalMove(Vector3.zero, 0.2f);
 	}
 
@@ -69,10 +69,10 @@ public class ChocolateFruitNutHolder : MonoBehaviour
 
 	public void MoveFruitNut(float hintHeight, float hintDuration)
 	{
-		if ((bool)fruitNutToTake)
+		if (fruitNutToTake)
 		{
-			Collider hintFruitNut = fruitNutToTake.GetComponent<Collider>();
-			hintFruitNut.enabled = false;
+			Collider fruitNutCollider = fruitNutToTake.GetComponent<Collider>();
+			fruitNutCollider.enabled = false;
 			Vector3 localPosition = fruitNutToTake.localPosition;
 			Sequence sequence = DOTween.Sequence();
 			for (int i = 0; i < 2; i++)
@@ -82,7 +82,7 @@ public class ChocolateFruitNutHolder : MonoBehaviour
 			}
 			sequence.OnComplete(delegate
 			{
-				hintFruitNut.enabled = true;
+				fruitNutCollider.enabled = true;
 			});
 			sequence.Play();
 		}

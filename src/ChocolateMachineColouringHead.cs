@@ -16,9 +16,9 @@ public class ChocolateMachineColouringHead : ChocolateMachineHead
 
 	private bool canSnap = true;
 
-	public void SetColor(ChocolateColour newParticles, Color newColor)
+	public void SetColor(ChocolateColour newChocolateColour, Color newColor)
 	{
-		particlesColour = newParticles;
+		particlesColour = newChocolateColour;
 		color = newColor;
 		startedChangingColor = false;
 		isReady = true;
@@ -88,8 +88,7 @@ public class ChocolateMachineColouringHead : ChocolateMachineHead
 	protected override void OnDragEnd()
 	{
 		base.OnDragEnd();
-		ParticleSystem[] array = particles;
-		foreach (ParticleSystem particleSystem in array)
+		foreach (ParticleSystem particleSystem in particles)
 		{
 			particleSystem.enableEmission = false;
 		}

@@ -31,7 +31,7 @@ public class ChocolateMachinesManager : MonoBehaviour
 	{
 		if (workingArea.IsEnabled())
 		{
-			if ((bool)currentHead)
+			if (currentHead)
 			{
 				if (!currentHead.IsBusy())
 				{
@@ -47,11 +47,11 @@ public class ChocolateMachinesManager : MonoBehaviour
 
 	public void ChangeHead(ChocolateMachineHead newHead = null)
 	{
-		if ((bool)currentHead)
+		if (currentHead)
 		{
 			currentHead.Disable();
 		}
-		if ((bool)newHead)
+		if (newHead)
 		{
 			currentHead = newHead;
 		}
@@ -65,16 +65,16 @@ public class ChocolateMachinesManager : MonoBehaviour
 
 	private ChocolateMachineHead GetMachineHead()
 	{
-		List<ChocolateMachineHead> list = new List<ChocolateMachineHead>(heads);
-		if ((bool)currentHead)
+		List<ChocolateMachineHead> otherHeads = new List<ChocolateMachineHead>(heads);
+		if (currentHead)
 		{
-			list.Remove(currentHead);
+			otherHeads.Remove(currentHead);
 		}
-		if ((bool)lastHead)
+		if (lastHead)
 		{
-			list.Remove(lastHead);
+			otherHeads.Remove(lastHead);
 		}
 		lastHead = currentHead;
-		return list[Random.Range(0, list.Count)];
+		return otherHeads[Random.Range(0, otherHeads.Count)];
 	}
 }

@@ -31,8 +31,7 @@ public class ChocolateUtilsContainer : MonoBehaviour
 	{
 		machineArm = _machineArm;
 		machineHead = _machineHead;
-		ChocolateUtil[] array = utils;
-		foreach (ChocolateUtil chocolateUtil in array)
+		foreach (ChocolateUtil chocolateUtil in utils)
 		{
 			chocolateUtil.Initialise(machineArm, machineHead, this);
 		}
@@ -40,11 +39,10 @@ public class ChocolateUtilsContainer : MonoBehaviour
 
 	public virtual void Enable()
 	{
-		base.transform.DOLocalMove(onPoint.localPosition, enableDisableDuration);
+		transform.DOLocalMove(onPoint.localPosition, enableDisableDuration);
 		if (enableUtilsOnStart)
 		{
-			ChocolateUtil[] array = utils;
-			foreach (ChocolateUtil chocolateUtil in array)
+			foreach (ChocolateUtil chocolateUtil in utils)
 			{
 				chocolateUtil.Enable();
 			}
@@ -55,9 +53,8 @@ public class ChocolateUtilsContainer : MonoBehaviour
 
 	public virtual void Disable()
 	{
-		base.transform.DOLocalMove(offPoint.localPosition, enableDisableDuration);
-		ChocolateUtil[] array = utils;
-		foreach (ChocolateUtil chocolateUtil in array)
+		transform.DOLocalMove(offPoint.localPosition, enableDisableDuration);
+		foreach (ChocolateUtil chocolateUtil in utils)
 		{
 			chocolateUtil.Disable();
 		}
